@@ -1,0 +1,12 @@
+namespace Facebook.Unity
+{
+    public enum HttpMethod
+    {
+        /// <summary>
+        /// Member names match the HTTP verbs they stand for.
+        /// </summary>
+        GET,
+        POST,
+        DELETE,
+    }
+}

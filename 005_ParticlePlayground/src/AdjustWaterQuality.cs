@@ -1,0 +1,60 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Maps the game's graphics quality to a water quality level and always turns vertex displacement
+/// off.
+/// </summary>
+[AddComponentMenu("Scripts/AdjustWaterQuality")]
+[RequireComponent(typeof(WaterBase))]
+public class AdjustWaterQuality : MonoBehaviour
+{
+    void Awake()
+    {
+        WaterBase waterB = GetComponent<WaterBase>();
+
+        // High is the fallback for any quality value not listed.
+        WaterQuality quality = WaterQuality.High;
+        var graphicsQuality = BridgeController.GetGraphicsQuality();
+        switch (graphicsQuality)
+        {
+            case BridgeController.GraphicsQuality.Fastest:
+                quality = WaterQuality.Fastest;
+                break;
+            case BridgeController.GraphicsQuality.Fast:
+                quality = WaterQuality.Fastest;
+                break;
+            case BridgeController.GraphicsQuality.Good:
+                quality = WaterQuality.Simple;
+                break;
+            case BridgeController.GraphicsQuality.Fantastic:
+                quality = WaterQuality.High;
+                break;
+        }
+
+        // Edge blending is disabled only at the lowest water quality, whose enum value is 0 or
+        // less.
+        if ((int)quality <= 0)
+        {
+            waterB.edgeBlend = false;
+        }
+        else
+        {
+            waterB.edgeBlend = true;
+        }
+        waterB.waterQuality = quality;
+
+        GerstnerDisplace gd = GetComponent<GerstnerDisplace>();
+        // Destroying the Gerstner component keeps it from running, in line with the
+        // displacement-off keyword below.
+        if (gd) Destroy(gd);
+
+        Shader.EnableKeyword("WATER_VERTEX_DISPLACEMENT_OFF");
+        Shader.DisableKeyword("WATER_VERTEX_DISPLACEMENT_ON");
+    }
+
+    public bool IsLowPixelPerformanceDevice()
+    {
+        return false;
+    }
+}

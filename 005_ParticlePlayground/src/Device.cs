@@ -1,0 +1,54 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Converts screen pixels to physical size using Screen.dpi.
+/// </summary>
+public static class Device
+{
+	private const float centimetersPerInch = 2.54f;
+
+	public static float widthInCentimeters
+	{
+		get
+		{
+			if (supportsSizesInCentimeters)
+			{
+				// Example: 1080 px at 432 dpi is 2.5 in, or 6.35 cm.
+				return (float)Screen.width / Screen.dpi * 2.54f;
+			}
+			throw new InvalidOperationException("Can not compute screen width in centimeters because Screen.dpi is zero on this device!");
+		}
+	}
+
+	public static float heightInCentimeters
+	{
+		get
+		{
+			if (supportsSizesInCentimeters)
+			{
+				return (float)Screen.height / Screen.dpi * 2.54f;
+			}
+			throw new InvalidOperationException("Can not compute screen height in centimeters because Screen.dpi is zero on this device!");
+		}
+	}
+
+	/// <summary>
+	/// Some devices report dpi 0. Callers must check this before reading the centimetre sizes,
+	/// which throw otherwise.
+	/// </summary>
+	public static bool supportsSizesInCentimeters => Screen.dpi != 0f;
+
+	public static bool IsTablet()
+	{
+		if (!supportsSizesInCentimeters)
+		{
+			return false;
+		}
+		float num = widthInCentimeters;
+		float num2 = heightInCentimeters;
+		// A diagonal over 14 cm counts as a tablet. Devices with unknown dpi are never treated as
+		// tablets.
+		return Mathf.Sqrt(num * num + num2 * num2) > 14f;
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DisableOnSwitch : MonoBehaviour
+{
+	private void Start()
+	{
+		if (Application.platform == RuntimePlatform.Switch)
+		{
+			base.gameObject.SetActive(false);
+		}
+	}
+}

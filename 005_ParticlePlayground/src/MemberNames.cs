@@ -1,0 +1,27 @@
+using System;
+using System.Reflection;
+
+public static class MemberNames
+{
+    /// <summary>
+    /// Goes through all members of the passed object and checks if its value derives from IMemberName.
+	/// The value's MemberName property will be set to the member's name.
+    /// </summary>
+    /// <param name="obj">Object to search through</param>
+    public static void Set<T>(T obj)
+    {
+        // Uses the static type T rather than the runtime type, so fields declared only on a
+        // subclass are skipped when T is the base class.
+        FieldInfo[] fields = typeof(T).GetFields(BindingFlags.GetField | BindingFlags.Instance | BindingFlags.Public);
+
+        foreach(FieldInfo field in fields)
+        {
+            if(typeof(IMemberName).IsAssignableFrom(field.FieldType))
+            {
+                // A field of a matching type that holds null makes the next line throw.
+                IMemberName memberName = field.GetValue(obj) as IMemberName;
+                memberName.MemberName = field.Name;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+// ReSharper disable once CheckNamespace
+namespace ParticlePlayground
+{
+    public enum VELOCITYBENDINGTYPEC
+    {
+        SourcePosition,
+        ParticleDeltaPosition
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component that has no effect when attached.
+/// </summary>
+public class RewiredAndroidHardwareControllerEnabler : MonoBehaviour
+{
+    
+}
