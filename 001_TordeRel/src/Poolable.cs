@@ -86,6 +86,13 @@ public sealed class Poolable : MonoBehaviour {
         private set;
     }
 
+    /// <summary>
+    /// Whether this is a copy made from a pooled prefab, so it goes back to that prefab's pool.
+    /// </summary>
+    public bool isPooledInstance {
+        get { return IsValid(this); }
+    }
+
     private bool _wasAwakeCalledOnce = false;
     private bool _wasOnDestroyCalled = false;
     private bool _wasOnPoolableDeactivatedCalled = false;

@@ -77,7 +77,7 @@ public class PrefabShadow : MonoBehaviour {
                         name:gameObject.name, activation: ActivationType.AlwaysActivate).transform;
                 }
 
-                var poolable = _instance.GetComponent<PoolableObject>();
+                var poolable = _instance.GetComponent<Poolable>();
                 // Only pooled copies are tracked through the reference. A plain instance is
                 // tracked by _instance alone.
                 if (poolable != null && poolable.isPooledInstance) {

@@ -1,0 +1,8 @@
+namespace TordeRel
+{
+    public interface IBinding<T> : IDependencyObject
+    {
+        bool IsBound { get; }
+        T Data { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TordeRel
+{
+    public static class TordeRelSettings
+    {
+        public static bool poolingEnabled = true;
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Globalization;
+using UnityEngine;
+
+/// <summary>
+/// The Unity player's part: the screen, the entry scene, the frame loop and the commands read
+/// from standard input, one a line.
+/// </summary>
+public static class Launcher
+{
+    public const int ScreenWidth = 1280;
+    public const int ScreenHeight = 720;
+
+    public static void Start()
+    {
+        Host.SetScreenSize(ScreenWidth, ScreenHeight);
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.Entry);
+        Host.Frame();
+    }
+
+    /// <summary>
+    /// Runs one command. False once the game has quit.
+    /// </summary>
+    public static bool Run(string line)
+    {
+        var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        try
+        {
+            switch (words.Length == 0 ? "" : words[0])
+            {
+                case "":
+                    break;
+                case "frames":
+                    Host.Frames(int.Parse(words[1], CultureInfo.InvariantCulture));
+                    break;
+                case "mouse":
+                    Host.SetMousePosition(float.Parse(words[1], CultureInfo.InvariantCulture),
+                        float.Parse(words[2], CultureInfo.InvariantCulture));
+                    break;
+                case "down":
+                case "up":
+                    Host.SetMouseButton(int.Parse(words[1], CultureInfo.InvariantCulture), words[0] == "down");
+                    break;
+                case "key":
+                    Host.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]), words[2] == "down");
+                    break;
+                case "press":
+                    Press(words[1]);
+                    break;
+                case "quit":
+                    Application.Quit();
+                    break;
+                default:
+                    Console.WriteLine("Unknown command: " + line);
+                    break;
+            }
+        }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+        {
+            Console.WriteLine("Bad command: " + line);
+        }
+        return !Host.IsQuitting;
+    }
+
+    /// <summary>
+    /// Presses the GUI button on the active object of that name, as a click does.
+    /// </summary>
+    public static void Press(string name)
+    {
+        var go = GameObject.Find(name);
+        if (go == null)
+        {
+            Console.WriteLine("No active object named " + name);
+            return;
+        }
+        go.SendMessage("PressExt");
+    }
+
+    public static int Main(string[] args)
+    {
+        Start();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            if (!Run(line)) return 0;
+        }
+        Application.Quit();
+        return 0;
+    }
+}
