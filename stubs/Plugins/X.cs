@@ -1,1 +1,0 @@
-namespace Rewired {class X{}}
