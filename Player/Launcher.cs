@@ -11,8 +11,12 @@ public static class Launcher
     public const int ScreenWidth = 1280;
     public const int ScreenHeight = 720;
 
-    public static void Start()
+    /// <summary>
+    /// Opens the entry scene, which goes on to firstScene (the game's own default when null).
+    /// </summary>
+    public static void Start(string firstScene = null)
     {
+        Scenes.FirstScene = firstScene ?? Scenes.StartMenu;
         Host.SetScreenSize(ScreenWidth, ScreenHeight);
         Scenes.Register();
         UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.Entry);
@@ -79,7 +83,7 @@ public static class Launcher
 
     public static int Main(string[] args)
     {
-        Start();
+        Start(args.Length > 0 ? args[0] : null);
         string line;
         while ((line = Console.ReadLine()) != null)
         {

@@ -18,7 +18,7 @@ namespace UnityEngine
             string prefix = type == LogType.Warning ? "Warning: " : type == LogType.Log ? "" : "Error: ";
             string line = prefix + condition;
             lock (Host.Log) Host.Log.Add(line);
-            Console.Out.WriteLine(line);
+            Console.Out.WriteLine(type == LogType.Exception ? line + "\n" + stackTrace : line);
             if (t_InHandler) return;
             t_InHandler = true;
             try { Application.RaiseLog(condition, stackTrace ?? "", type); }

@@ -14,7 +14,7 @@ namespace UnityEngine
         public static void Reset(string persistentDataPath = null)
         {
             foreach (GameObject go in World.objects.ToArray())
-                if (!go.m_Destroyed) go.OnDestroyNow(false);
+                if (!go.m_Destroyed) go.OnDestroyNow(true);
             World.objects.Clear(); World.behaviours.Clear(); World.startQueue.Clear(); World.destroyQueue.Clear();
             Coroutines.all.Clear(); Camera.s_All.Clear(); Collider.s_All.Clear();
             ScheduledItem.all.Clear();

@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: small namespaces the game imports (UI, Events, EventSystems, Assertions, Profiling, Analytics, Networking, UnityEditor).
+// Part of the Unity engine stand-in: small namespaces the game imports (UI, Events, EventSystems, Assertions, Profiling, Networking, UnityEditor).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -147,28 +147,6 @@ namespace UnityEngine.Profiling
 namespace UnityEngine.Networking
 {
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
-}
-
-namespace UnityEngine.Analytics
-{
-    public enum AnalyticsResult { Ok = 0, NotInitialized = 1, AnalyticsDisabled = 2, TooManyItems = 3, SizeLimitReached = 4, TooManyRequests = 5, InvalidData = 6, UnsupportedPlatform = 7 }
-    public enum AcquisitionType { Soft = 0, Premium = 1 }
-    public static class Analytics
-    {
-        public static bool enabled { get; set; }
-        public static bool playerOptedOut { get { return true; } }
-        public static AnalyticsResult Transaction(string productId, decimal amount, string currency, string receiptPurchaseData, string signature) { return AnalyticsResult.Ok; }
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null) { return AnalyticsResult.Ok; }
-    }
-    public static class AnalyticsEvent
-    {
-        public static AnalyticsResult Custom(string eventName, IDictionary<string, object> eventData = null) { return AnalyticsResult.Ok; }
-        public static AnalyticsResult ItemAcquired(AcquisitionType currencyType, string transactionContext, float amount, string itemId, IDictionary<string, object> eventData = null) { return AnalyticsResult.Ok; }
-        public static AnalyticsResult ItemSpent(AcquisitionType currencyType, string transactionContext, float amount, string itemId, IDictionary<string, object> eventData = null) { return AnalyticsResult.Ok; }
-        public static AnalyticsResult LevelStart(string levelName, IDictionary<string, object> eventData = null) { return AnalyticsResult.Ok; }
-        public static AnalyticsResult LevelComplete(string levelName, IDictionary<string, object> eventData = null) { return AnalyticsResult.Ok; }
-        public static AnalyticsResult LevelFail(string levelName, IDictionary<string, object> eventData = null) { return AnalyticsResult.Ok; }
-    }
 }
 
 namespace UnityEditor

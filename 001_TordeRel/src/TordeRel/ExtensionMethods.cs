@@ -645,6 +645,58 @@ namespace TordeRel
         #endregion
 
 
+        #region String
+
+        /// <summary>
+        /// The value in double quotes, for log lines.
+        /// </summary>
+        public static string Quoted<T>(this T value)
+        {
+            return "\"" + value + "\"";
+        }
+
+        /// <summary>
+        /// Turns the escape sequences \n, \t, \r, \" and \\ written in a text into their
+        /// characters. Other backslashes stay; null stays null.
+        /// </summary>
+        public static string Unescape(this string text)
+        {
+            if (text == null || text.IndexOf('\\') < 0) return text;
+
+            var builder = new System.Text.StringBuilder(text.Length);
+            for (int i = 0; i < text.Length; i++)
+            {
+                var c = text[i];
+                if (c == '\\' && i + 1 < text.Length)
+                {
+                    switch (text[i + 1])
+                    {
+                        case 'n': builder.Append('\n'); i++; continue;
+                        case 't': builder.Append('\t'); i++; continue;
+                        case 'r': builder.Append('\r'); i++; continue;
+                        case '"': builder.Append('"'); i++; continue;
+                        case '\\': builder.Append('\\'); i++; continue;
+                    }
+                }
+                builder.Append(c);
+            }
+            return builder.ToString();
+        }
+
+        #endregion
+
+        #region GameObject
+
+        /// <summary>
+        /// Components of type T (also an interface) on the object and all its descendants.
+        /// </summary>
+        public static IEnumerable<T> FindComponentsRecursive<T>(this GameObject gameObject, bool includeInactive = false)
+        {
+            return gameObject.GetComponentsInChildren<T>(includeInactive);
+        }
+
+        #endregion
+
         #region matrix
         public static Vector2 TransformPoint(this Vector2 localVector, Matrix4x4 L2W_TRS) // Local to world
         {
