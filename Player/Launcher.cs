@@ -18,6 +18,8 @@ public static class Launcher
     {
         Scenes.FirstScene = firstScene ?? Scenes.StartMenu;
         Host.SetScreenSize(ScreenWidth, ScreenHeight);
+        // The pointer rests in the middle of the window.
+        Host.SetMousePosition(ScreenWidth / 2, ScreenHeight / 2);
         Scenes.Register();
         UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.Entry);
         Host.Frame();

@@ -1,3 +1,4 @@
+using System.Reflection;
 using TordeRel.Tracker;
 using UnityEngine;
 
@@ -17,9 +18,123 @@ public static class Scenes
 
     public static string ShopURL = "https://shop.example.com/bridge";
 
+    /// <summary>
+    /// The first level: its budget, its link limit and its two anchors, whose gap the level's
+    /// reference solution spans.
+    /// </summary>
+    public static readonly string FirstLevel = LevelLoader.GetLevelSceneName(0, 0);
+    public const int LevelBudget = 4000;
+    public const int LevelMaximumLinks = 10;
+    public static readonly Vector2[] LevelAnchors = { new Vector2(-4, 0), new Vector2(4, 0) };
+
     public static void Register()
     {
         Host.RegisterScene(Entry, BuildEntryScene);
+        Host.RegisterScene(FirstLevel, BuildLevel);
+    }
+
+    /// <summary>
+    /// Sets a serialized field that is not public, as the scene data does.
+    /// </summary>
+    private static void SetSerialized(object component, string field, object value)
+    {
+        component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
+    }
+
+    private static GameObject Child(GameObject parent, string name)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    private static BridgeLinkMaterialSet Materials(Color color)
+    {
+        var material = new Material(Shader.Find("Unlit/Color")) { color = color };
+        return new BridgeLinkMaterialSet { MaterialColor = material, VertexColor = new Material(Shader.Find("Unlit/VertexColor")) };
+    }
+
+    /// <summary>
+    /// A level: the "GameController" with the bridge and the level's rules, the construction
+    /// plane, the camera, the GUI root with the input and the link counter, and the anchors.
+    /// </summary>
+    public static void BuildLevel()
+    {
+        var gameController = new GameObject("GameController");
+        var prefabs = Child(gameController, "Prefabs");
+        prefabs.SetActive(false);
+
+        var link = Child(prefabs, "BridgeLink");
+        link.AddComponent<MeshFilter>();
+        link.AddComponent<MeshRenderer>();
+        var linkCollider = link.AddComponent<BoxCollider>();
+        // A link reaches from its position along its local -x, as its geometry is turned.
+        linkCollider.center = new Vector3(-0.5f, 0, 0);
+        linkCollider.size = new Vector3(1, 0.3f, 0.3f);
+        link.AddComponent<BridgeLink>();
+
+        var joint = Child(prefabs, "BridgeJoint");
+        joint.AddComponent<MeshRenderer>();
+        joint.AddComponent<SphereCollider>().radius = 0.3f;
+        joint.AddComponent<BridgeJoint>();
+
+        var bridge = gameController.AddComponent<BridgeController>();
+        bridge.BridgeLinkPrefab = link;
+        bridge.BridgeJointPrefab = joint;
+        bridge.BridgeLinkPrefab_Concrete_Lower = bridge.BridgeLinkPrefab_Concrete_Tunnel = bridge.BridgeLinkPrefab_Concrete_Upper = link;
+        bridge.Wood_Materials = Materials(new Color(0.6f, 0.4f, 0.2f));
+        bridge.Steel_Materials = Materials(Color.grey);
+        bridge.Cable_Materials = Materials(Color.black);
+        bridge.Concrete_Materials = Materials(Color.white);
+        bridge.MaximumAllowedLinks = LevelMaximumLinks;
+
+        var level = gameController.AddComponent<LevelController>();
+        SetSerialized(level, "MoneyTotalAvailable", LevelBudget);
+
+        var plane = new GameObject("ConstructionPlane");
+        plane.AddComponent<BoxCollider>().size = new Vector3(400, 400, 0.01f);
+        plane.AddComponent<ConstructionPlane>();
+
+        var camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(0, 0, 30);
+        camera.transform.rotation = Quaternion.Euler(0, 180, 0);
+        camera.AddComponent<Camera>().fieldOfView = 60;
+        camera.AddComponent<CameraMover>();
+        camera.AddComponent<CameraMovement>();
+
+        var gui = new GameObject("GUI");
+        gui.AddComponent<PointerTypeManager>();
+        gui.AddComponent<DeviceInput>();
+        gui.AddComponent<InputSettings>();
+        gui.AddComponent<CursorPosition>();
+        gui.AddComponent<UndoStack>();
+        gui.AddComponent<GameInputController>().autoTrackBuildConstraints = new GameInputController.AutoTrackBuildConstraints();
+        gui.AddComponent<CursorPositionSnapper>();
+        gui.AddComponent<OldFingerGestures.LongPressGestureRecognizer>();
+        gui.AddComponent<OldFingerGestures.DragGestureRecognizer>();
+        gui.AddComponent<JointSelector>();
+        gui.AddComponent<JointMover>();
+        var ingame = gui.AddComponent<Ingame>();
+
+        var messages = Child(gui, "Messages");
+        messages.SetActive(false);
+        var tooManyLinks = Child(messages, "MessageTooManyLinksBuilt");
+        tooManyLinks.AddComponent<LocalizedLabel>();
+        tooManyLinks.GetComponent<tk2dTextMesh>().text = "LC_Message_TooManyLinks";
+        ingame.messageTooManyLinksBuilt = tooManyLinks;
+
+        var counter = Child(gui, "LinkCounter");
+        counter.AddComponent<tk2dTextMesh>();
+        counter.AddComponent<MeshRenderer>();
+        counter.AddComponent<BuildElementsCounter>();
+
+        foreach (var position in LevelAnchors)
+        {
+            var anchor = Object.Instantiate(joint, BridgeController.CoordWorld(position), Quaternion.identity);
+            anchor.name = "Anchor";
+            SetSerialized(anchor.GetComponent<BridgeJoint>(), "grounded", true);
+        }
     }
 
     /// <summary>

@@ -596,7 +596,7 @@ public class BridgeLink : BridgeConstructionElement
             // off. Otherwise they stay as debris.
             if ((Time.fixedTime - _brokenAtTime > 2.5f) && (bridgeController.linkCollisionPrecision == BridgeController.CollisionPrecision.disabled))
             {
-                ObjectPoolController.Destroy(gameObject);
+                Poolable.Destroy(gameObject);
                 return;
             }
         }
@@ -887,7 +887,7 @@ public class BridgeLink : BridgeConstructionElement
 
     public void Destroy()
     {
-        ObjectPoolController.Destroy(gameObject);
+        Poolable.Destroy(gameObject);
         _OnDestroy();
     }
 
@@ -921,7 +921,7 @@ public class BridgeLink : BridgeConstructionElement
         AudioController.Play("LinkBreak", _transform);
         if (RequiresPhysics)
         {
-            EnableRigidbody(true);
+            EnableRigidbody(true, false);
         }
         // The broken body starts with the mean velocity of its joints. This has to happen before
         // DetachJoints clears them.

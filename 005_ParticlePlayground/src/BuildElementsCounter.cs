@@ -21,9 +21,8 @@ public class BuildElementsCounter : MonoBehaviour
 
 	void Update()
 	{
-		// Fixed to false, so the renderer is forced off every frame and the refresh below never
-		// runs; the text is set only in Start.
-		bool framentEnabled = false;
+		// The counter shows, and follows the link count, in levels that limit the links.
+		bool framentEnabled = SingletonInitializationBehaviour<BridgeController>.instance.MaximumAllowedLinks > 0;
 		
 		if(_textMesh.GetComponent<Renderer>().enabled != framentEnabled)
 		{

@@ -40,7 +40,7 @@ public class InAppStoreManager : SingletonMonoBehaviour<InAppStoreManager> {
    /// </summary>
    public static bool inAppPurchasesEnabled {
       get {
-         return inAppStoreEnabled && InAppStore.state == InAppStore.InitializationState.initialized;
+         return inAppStoreEnabled && InAppStore.state == InAppStore.InitializationState.Initialized;
       }
    }
 
@@ -49,7 +49,7 @@ public class InAppStoreManager : SingletonMonoBehaviour<InAppStoreManager> {
    /// </summary>
    public static bool inAppCoinPurchasesEnabled {
       get {
-         return inAppStoreEnabled && InAppStore.state == InAppStore.InitializationState.initialized && !Instance.coinsDisabled;
+         return inAppStoreEnabled && InAppStore.state == InAppStore.InitializationState.Initialized && !Instance.coinsDisabled;
       }
    }
 

@@ -448,15 +448,26 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
 		return this._MoneyLeftIncludingBuildingUI >= 0 && this._CheckLinkCountsLimits(this._LinkCountsBuildingUI);
     }
 
+	/// <summary>
+	/// True when the links, with the one being built, are more than the level allows (a maximum of
+	/// 0 allows any number). The counts are those of the last CanBuildCurrentBuildingUI.
+	/// </summary>
 	public bool IsMaximumLinkCountReached()
 	{
-return false;
-
+		int maximum = BridgeController.instance.MaximumAllowedLinks;
+		return maximum > 0 && this._LinkCountsBuildingUI.Values.Sum() > maximum;
 	}
 
+	/// <summary>
+	/// Only the materials available in the level may be built.
+	/// </summary>
 	private bool _CheckLinkCountsLimits(BridgeLinkCounter counts)
 	{
-return true;
+		if (!isWoodAvailable && counts[BridgeLinkType.WOOD] > 0) return false;
+		if (!isSteelAvailable && counts[BridgeLinkType.STEEL] > 0) return false;
+		if (!isCableAvailable && counts[BridgeLinkType.CABLE] > 0) return false;
+		if (!isConcreteAvailable && counts[BridgeLinkType.CONCRETE] > 0) return false;
+		return true;
 	}
 
 	public void SetRequireMoneyLeftUpdate()

@@ -43,8 +43,12 @@ public class PointerTypeManager : SingletonInitializationBehaviour<PointerTypeMa
         }
     }
 
+	/// <summary>
+	/// NONE, the first, until some pointer has been used.
+	/// </summary>
 	public enum PointerType
 	{
+		NONE,
 		TOUCH,
 		MOUSE,
 		CONTROLLER

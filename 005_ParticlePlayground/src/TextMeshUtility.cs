@@ -1,4 +1,5 @@
 using System.Text;
+using UnityEngine;
 
 /// <summary>
 /// Text layout helpers for text meshes.
@@ -36,5 +37,24 @@ public static class TextMeshUtility
             }
         }
         return result.ToString();
+    }
+
+    /// <summary>
+    /// Centres the label on the background, moved by offset.
+    /// </summary>
+    public static void CenterLabel(Transform background, tk2dTextMesh label, Vector3 offset)
+    {
+        label.anchor = TextAnchor.MiddleCenter;
+        label.transform.position = background.position + offset;
+        label.Commit();
+    }
+
+    /// <summary>
+    /// CenterLabel for a label mirrored by a negative x scale. The middle-centre anchor is
+    /// symmetric, so the mirrored label centres the same way.
+    /// </summary>
+    public static void CenterLabelWithScaleWorkaround(Transform background, tk2dTextMesh label, Vector3 offset)
+    {
+        CenterLabel(background, label, offset);
     }
 }

@@ -80,6 +80,12 @@ namespace UnityEngine
         internal void Sync()
         {
             if (m_Destroyed || m_GameObject == null) return;
+            if (World.sceneBuild != null)
+            {
+                // While a scene is built, messages wait until all of its objects exist, as in Unity.
+                if (!World.sceneBuild.Contains(this)) World.sceneBuild.Add(this);
+                return;
+            }
             if (!m_Awoken && m_GameObject.m_ActiveCached)
             {
                 m_Awoken = true;

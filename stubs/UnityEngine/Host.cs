@@ -18,7 +18,7 @@ namespace UnityEngine
             World.objects.Clear(); World.behaviours.Clear(); World.startQueue.Clear(); World.destroyQueue.Clear();
             Coroutines.all.Clear(); Camera.s_All.Clear(); Collider.s_All.Clear();
             ScheduledItem.all.Clear();
-            World.inFrame = false; World.phase = 0; World.buildScene = 0; World.levelLoadTime = 0;
+            World.inFrame = false; World.phase = 0; World.buildScene = 0; World.sceneBuild = null; World.levelLoadTime = 0;
             SceneManager.Reset();
             Application.Reset(persistentDataPath);
             PlayerPrefs.Reset();
@@ -108,6 +108,7 @@ namespace UnityEngine
         internal const int PhaseEndOfFrame = 4;
         internal static int phase;            // 1 fixed, 2 update, 3 late update, 4 end of frame
         internal static int ddolScene, buildScene;
+        internal static List<MonoBehaviour> sceneBuild;
         internal static double levelLoadTime;
 
         internal static int CurrentScene { get { return buildScene != 0 ? buildScene : SceneManager.GetActiveScene().handle; } }

@@ -75,7 +75,10 @@ namespace UnityEngine
                 foreach (Component c in go.m_Components)
                     if (!c.m_Destroyed && type.IsInstanceOfType(c)) result.Add(c);
             }
-            return result.ToArray();
+            // The array has the element type asked for, as Unity's, so it can be cast to it.
+            var typed = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), result.Count);
+            result.CopyTo(typed);
+            return typed;
         }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T), false); }
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object { return (T)FindObjectOfType(typeof(T), includeInactive); }

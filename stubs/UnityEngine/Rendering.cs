@@ -11,9 +11,17 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; } }
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+        // Reading material(s) gives this renderer its own copies, as Unity does.
+        readonly HashSet<Material> m_Own = new HashSet<Material>(ReferenceEqualityComparer.Instance);
+        public Material material { get { Own(0); return sharedMaterial; } set { sharedMaterial = value; } }
         public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; } }
-        public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
+        public Material[] materials { get { for (int i = 0; i < m_Materials.Length; i++) Own(i); return sharedMaterials; } set { sharedMaterials = value; } }
+        void Own(int i)
+        {
+            if (i >= m_Materials.Length || m_Materials[i] == null || m_Own.Contains(m_Materials[i])) return;
+            m_Materials[i] = new Material(m_Materials[i]) { name = m_Materials[i].name + " (Instance)" };
+            m_Own.Add(m_Materials[i]);
+        }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }

@@ -126,13 +126,15 @@ namespace UnityEngine.SceneManagement
             if (p.mode == LoadSceneMode.Single) { s_Active = scene.handle; World.levelLoadTime = Time.s_Time; }
             int saved = World.buildScene;
             World.buildScene = scene.handle;
+            var built = World.sceneBuild = new List<MonoBehaviour>();
             try
             {
                 if (index >= 0) s_Builders[index].Value?.Invoke();
                 else Debug.LogWarning("Scene '" + p.name + "' is not registered");
             }
             catch (Exception e) { Debug.LogException(e); }
-            finally { World.buildScene = saved; }
+            finally { World.buildScene = saved; World.sceneBuild = null; }
+            foreach (MonoBehaviour mb in built) mb.Sync();
             if (p.mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(old, new Scene(scene.handle));
             try { sceneLoaded?.Invoke(new Scene(scene.handle), p.mode); } catch (Exception e) { Debug.LogException(e); }
             p.op?.Complete();

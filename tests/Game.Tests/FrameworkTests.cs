@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using TordeRel;
 using UnityEngine;
 using Xunit;
+using Assert = Xunit.Assert;
 
 public class FrameworkTests : WorldTest
 {

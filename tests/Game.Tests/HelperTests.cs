@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Threading;
 using TordeRel;
 using Xunit;
+using Assert = Xunit.Assert;
 
 public class CommandLineHelperTests : IDisposable
 {

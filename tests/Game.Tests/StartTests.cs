@@ -3,6 +3,7 @@ using TordeRel;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Assert = Xunit.Assert;
 
 public class StartTests : WorldTest
 {

@@ -4,6 +4,7 @@ using TordeRel;
 using TordeRel.Tracker;
 using UnityEngine;
 using Xunit;
+using Assert = Xunit.Assert;
 
 public class TrackerTests : WorldTest
 {

@@ -1,4 +1,6 @@
-// Stand-in for 2D Toolkit's text mesh: keeps its text and settings; draws nothing.
+// Stand-in for 2D Toolkit's text mesh: keeps its text and settings; instead of drawing, Commit
+// writes the text to the console.
+using System;
 using UnityEngine;
 
 public class tk2dTextMesh : MonoBehaviour
@@ -11,5 +13,6 @@ public class tk2dTextMesh : MonoBehaviour
 
     public void Commit()
     {
+        Console.WriteLine("[" + name + "] " + text);
     }
 }

@@ -1,0 +1,7 @@
+namespace TordeRel.AudioProject
+{
+    // RegionLoader imports this namespace but uses none of its types yet; this keeps the using valid.
+    internal static class AudioProjectPlaceholder
+    {
+    }
+}

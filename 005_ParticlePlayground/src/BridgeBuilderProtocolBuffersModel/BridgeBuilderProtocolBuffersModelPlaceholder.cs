@@ -1,0 +1,7 @@
+namespace BridgeBuilderProtocolBuffersModel
+{
+	// GameInputController imports this namespace but uses none of its types yet; this keeps the using valid.
+	internal static class BridgeBuilderProtocolBuffersModelPlaceholder
+	{
+	}
+}

@@ -1,0 +1,615 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using TordeRel;
+using UnityEngine;
+
+/// <summary>
+/// The bridge: registry and factory of its joints and links, the rules of building, the costs
+/// and the settings of the links. A plane unit is two world units, and the plane's x runs along
+/// the world's -x, which the level's camera, looking along -z, shows to the right.
+/// </summary>
+[AddComponentMenu("TordeRel/Bridge/BridgeController")]
+public class BridgeController : SingletonInitializationBehaviour<BridgeController>
+{
+    public enum CollisionPrecision
+    {
+        disabled,
+        fast,
+        precise
+    }
+
+    /// <summary>
+    /// Vertex data of a batched link: a colour and a position along the link per vertex.
+    /// </summary>
+    public class LinkVertexData
+    {
+        public Color[] color;
+        public float[] localPos;
+    }
+
+    private const float PlaneToWorldScale = 2f;
+    private const float JointPositionEpsilon = 0.01f;
+
+    public GameObject BridgeLinkPrefab;
+    public GameObject BridgeJointPrefab;
+    public GameObject BridgeLinkPrefab_Concrete_Lower;
+    public GameObject BridgeLinkPrefab_Concrete_Tunnel;
+    public GameObject BridgeLinkPrefab_Concrete_Upper;
+    public GameObject achievementPopupGUIPrefab;
+
+    public BridgeLinkMaterialSet Wood_Materials;
+    public BridgeLinkMaterialSet Steel_Materials;
+    public BridgeLinkMaterialSet Cable_Materials;
+    public BridgeLinkMaterialSet Concrete_Materials;
+
+    /// <summary>
+    /// Costs per unit of length.
+    /// </summary>
+    public float Wood_Costs = 100;
+    public float Steel_Costs = 200;
+    public float Cable_Costs = 150;
+    public float Concrete_Costs = 400;
+
+    public float Wood_MaxLength = 4;
+    public float Steel_MaxLength = 4;
+    public float Cable_MaxLength = 12;
+    public float Concrete_MaxLength = 8;
+
+    /// <summary>
+    /// Mass per unit of length.
+    /// </summary>
+    public float Wood_Mass = 1;
+    public float Steel_Mass = 2;
+    public float Cable_Mass = 0.5f;
+    public float Concrete_Mass = 10;
+
+    /// <summary>
+    /// At most this many links; 0 means no limit.
+    /// </summary>
+    public int MaximumAllowedLinks;
+
+    public float MinOverlappingLinkAngle = 5;
+    public float MinOverlappingLinkJointDistance = 0.25f;
+
+    public bool batchableLinks;
+    public bool showStress;
+    public CollisionPrecision linkCollisionPrecision = CollisionPrecision.disabled;
+    public float RigidbodyDragStrength = 0.1f;
+    public float wheelSuspensionFriction = 0.1f;
+    public float decelerateIfClimbing = 1;
+
+    public Color StressColorMin = Color.green;
+    public Color StressColorMax = Color.red;
+    public AnimationCurve stressColorAlpha = AnimationCurve.Linear(0, 0, 1, 1);
+    public float LinkForceSmoothFactor = 4;
+    public float LinkForceSmoothFactorColor = 4;
+
+    public float Score_LevelBase;
+    public float Score_LevelPerTotalMoney;
+    public float Score_PerMoneyLeft;
+    public float Score_LevelBase_Truck;
+    public float Score_LevelPerTotalMoney_Truck;
+    public float Score_PerMoneyLeft_Truck;
+    public float Score_LevelBase_Juggernaut;
+    public float Score_LevelPerTotalMoney_Juggernaut;
+    public float Score_PerMoneyLeft_Juggernaut;
+
+    /// <summary>
+    /// Raised when the player has built a link.
+    /// </summary>
+    public event Action LinkAdded;
+
+    private readonly List<BridgeLink> links = new List<BridgeLink>();
+    private readonly List<BridgeJoint> joints = new List<BridgeJoint>();
+
+    public bool isSimulationRunning { get; private set; }
+
+    public bool isBridgeIntact { get; private set; }
+
+    protected override IEnumerable AwakeEx()
+    {
+        isBridgeIntact = true;
+        yield return base.AwakeEx();
+
+        // The level's own joints, such as its anchors, are part of the bridge from the start.
+        foreach (var joint in FindObjectsOfType<BridgeJoint>())
+        {
+            RegisterJoint(joint);
+        }
+    }
+
+    #region Coordinates
+
+    public static Vector3 CoordWorld(Vector2 planePosition)
+    {
+        return new Vector3(-planePosition.x * PlaneToWorldScale, planePosition.y * PlaneToWorldScale, 0);
+    }
+
+    public static Vector2 CoordPlane(Vector3 worldPosition)
+    {
+        return new Vector2(-worldPosition.x / PlaneToWorldScale, worldPosition.y / PlaneToWorldScale);
+    }
+
+    public static Vector3 PlaneToWorldCoord(Vector2 planePosition)
+    {
+        return CoordWorld(planePosition);
+    }
+
+    public static Vector2 WorldToPlaneCoord(Vector3 worldPosition)
+    {
+        return CoordPlane(worldPosition);
+    }
+
+    public static bool AreJointPositionsTheSame(Vector2 a, Vector2 b)
+    {
+        return Vector2.Distance(a, b) < JointPositionEpsilon;
+    }
+
+    #endregion
+
+    #region Elements
+
+    public void RegisterLink(BridgeLink link)
+    {
+        if (!links.Contains(link))
+        {
+            links.Add(link);
+        }
+    }
+
+    public void UnregisterLink(BridgeLink link)
+    {
+        links.Remove(link);
+    }
+
+    private void RegisterJoint(BridgeJoint joint)
+    {
+        if (!joints.Contains(joint))
+        {
+            joint.SetBridgeController(this);
+            joints.Add(joint);
+        }
+    }
+
+    private IEnumerable<BridgeLink> BuiltLinks
+    {
+        get { return links.Where(l => l != null && !l.IsBuildingUIElement); }
+    }
+
+    public List<BridgeConstructionElement> GetAllConstructionElements()
+    {
+        var elements = new List<BridgeConstructionElement>(links);
+        elements.AddRange(joints);
+        return elements;
+    }
+
+    public bool IsEmptyBridge()
+    {
+        return !BuiltLinks.Any();
+    }
+
+    public int GetTotalLinkCount()
+    {
+        return BuiltLinks.Count();
+    }
+
+    /// <summary>
+    /// The built links as they are saved; preview links are left out.
+    /// </summary>
+    public List<BridgeLinkSaveData> GetCurrentBridgeLinks()
+    {
+        return BuiltLinks.Select(l => l.GetSaveData()).ToList();
+    }
+
+    /// <summary>
+    /// A joint at the position, preferring a built joint to a preview joint.
+    /// </summary>
+    public BridgeJoint GetJointAt(Vector2 position)
+    {
+        BridgeJoint preview = null;
+        foreach (var joint in joints)
+        {
+            if (!AreJointPositionsTheSame(joint.GetOriginalPos(), position)) continue;
+            if (!joint.IsBuildingUIElement) return joint;
+            preview = joint;
+        }
+        return preview;
+    }
+
+    public bool IsJointAtPos(Vector2 position, BridgeJoint jointToIgnore)
+    {
+        return joints.Any(j => j != jointToIgnore && AreJointPositionsTheSame(j.GetOriginalPos(), position));
+    }
+
+    public bool GetNearestJointPosition(Vector2 position, ref Vector2 jointPosition)
+    {
+        return GetNearestJointPositionPS(position, ref jointPosition, -1, null) != null;
+    }
+
+    /// <summary>
+    /// The built joint nearest to the position, not farther than maxDistance (a negative one
+    /// means any distance), leaving out the excluded joints.
+    /// </summary>
+    public BridgeJoint GetNearestJointPositionPS(Vector2 position, ref Vector2 jointPosition, float maxDistance, List<BridgeJoint> exclude)
+    {
+        BridgeJoint nearest = null;
+        var nearestDistance = maxDistance < 0 ? Mathf.Infinity : maxDistance;
+        foreach (var joint in joints)
+        {
+            if (joint.IsBuildingUIElement || (exclude != null && exclude.Contains(joint))) continue;
+            var distance = Vector2.Distance(joint.GetOriginalPos(), position);
+            if (distance <= nearestDistance)
+            {
+                nearest = joint;
+                nearestDistance = distance;
+            }
+        }
+        if (nearest != null)
+        {
+            jointPosition = nearest.GetOriginalPos();
+        }
+        return nearest;
+    }
+
+    #endregion
+
+    #region Building
+
+    public float GetMaxLength(BridgeLinkType type)
+    {
+        switch (type)
+        {
+            case BridgeLinkType.Wood: return Wood_MaxLength;
+            case BridgeLinkType.Steel: return Steel_MaxLength;
+            case BridgeLinkType.Cable: return Cable_MaxLength;
+            case BridgeLinkType.Concrete: return Concrete_MaxLength;
+            default: return 0;
+        }
+    }
+
+    public float GetMass(BridgeLinkType type)
+    {
+        switch (type)
+        {
+            case BridgeLinkType.Wood: return Wood_Mass;
+            case BridgeLinkType.Steel: return Steel_Mass;
+            case BridgeLinkType.Cable: return Cable_Mass;
+            case BridgeLinkType.Concrete: return Concrete_Mass;
+            default: return 0;
+        }
+    }
+
+    public bool IsValidLinkBuildLength(BridgeLinkType type, float length)
+    {
+        return length > 0 && length <= GetMaxLength(type) + JointPositionEpsilon;
+    }
+
+    /// <summary>
+    /// A link may end at an existing joint, or at a free position that no built link runs
+    /// through. The links of jointToIgnore, the joint being moved, do not block.
+    /// </summary>
+    public bool CanAddLinkAtPosition(BridgeLinkType type, Vector2 position, bool isForBuildingUi, BridgeJoint jointToIgnore)
+    {
+        var joint = GetJointAt(position);
+        if (joint != null && !joint.IsBuildingUIElement && joint != jointToIgnore)
+        {
+            return true;
+        }
+        return !BuiltLinks.Any(l => (jointToIgnore == null || !jointToIgnore.GetLinks().Contains(l))
+                                    && l.IsPositionBlocked(position, MinOverlappingLinkJointDistance));
+    }
+
+    /// <summary>
+    /// A link needs two different ends within the material's length, and may not lie on a built
+    /// link other than linkToIgnore.
+    /// </summary>
+    public bool CanAddLink(BridgeLinkType type, Vector2 from, Vector2 to, bool isForBuildingUi, BridgeLink linkToIgnore)
+    {
+        if (AreJointPositionsTheSame(from, to) || !IsValidLinkBuildLength(type, (to - from).magnitude))
+        {
+            return false;
+        }
+        return !BuiltLinks.Any(l => l != linkToIgnore && l.DoesOverlap(from, to));
+    }
+
+    public BridgeJoint AddJoint(Vector2 position, bool isBuildingUI)
+    {
+        var go = Poolable.Instantiate(BridgeJointPrefab, CoordWorld(position), Quaternion.identity);
+        go.SetActive(true);
+        var joint = go.GetComponent<BridgeJoint>();
+        joint.SetOriginalPosition(position);
+        joint.IsBuildingUIElement = isBuildingUI;
+        RegisterJoint(joint);
+        return joint;
+    }
+
+    /// <summary>
+    /// Builds a link between the joints at the two positions, making the joints that are not
+    /// there yet. A built link (not a preview) records its removal as the undo step when
+    /// addUndoStep is set, and tells of the change when notify is set.
+    /// </summary>
+    public BridgeLink AddLink(BridgeLinkType type, Vector2 from, Vector2 to, BuildTrackMode trackMode, bool isBuildingUI, bool addUndoStep, bool notify)
+    {
+        var jointFrom = GetJointFor(from, isBuildingUI);
+        var jointTo = GetJointFor(to, isBuildingUI);
+        if (trackMode == BuildTrackMode.None)
+        {
+            trackMode = IsTrackLink(new BridgeLinkSaveData(type, from, to, trackMode)) ? BuildTrackMode.Track : BuildTrackMode.NoTrack;
+        }
+
+        var go = Poolable.Instantiate(BridgeLinkPrefab, CoordWorld(from), Quaternion.identity);
+        go.SetActive(true);
+        var link = go.GetComponent<BridgeLink>();
+        link.Init(type, jointFrom, jointTo, trackMode, isBuildingUI);
+
+        if (!isBuildingUI)
+        {
+            if (addUndoStep)
+            {
+                AddRemoveLinkUndoStep(from, to, link.IsTrack);
+            }
+            if (notify)
+            {
+                LinkAdded.InvokeNullChecked();
+                FireBridgeChangedEvent();
+            }
+        }
+        UpdateMoneyLeft();
+        return link;
+    }
+
+    public void AddLinkWithChangeNotification(BridgeLinkType type, Vector2 from, Vector2 to, BuildTrackMode trackMode, bool isBuildingUI = false, bool addUndoStep = true)
+    {
+        AddLink(type, from, to, trackMode, isBuildingUI, addUndoStep, true);
+    }
+
+    private BridgeJoint GetJointFor(Vector2 position, bool isBuildingUI)
+    {
+        var joint = GetJointAt(position);
+        if (joint != null && (isBuildingUI || !joint.IsBuildingUIElement))
+        {
+            return joint;
+        }
+        return AddJoint(position, isBuildingUI);
+    }
+
+    /// <summary>
+    /// A link is a track when the track rules of the input settings say so.
+    /// </summary>
+    public bool IsTrackLink(BridgeLinkSaveData linkSaveData)
+    {
+        var constraints = GameInputController.instance.autoTrackBuildConstraints;
+        return AutoTrackBuildMode.IsTrack(linkSaveData, constraints.maxAngleToXAxis, constraints.maxAngleToExistingTrack,
+            GetJointAt, v => CoordPlane(v));
+    }
+
+    public bool IsRemovableElement(BridgeConstructionElement element)
+    {
+        var joint = element as BridgeJoint;
+        return element != null && !element.IsBuildingUIElement && (joint == null || !joint.Grounded);
+    }
+
+    public void RemoveElementWithChangeNotification(BridgeConstructionElement element)
+    {
+        var link = element as BridgeLink;
+        if (link != null)
+        {
+            RemoveLink(link, true);
+        }
+        var joint = element as BridgeJoint;
+        if (joint != null)
+        {
+            UndoStack.instance.StartUndoGroup();
+            foreach (var jointLink in joint.GetLinks().ToArray())
+            {
+                RemoveLink(jointLink, true);
+            }
+            UndoStack.instance.EndUndoGroup();
+        }
+        FireBridgeChangedEvent();
+    }
+
+    public void RemoveLink(Vector2 from, Vector2 to, bool addUndoStep)
+    {
+        var link = BuiltLinks.FirstOrDefault(l =>
+            (AreJointPositionsTheSame(l.GetJoint(0).GetOriginalPos(), from) && AreJointPositionsTheSame(l.GetJoint(1).GetOriginalPos(), to)) ||
+            (AreJointPositionsTheSame(l.GetJoint(0).GetOriginalPos(), to) && AreJointPositionsTheSame(l.GetJoint(1).GetOriginalPos(), from)));
+        if (link != null)
+        {
+            RemoveLink(link, addUndoStep);
+        }
+    }
+
+    /// <summary>
+    /// Removes the link, and its joints when no link is left on them and they are not grounded.
+    /// </summary>
+    public void RemoveLink(BridgeLink link, bool addUndoStep)
+    {
+        var from = link.GetJoint(0);
+        var to = link.GetJoint(1);
+        if (addUndoStep)
+        {
+            AddAddLinkUndoStep(from.GetOriginalPos(), to.GetOriginalPos(), link.LinkType, link.IsTrack);
+        }
+        link.DetachJoints();
+        link.Destroy();
+        RemoveJointIfUnused(from);
+        RemoveJointIfUnused(to);
+        UpdateMoneyLeft();
+    }
+
+    private void RemoveJointIfUnused(BridgeJoint joint)
+    {
+        if (joint == null || joint.Grounded || joint.GetLinks().Count > 0) return;
+        joints.Remove(joint);
+        Poolable.Destroy(joint.gameObject);
+    }
+
+    /// <summary>
+    /// Removes the preview links and joints of the link being built.
+    /// </summary>
+    public void DestroyAllBuildingUIElements()
+    {
+        foreach (var link in links.Where(l => l.IsBuildingUIElement).ToArray())
+        {
+            link.DetachJoints();
+            link.Destroy();
+        }
+        foreach (var joint in joints.Where(j => j.IsBuildingUIElement).ToArray())
+        {
+            joints.Remove(joint);
+            Poolable.Destroy(joint.gameObject);
+        }
+        UpdateMoneyLeft();
+    }
+
+    /// <summary>
+    /// Building starts again with the default material.
+    /// </summary>
+    public void RestoreMaterialSelection()
+    {
+        GameInputController.instance.SetCurrentBuildType(BridgeLinkType.OsmBridgeTypeDefault);
+    }
+
+    public void CancelBuild()
+    {
+        GameInputController.instance.CancelBuild();
+    }
+
+    public void AddAddLinkUndoStep(Vector2 from, Vector2 to, BridgeLinkType type, bool isTrack)
+    {
+        AddUndoStep(BridgeConstructionStep.Action.AddLink, from, to, type, isTrack);
+    }
+
+    public void AddRemoveLinkUndoStep(Vector2 from, Vector2 to, bool isTrack)
+    {
+        AddUndoStep(BridgeConstructionStep.Action.RemoveLink, from, to, default(BridgeLinkType), isTrack);
+    }
+
+    private void AddUndoStep(BridgeConstructionStep.Action action, Vector2 from, Vector2 to, BridgeLinkType type, bool isTrack)
+    {
+        UndoStack.instance.AddUndoStep(new BridgeConstructionStep(this)
+        {
+            action = action,
+            posFrom = from,
+            posTo = to,
+            linkType = type,
+            isTrack = isTrack ? BuildTrackMode.Track : BuildTrackMode.NoTrack
+        });
+    }
+
+    public void FireBridgeChangedEvent()
+    {
+        SetChanged();
+        UpdateMoneyLeft();
+    }
+
+    private static void UpdateMoneyLeft()
+    {
+        if (LevelController.DoesInstanceExist())
+        {
+            LevelController.Instance.SetRequireMoneyLeftUpdate();
+        }
+    }
+
+    /// <summary>
+    /// The total cost of the links; counts gets the number of links of each material.
+    /// </summary>
+    public int ComputeBridgeCosts(bool includeBuildingUI, ref BridgeLinkCounter counts)
+    {
+        counts.SetZero();
+        var total = 0;
+        foreach (var link in links.Where(l => includeBuildingUI || !l.IsBuildingUIElement))
+        {
+            total += link.GetCosts();
+            counts[link.LinkType]++;
+        }
+        return total;
+    }
+
+    /// <summary>
+    /// True while the pointer is over a GUI element, which takes the clicks.
+    /// </summary>
+    public bool IsMouseOverGUI()
+    {
+        var camera = Camera.main;
+        RaycastHit hit;
+        return camera != null && Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("UI"));
+    }
+
+    /// <summary>
+    /// The frame rate is the engine's; nothing to request.
+    /// </summary>
+    public void RequestHighFPSNextFrame()
+    {
+    }
+
+    #endregion
+
+    #region Rendering
+
+    public BridgeLinkMaterialSet GetMaterialSet(BridgeLinkType type, bool isTrack)
+    {
+        var trackSet = isTrack ? Dlc2Trains.Instance.GetRailTrackMaterialSet(type, batchableLinks) : null;
+        if (trackSet != null) return trackSet;
+        switch (type)
+        {
+            case BridgeLinkType.Steel: return Steel_Materials;
+            case BridgeLinkType.Cable: return Cable_Materials;
+            case BridgeLinkType.Concrete: return Concrete_Materials;
+            default: return Wood_Materials;
+        }
+    }
+
+    public LinkVertexData GetLinkVertexData(BridgeLinkType type, bool isTrack, Vector3[] meshVertices)
+    {
+        return new LinkVertexData
+        {
+            color = new Color[meshVertices.Length],
+            localPos = meshVertices.Select(v => v.x).ToArray()
+        };
+    }
+
+    public bool GetShowStress()
+    {
+        return showStress;
+    }
+
+    #endregion
+
+    #region Simulation
+
+    public static void LimitVelocity(Rigidbody rigidbody)
+    {
+        throw new NotImplementedException("The simulation is not there yet");
+    }
+
+    public Vector2 GetGravityAcceleration()
+    {
+        throw new NotImplementedException("The simulation is not there yet");
+    }
+
+    public float ComputeLinkForce(BridgeLinkType type, float restLength, float currentLength)
+    {
+        throw new NotImplementedException("The simulation is not there yet");
+    }
+
+    public float GetBreakForce(BridgeLinkType type)
+    {
+        throw new NotImplementedException("The simulation is not there yet");
+    }
+
+    public void _NotifyBridgeLinkBroken()
+    {
+        throw new NotImplementedException("The simulation is not there yet");
+    }
+
+    public void PlayCollisionSound(Component source, string audioID)
+    {
+        AudioController.Play(audioID, source.transform);
+    }
+
+    #endregion
+}

@@ -1,0 +1,127 @@
+using System.Collections;
+using TordeRel;
+using UnityEngine;
+
+/// <summary>
+/// The level's GUI and state. While building is allowed, it hands the pointer on to the
+/// GameInputController: the left button pressed on a joint starts a link, moving updates its
+/// end, releasing builds it (a build that stays open after a failed end goes on until the next
+/// release); the right button removes the element under the pointer.
+/// </summary>
+public class Ingame : SingletonInitializationBehaviour<Ingame>
+{
+    public enum State
+    {
+        Normal,
+        Tutorial,
+        Idle,
+        Simulate
+    }
+
+    public GameObject messageTooManyLinksBuilt;
+    public GameObject messageNoInternetConnection;
+    public GameObject messageFreeBuildModeUnlocked;
+    public GameObject messageFreeBuildModeUnlockedGame;
+
+    /// <summary>
+    /// Idle until the level's services are ready, then Normal.
+    /// </summary>
+    private State _currentState = State.Idle;
+    private GameObject _messageBox;
+    private GameInputController _gameInputController;
+    private BridgeController _bridgeController;
+    private JointMover _jointMover;
+
+    public State currentState
+    {
+        get { return _currentState; }
+        private set
+        {
+            if (_currentState == value) return;
+            _currentState = value;
+            SetChanged();
+        }
+    }
+
+    protected override IEnumerable AwakeEx()
+    {
+        yield return WaitAll(base.AwakeEx(),
+            GetService(out _gameInputController),
+            GetService(out _bridgeController),
+            GetService(out _jointMover));
+        currentState = State.Normal;
+    }
+
+    private void Update()
+    {
+        if (!IsInitialized() || (currentState != State.Normal && currentState != State.Tutorial)) return;
+
+        var pointer = (Vector2)Input.mousePosition;
+        if (Input.GetMouseButtonDown(0))
+        {
+            var position = CursorPositionSnapper.instance.snappedCursorPosition_PS;
+            if (_bridgeController.IsJointAtPos(position, null) && _gameInputController.PrepareStartBuildingElement(position))
+            {
+                _gameInputController.StartBuildingElement(position);
+            }
+        }
+        else if (Input.GetMouseButtonUp(0) && _gameInputController.IsPlacingElementInBuildMode())
+        {
+            Vector2 lastBuiltJointPosition;
+            _gameInputController.EndBuildingElement(out lastBuiltJointPosition);
+        }
+        else if (_gameInputController.IsPlacingElementInBuildMode())
+        {
+            _gameInputController.UpdateElementEndPoint(pointer);
+        }
+
+        if (Input.GetMouseButtonDown(1))
+        {
+            _gameInputController.RemoveElement(pointer);
+        }
+    }
+
+    /// <summary>
+    /// Shows a message box made from its prefab, in place of the one shown before.
+    /// </summary>
+    public void ShowMessageBox(GameObject messageBoxPrefab)
+    {
+        if (_messageBox != null)
+        {
+            Destroy(_messageBox);
+        }
+        _messageBox = Instantiate(messageBoxPrefab, transform);
+        _messageBox.SetActive(true);
+    }
+
+    public bool IsShowingMessage()
+    {
+        return _messageBox != null && _messageBox.activeSelf;
+    }
+
+    /// <summary>
+    /// Undos are not counted.
+    /// </summary>
+    public void ResetUndoCount()
+    {
+    }
+
+    public bool IsJointMoverInControl()
+    {
+        return _jointMover != null && _jointMover.isInControl;
+    }
+
+    public bool CanPanAndPinchZoom()
+    {
+        return !IsJointMoverInControl();
+    }
+
+    /// <summary>
+    /// The pointer's position where it points at the construction plane; a mouse points where
+    /// it is.
+    /// </summary>
+    public Vector2 PointerPositionWithOffset(Vector2 screenPosition)
+    {
+        return screenPosition;
+    }
+}

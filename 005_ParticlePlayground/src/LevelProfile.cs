@@ -1,0 +1,38 @@
+/// <summary>
+/// The player's progress in one level, kept in the player preferences.
+/// </summary>
+public class LevelProfile
+{
+	/// <summary>
+	/// Above 0 once free building was bought for the level with in-game credits.
+	/// </summary>
+	public readonly ProfileInt freeBuildModeUnlocked;
+
+	/// <summary>
+	/// The heaviest vehicle the level was passed with, as a VehicleId: with the level's own
+	/// materials and budget, and at all.
+	/// </summary>
+	public readonly ProfileInt passedVehicle;
+	public readonly ProfileInt passedVehicleUnclean;
+
+	public LevelProfile(int region, int level)
+	{
+		var key = LevelLoader.GetLevelSceneName(region, level);
+		freeBuildModeUnlocked = new ProfileInt(key + ".freeBuildModeUnlocked");
+		passedVehicle = new ProfileInt(key + ".passedVehicle");
+		passedVehicleUnclean = new ProfileInt(key + ".passedVehicleUnclean");
+	}
+
+	public bool IsPassedWith(VehicleId vehicle, bool includeUnclean)
+	{
+		int clean = 0, unclean = 0;
+		passedVehicle.Get(ref clean);
+		passedVehicleUnclean.Get(ref unclean);
+		return clean >= (int)vehicle || (includeUnclean && unclean >= (int)vehicle);
+	}
+
+	public bool IsClearedWithTrucks()
+	{
+		return IsPassedWith(VehicleId.Truck, false);
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Collections;
+using TordeRel;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Loads scenes through a loading scene. It lives across scene loads.
+/// </summary>
+public class ScreenController : SingletonMonoBehaviour<ScreenController>
+{
+    /// <summary>
+    /// Raised once the scene after the loading scene is loaded.
+    /// </summary>
+    public event Action SecondSceneLoadedEvent;
+
+    public string previousScene { get; private set; }
+
+    protected override void Awake()
+    {
+        base.Awake();
+        DontDestroyOnLoad(gameObject);
+    }
+
+    public void LoadSceneWithLoadingScene(string loadingScene, string scene)
+    {
+        previousScene = SceneManager.GetActiveScene().name;
+        StartCoroutine(LoadScenes(loadingScene, scene));
+    }
+
+    private IEnumerator LoadScenes(string loadingScene, string scene)
+    {
+        yield return SceneManager.LoadSceneAsync(loadingScene);
+        yield return SceneManager.LoadSceneAsync(scene);
+        SecondSceneLoadedEvent.InvokeNullChecked();
+    }
+}

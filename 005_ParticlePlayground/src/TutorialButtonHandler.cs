@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Runs the steps of a level's tutorial; a step can start a custom action, named by its id, that
+/// another component carries out and confirms.
+/// </summary>
+public class TutorialButtonHandler : MonoBehaviour
+{
+	public event Action<string> CustomActionStarted;
+
+	public void ConfirmTutorialStep()
+	{
+		throw new NotImplementedException("Level tutorial: the tutorial steps are not known yet.");
+	}
+}
