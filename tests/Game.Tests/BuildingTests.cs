@@ -180,3 +180,43 @@ public class BuildingLimitTests : LevelTest
         Assert.Equal("You have built as many links as this level allows.", message.GetComponent<tk2dTextMesh>().text);
     }
 }
+
+public class BuildingRuleTests : LevelTest
+{
+    [Fact]
+    public void AMaterialTheLevelLacksIsNotBuilt()
+    {
+        Level.isSteelAvailable = false;
+        GameInputController.instance.SetCurrentBuildType(BridgeLinkType.Steel);
+        Drag(new Vector2(-4, 0), new Vector2(-2, 3));
+        Assert.Empty(Links());
+
+        GameInputController.instance.SetCurrentBuildType(BridgeLinkType.Wood);
+        Drag(new Vector2(-4, 0), new Vector2(-2, 3));
+        Assert.Single(Links());
+    }
+
+    [Fact]
+    public void CostsGrowWithLengthAndAreRoundedDownToFifty()
+    {
+        Drag(new Vector2(-4, 0), new Vector2(-3, 2));
+        Assert.Equal(4000 - 300, Level.MoneyLeft);
+        Drag(new Vector2(4, 0), new Vector2(0, 0));
+        Assert.Equal(4000 - 300 - 500, Level.MoneyLeft);
+    }
+
+    [Fact]
+    public void TheLevelIsKnownFromItsSceneName()
+    {
+        Assert.Equal(0, LevelLoader.Instance.currentLevel);
+        Assert.Equal(0, RegionLoader.Instance.currentRegion);
+
+        int region, level;
+        Identifier.ExtractRegionAndLevel("Region12Level3", out region, out level);
+        Assert.Equal(new[] { 12, 3 }, new[] { region, level });
+        Identifier.ExtractRegionAndLevel("Region2", out region, out level);
+        Assert.Equal(new[] { 2, -1 }, new[] { region, level });
+        Identifier.ExtractRegionAndLevel(Scenes.StartMenu, out region, out level);
+        Assert.Equal(new[] { -1, -1 }, new[] { region, level });
+    }
+}
