@@ -27,10 +27,21 @@ public static class Scenes
     public const int LevelMaximumLinks = 10;
     public static readonly Vector2[] LevelAnchors = { new Vector2(-4, 0), new Vector2(4, 0) };
 
+    /// <summary>
+    /// The toolbar's buttons, each pressed by its name.
+    /// </summary>
+    public static readonly string[] ToolbarButtons =
+    {
+        "WoodButton", "SteelButton", "CableButton", "ConcreteButton", "ResetButton", "GridButton",
+        "SaveButton", "LoadButton", "SimulateButton", "BackButton"
+    };
+
     public static void Register()
     {
         Host.RegisterScene(Entry, BuildEntryScene);
         Host.RegisterScene(FirstLevel, BuildLevel);
+        // The loading screen between scenes shows nothing here.
+        Host.RegisterScene("MenuLoadingScreen", () => { });
     }
 
     /// <summary>
@@ -46,6 +57,37 @@ public static class Scenes
         var child = new GameObject(name);
         child.transform.SetParent(parent.transform, false);
         return child;
+    }
+
+    private static GameObject Button(GameObject parent, string name)
+    {
+        var button = Child(parent, name);
+        button.AddComponent<SpriteButton>();
+        return button;
+    }
+
+    /// <summary>
+    /// The edit toolbar under the GUI root, out of the level camera's sight: the material, undo,
+    /// clear, grid, save, load, simulate and back buttons, and the clear-bridge dialog's prefab.
+    /// </summary>
+    private static void BuildToolbar(GameObject gui, GameObject prefabs)
+    {
+        var toolbar = Child(gui, "Toolbar");
+        toolbar.transform.localPosition = new Vector3(0, 0, 100);
+        var handler = toolbar.AddComponent<EditMapButtonHandler>();
+        foreach (var name in ToolbarButtons)
+        {
+            Button(toolbar, name);
+        }
+        var undo = Child(toolbar, "UndoButtonVisibility");
+        undo.AddComponent<UndoButtonVisibility>();
+        Button(undo, "UndoButton");
+
+        var dialog = Child(prefabs, "ClearBridgeMenu");
+        dialog.AddComponent<ClearBridgeMenuButtonHandler>();
+        Button(dialog, "Yes");
+        Button(dialog, "No");
+        handler.clearBridgeMenuPrefab = dialog.transform;
     }
 
     private static BridgeLinkMaterialSet Materials(Color color)
@@ -81,7 +123,10 @@ public static class Scenes
         var bridge = gameController.AddComponent<BridgeController>();
         bridge.BridgeLinkPrefab = link;
         bridge.BridgeJointPrefab = joint;
-        bridge.BridgeLinkPrefab_Concrete_Lower = bridge.BridgeLinkPrefab_Concrete_Tunnel = bridge.BridgeLinkPrefab_Concrete_Upper = link;
+        var concretePart = Child(prefabs, "ConcretePart");
+        concretePart.AddComponent<MeshRenderer>();
+        concretePart.AddComponent<BoxCollider>().center = new Vector3(-0.5f, 0, 0);
+        bridge.BridgeLinkPrefab_Concrete_Lower = bridge.BridgeLinkPrefab_Concrete_Tunnel = bridge.BridgeLinkPrefab_Concrete_Upper = concretePart;
         bridge.Wood_Materials = Materials(new Color(0.6f, 0.4f, 0.2f));
         bridge.Steel_Materials = Materials(Color.grey);
         bridge.Cable_Materials = Materials(Color.black);
@@ -124,6 +169,8 @@ public static class Scenes
         tooManyLinks.GetComponent<tk2dTextMesh>().text = "LC_Message_TooManyLinks";
         ingame.messageTooManyLinksBuilt = tooManyLinks;
 
+        BuildToolbar(gui, messages);
+
         var counter = Child(gui, "LinkCounter");
         counter.AddComponent<tk2dTextMesh>();
         counter.AddComponent<MeshRenderer>();
@@ -134,6 +181,8 @@ public static class Scenes
             var anchor = Object.Instantiate(joint, BridgeController.CoordWorld(position), Quaternion.identity);
             anchor.name = "Anchor";
             SetSerialized(anchor.GetComponent<BridgeJoint>(), "grounded", true);
+            // The road of each bank goes on away from the gap: the left anchor's track to its left.
+            SetSerialized(anchor.GetComponent<BridgeJoint>(), "trackBuildType", position.x < 0 ? TordeRel.TrackBuildType.Right : TordeRel.TrackBuildType.Left);
         }
     }
 

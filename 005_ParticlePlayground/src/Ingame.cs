@@ -15,7 +15,9 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
         Normal,
         Tutorial,
         Idle,
-        Simulate
+        Simulate,
+        Save,
+        Load
     }
 
     public GameObject messageTooManyLinksBuilt;
@@ -27,6 +29,12 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
     /// Idle until the level's services are ready, then Normal.
     /// </summary>
     private State _currentState = State.Idle;
+
+    /// <summary>
+    /// The buttons a foldout shows, and the buttons the open foldout covers.
+    /// </summary>
+    public GameObject foldoutButtons;
+    public GameObject buttonsUnderFoldout;
     private GameObject _messageBox;
     private GameInputController _gameInputController;
     private BridgeController _bridgeController;
@@ -79,6 +87,74 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
         {
             _gameInputController.RemoveElement(pointer);
         }
+    }
+
+    public void SetCurrentBuildType(BridgeLinkType type)
+    {
+        _gameInputController.SetCurrentBuildType(type);
+    }
+
+    public void UndoLastConstructionStep()
+    {
+        UndoStack.instance.PerformLastStep();
+    }
+
+    /// <summary>
+    /// Removes every link the player built, so only the level's own joints stay, and forgets the
+    /// steps to undo.
+    /// </summary>
+    public void ResetEdit()
+    {
+        foreach (var element in _bridgeController.GetAllConstructionElements())
+        {
+            var link = element as BridgeLink;
+            if (link != null && !link.IsBuildingUIElement)
+            {
+                _bridgeController.RemoveLink(link, false);
+            }
+        }
+        UndoStack.instance.ClearCurrentStack();
+        _bridgeController.FireBridgeChangedEvent();
+    }
+
+    public void SetSimulateState()
+    {
+        currentState = State.Simulate;
+    }
+
+    public void SetSaveState()
+    {
+        currentState = State.Save;
+    }
+
+    public void SetLoadState()
+    {
+        currentState = State.Load;
+    }
+
+    public void ReturnToRegionScreen()
+    {
+        RegionLoader.Instance.LoadCurrentRegion();
+    }
+
+    /// <summary>
+    /// An open foldout closes on the platforms where foldouts hide.
+    /// </summary>
+    public void HideFoldouts()
+    {
+        if (!GameInputController.IsPlatformWhereFoldoutsHide() || foldoutButtons == null || !foldoutButtons.activeSelf) return;
+        foldoutButtons.SetActive(false);
+        if (buttonsUnderFoldout != null) buttonsUnderFoldout.SetActive(true);
+    }
+
+    public void OnToggleFoldoutButtons()
+    {
+        if (foldoutButtons != null) foldoutButtons.SetActive(!foldoutButtons.activeSelf);
+    }
+
+    public void OnToggleButtonsUnderFoldout()
+    {
+        if (buttonsUnderFoldout != null) buttonsUnderFoldout.SetActive(!buttonsUnderFoldout.activeSelf);
     }
 
     /// <summary>

@@ -11,6 +11,7 @@ public class PlayerProfile : SingletonInitializationBehaviour<PlayerProfile>
     private bool persistentProfileLoaded;
 
     private readonly Int ingameCreditsPref = new Int("IngameCredits", 0);
+    private readonly Bool hasPressedFineGridButtonPref = new Bool("HasPressedFineGridButton", false);
 
     public event Action<int> WinterworldSantaClausExplosionCountChanged;
 
@@ -18,6 +19,12 @@ public class PlayerProfile : SingletonInitializationBehaviour<PlayerProfile>
     {
         get { return ingameCreditsPref.value; }
         set { ingameCreditsPref.value = value; }
+    }
+
+    public bool HasPressedFineGridButton
+    {
+        get { return hasPressedFineGridButtonPref.value; }
+        set { hasPressedFineGridButtonPref.value = value; }
     }
 
     public static bool IsPersistentProfileLoaded()

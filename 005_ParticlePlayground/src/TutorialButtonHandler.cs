@@ -7,7 +7,17 @@ using UnityEngine;
 /// </summary>
 public class TutorialButtonHandler : MonoBehaviour
 {
+	public class Step
+	{
+		public bool enableUndoButton;
+	}
+
 	public event Action<string> CustomActionStarted;
+
+	/// <summary>
+	/// The step being shown; null while no tutorial runs.
+	/// </summary>
+	public Step current { get; private set; }
 
 	public void ConfirmTutorialStep()
 	{

@@ -60,7 +60,8 @@ public abstract class LevelTest : WorldTest
     protected static string[] Links()
     {
         return Bridge.GetCurrentBridgeLinks()
-            .Select(l => string.Format(CultureInfo.InvariantCulture, "{0} ({1}, {2}) ({3}, {4})", l.linkType, l.posFrom.x, l.posFrom.y, l.posTo.x, l.posTo.y))
+            .Select(l => string.Format(CultureInfo.InvariantCulture, "{0} ({1}, {2}) ({3}, {4}){5}", l.linkType, l.posFrom.x, l.posFrom.y, l.posTo.x, l.posTo.y,
+                l.isTrack == BuildTrackMode.Track ? " track" : ""))
             .ToArray();
     }
 }
@@ -112,7 +113,7 @@ public class BuildingTests : LevelTest
     {
         Drag(new Vector2(-4, 0), new Vector2(3, 0));
 
-        Assert.Equal(new[] { "Wood (-4, 0) (0, 0)" }, Links());
+        Assert.Equal(new[] { "Wood (-4, 0) (0, 0) track" }, Links());
     }
 
     [Fact]
@@ -131,7 +132,7 @@ public class BuildingTests : LevelTest
         Drag(new Vector2(-4, 0), new Vector2(0, 0));
         Drag(new Vector2(-2, 0), new Vector2(-3, 0));
 
-        Assert.Equal(new[] { "Wood (-4, 0) (-2, 0)" }, Links());
+        Assert.Equal(new[] { "Wood (-4, 0) (-2, 0) track" }, Links());
     }
 
     [Fact]

@@ -332,6 +332,17 @@ namespace TordeRel
             }
         }
 
+        /// <summary>
+        /// Ends when s has finished its synchronization.
+        /// </summary>
+        protected IEnumerable WaitForServiceSync(SyncInitializationBehaviour s)
+        {
+            while (s != null && s.SyncState != SyncState.Finished)
+            {
+                yield return null;
+            }
+        }
+
         public CoroutineEx StartCoroutine(IEnumerable routine)
         {
             return new CoroutineEx(this, CoroutineEx.Flatten(routine));

@@ -1,15 +1,21 @@
-// Stand-in for 2D Toolkit's sprite: keeps the sprite id and colour; draws nothing. No sprite
-// collection is loaded, so no sprite name is found.
+// Stand-in for 2D Toolkit's sprite: keeps the sprite id and colour; draws nothing. Its sprite
+// collection is the list of the sprite names asked for, so each name keeps its id.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class tk2dSprite : MonoBehaviour
 {
+    private static readonly List<string> spriteNames = new List<string>();
+
     public int spriteId = -1;
     public Color color = Color.white;
 
-    // -1: no sprite of that name.
     public int GetSpriteIdByName(string name)
     {
-        return -1;
+        if (!spriteNames.Contains(name))
+        {
+            spriteNames.Add(name);
+        }
+        return spriteNames.IndexOf(name);
     }
 }

@@ -1,0 +1,10 @@
+namespace TordeRel
+{
+    /// <summary>
+    /// How a synchronization is started.
+    /// </summary>
+    public enum SyncMode
+    {
+        AfterFirstSync
+    }
+}

@@ -1,0 +1,9 @@
+namespace TordeRel
+{
+    public enum SyncState
+    {
+        NotStarted,
+        Running,
+        Finished
+    }
+}
