@@ -52,6 +52,23 @@ public static class Scenes
         component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
     }
 
+    /// <summary>
+    /// The level's default savegame: the bridge file Resources/RegionRLevelL.bytes, made with the
+    /// game's own save.
+    /// </summary>
+    private static void AddDefaultSavegame(SavegameController savegames, int region, int level)
+    {
+        var field = typeof(SavegameController).GetField("defaultSavegames", BindingFlags.Instance | BindingFlags.NonPublic);
+        var entryType = field.FieldType.GetElementType();
+        var entry = System.Activator.CreateInstance(entryType, true);
+        entryType.GetField("region").SetValue(entry, region);
+        entryType.GetField("level").SetValue(entry, level);
+        entryType.GetField("file").SetValue(entry, Resources.Load<TextAsset>(LevelLoader.GetLevelSceneName(region, level)));
+        var entries = System.Array.CreateInstance(entryType, 1);
+        entries.SetValue(entry, 0);
+        field.SetValue(savegames, entries);
+    }
+
     private static GameObject Child(GameObject parent, string name)
     {
         var child = new GameObject(name);
@@ -214,6 +231,7 @@ public static class Scenes
         unityAnalytics.appVersionNumber = "1.0";
 
         application.AddComponent<PlayerProfile>();
+        AddDefaultSavegame(application.AddComponent<SavegameController>(), 0, 0);
         application.AddComponent<EntryScene>();
 
         var bridgeConstructor = application.AddComponent<BridgeConstructorApplication>();

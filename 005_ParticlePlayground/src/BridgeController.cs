@@ -147,6 +147,14 @@ public class BridgeController : SingletonInitializationBehaviour<BridgeControlle
         return Vector2.Distance(a, b) < JointPositionEpsilon;
     }
 
+    /// <summary>
+    /// Both ends of the link are on the ground's level, y = 0.
+    /// </summary>
+    public static bool IsOnZeroLevel(BridgeLinkSaveData link)
+    {
+        return Mathf.Abs(link.posFrom.y) < JointPositionEpsilon && Mathf.Abs(link.posTo.y) < JointPositionEpsilon;
+    }
+
     #endregion
 
     #region Elements
@@ -440,6 +448,17 @@ public class BridgeController : SingletonInitializationBehaviour<BridgeControlle
         UpdateMoneyLeft();
     }
 
+    /// <summary>
+    /// Removes every built link, so only the level's own joints stay.
+    /// </summary>
+    public void RemoveAllLinks()
+    {
+        foreach (var link in BuiltLinks.ToArray())
+        {
+            RemoveLink(link, false);
+        }
+    }
+
     private void RemoveJointIfUnused(BridgeJoint joint)
     {
         if (joint == null || joint.Grounded || joint.GetLinks().Count > 0) return;
@@ -528,6 +547,51 @@ public class BridgeController : SingletonInitializationBehaviour<BridgeControlle
         }
         return total;
     }
+
+    #endregion
+
+    #region Saving
+
+    public void SaveBridge(string path)
+    {
+        BridgeSerializer.SerializeBridge(path, new BridgeSaveData { Links = GetCurrentBridgeLinks() }, false);
+    }
+
+    /// <summary>
+    /// Replaces the bridge with the saved one; a save that cannot be read leaves it as it is.
+    /// </summary>
+    public void LoadBridge(string path)
+    {
+        BridgeSerializer.DeserializeBridge(path, data =>
+        {
+            if (data != null) ReplaceBridge(data);
+        });
+    }
+
+    public void LoadBridge(byte[] bytes)
+    {
+        BridgeSaveData data;
+        bool upgraded;
+        if (BridgeSerializer.DeserializeBridge(bytes, out data, out upgraded))
+        {
+            ReplaceBridge(data);
+        }
+    }
+
+    private void ReplaceBridge(BridgeSaveData data)
+    {
+        RemoveAllLinks();
+        foreach (var link in data.Links)
+        {
+            AddLink(link.linkType, link.posFrom, link.posTo, link.isTrack, false, false, false);
+        }
+        UndoStack.instance.ClearCurrentStack();
+        FireBridgeChangedEvent();
+    }
+
+    #endregion
+
+    #region Input
 
     /// <summary>
     /// True while the pointer is over a GUI element, which takes the clicks.

@@ -105,14 +105,7 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
     /// </summary>
     public void ResetEdit()
     {
-        foreach (var element in _bridgeController.GetAllConstructionElements())
-        {
-            var link = element as BridgeLink;
-            if (link != null && !link.IsBuildingUIElement)
-            {
-                _bridgeController.RemoveLink(link, false);
-            }
-        }
+        _bridgeController.RemoveAllLinks();
         UndoStack.instance.ClearCurrentStack();
         _bridgeController.FireBridgeChangedEvent();
     }

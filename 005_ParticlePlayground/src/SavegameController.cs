@@ -210,7 +210,7 @@ public class SavegameController : TordeRel.SingletonMonoBehaviour<SavegameContro
                     }
 
                     // delete autosave screen-shot too
-                    autosavePath += Screenshooter.ScreenshotFileEnding;
+                    autosavePath += Screenshooter2.ScreenshotFileEnding;
                     if (FileSystem.ExistsSync(autosavePath) == CSFileSystemActionResult.Success)
                     {
                         FileSystem.Delete(autosavePath);
@@ -225,7 +225,7 @@ public class SavegameController : TordeRel.SingletonMonoBehaviour<SavegameContro
                         }
 
                         // delete savegame screen-shot too
-                        savegamePath += Screenshooter.ScreenshotFileEnding;
+                        savegamePath += Screenshooter2.ScreenshotFileEnding;
                         if (FileSystem.ExistsSync(savegamePath) == CSFileSystemActionResult.Success)
                         {
                             FileSystem.Delete(savegamePath);

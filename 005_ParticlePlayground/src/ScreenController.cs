@@ -12,7 +12,7 @@ public class ScreenController : SingletonMonoBehaviour<ScreenController>
     /// <summary>
     /// Raised once the scene after the loading scene is loaded.
     /// </summary>
-    public event Action SecondSceneLoadedEvent;
+    public event EventHandler SecondSceneLoadedEvent;
 
     public string previousScene { get; private set; }
 
@@ -32,6 +32,6 @@ public class ScreenController : SingletonMonoBehaviour<ScreenController>
     {
         yield return SceneManager.LoadSceneAsync(loadingScene);
         yield return SceneManager.LoadSceneAsync(scene);
-        SecondSceneLoadedEvent.InvokeNullChecked();
+        SecondSceneLoadedEvent?.Invoke(this, EventArgs.Empty);
     }
 }

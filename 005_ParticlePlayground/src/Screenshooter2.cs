@@ -7,6 +7,11 @@ using UnityEngine.Rendering;
 /// </summary>
 public class Screenshooter2 : MonoBehaviour
 {
+    /// <summary>
+    /// A savegame's screenshot is kept beside it, under its name with this ending.
+    /// </summary>
+    public const string ScreenshotFileEnding = ".png";
+
     private Camera[] cameras;
 
     [Serializable]

@@ -1,0 +1,8 @@
+namespace CSFileSystem
+{
+    public enum CSFileSystemActionResult
+    {
+        Success,
+        FileNotFoundError
+    }
+}
