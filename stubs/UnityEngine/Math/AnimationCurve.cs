@@ -1,5 +1,4 @@
 // Part of the Unity engine stand-in: AnimationCurve (Hermite curve over keyframes, clamped outside the key range).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,12 +8,6 @@ namespace UnityEngine
         private readonly List<Keyframe> m_Keys = new List<Keyframe>();
 
         public AnimationCurve(params Keyframe[] keys) { SetKeys(keys); }
-        public AnimationCurve() { }
-
-        public Keyframe[] keys { get { return m_Keys.ToArray(); } set { SetKeys(value); } }
-        public int length { get { return m_Keys.Count; } }
-
-        public Keyframe this[int index] { get { return m_Keys[index]; } }
 
         private void SetKeys(Keyframe[] keys)
         {
@@ -46,35 +39,6 @@ namespace UnityEngine
             return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
         }
 
-        public int AddKey(Keyframe key)
-        {
-            int index = 0;
-            while (index < m_Keys.Count && m_Keys[index].time < key.time) index++;
-            if (index < m_Keys.Count && m_Keys[index].time == key.time) return -1;
-            m_Keys.Insert(index, key);
-            return index;
-        }
-
-        public int AddKey(float time, float value)
-        {
-            float tangent = 0f;
-            int n = m_Keys.Count;
-            if (n >= 2 && time > m_Keys[0].time && time < m_Keys[n - 1].time)
-            {
-                float h = Math.Max(1e-4f, (m_Keys[n - 1].time - m_Keys[0].time) * 1e-4f);
-                tangent = (Evaluate(time + h) - Evaluate(time - h)) / (2f * h);
-            }
-            return AddKey(new Keyframe(time, value, tangent, tangent));
-        }
-
-        public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_Keys.RemoveAt(index);
-            return AddKey(key);
-        }
-
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
@@ -86,11 +50,6 @@ namespace UnityEngine
         {
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return Linear(timeStart, value, timeEnd, value);
         }
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine
             "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI"
         };
 
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 
         public static implicit operator LayerMask(int intVal)
@@ -21,30 +19,12 @@ namespace UnityEngine
             return mask;
         }
 
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer >= s_BuiltinNames.Length) return "";
-            return s_BuiltinNames[layer];
-        }
-
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
             for (int i = 0; i < s_BuiltinNames.Length; i++)
                 if (s_BuiltinNames[i] == layerName) return i;
             return -1;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            if (layerNames == null) return 0;
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
         }
 
         public override string ToString() { return m_Mask.ToString(); }

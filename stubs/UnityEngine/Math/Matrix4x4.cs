@@ -11,14 +11,6 @@ namespace UnityEngine
         public float m02, m12, m22, m32;
         public float m03, m13, m23, m33;
 
-        public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
-        {
-            m00 = column0.x; m10 = column0.y; m20 = column0.z; m30 = column0.w;
-            m01 = column1.x; m11 = column1.y; m21 = column1.z; m31 = column1.w;
-            m02 = column2.x; m12 = column2.y; m22 = column2.z; m32 = column2.w;
-            m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
-        }
-
         public float this[int row, int column]
         {
             get { return this[row + column * 4]; }
@@ -92,26 +84,9 @@ namespace UnityEngine
             return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
         }
 
-        public Vector4 GetRow(int index)
-        {
-            return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-        }
-
         public void SetColumn(int index, Vector4 column)
         {
             this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w;
-        }
-
-        public static Matrix4x4 Translate(Vector3 vector)
-        {
-            Matrix4x4 m = identity;
-            m.m03 = vector.x; m.m13 = vector.y; m.m23 = vector.z;
-            return m;
         }
 
         public static Matrix4x4 Scale(Vector3 vector)
@@ -145,8 +120,6 @@ namespace UnityEngine
             return m;
         }
 
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
         public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
         {
             float cot = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
@@ -170,31 +143,6 @@ namespace UnityEngine
             m.m13 = -(top + bottom) / (top - bottom);
             m.m23 = -(zFar + zNear) / (zFar - zNear);
             return m;
-        }
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 t = new Matrix4x4();
-                for (int r = 0; r < 4; r++)
-                    for (int c = 0; c < 4; c++)
-                        t[r, c] = this[c, r];
-                return t;
-            }
-        }
-
-        public static Matrix4x4 Transpose(Matrix4x4 m) { return m.transpose; }
-        public static Matrix4x4 Inverse(Matrix4x4 m) { return m.inverse; }
-
-        public float determinant
-        {
-            get
-            {
-                double[] a = ToDoubles();
-                double[] inv = Cofactors(a);
-                return (float)(a[0] * inv[0] + a[1] * inv[4] + a[2] * inv[8] + a[3] * inv[12]);
-            }
         }
 
         public Matrix4x4 inverse
@@ -239,16 +187,6 @@ namespace UnityEngine
             inv[11] = -m[0] * m[5] * m[11] + m[0] * m[7] * m[9] + m[4] * m[1] * m[11] - m[4] * m[3] * m[9] - m[8] * m[1] * m[7] + m[8] * m[3] * m[5];
             inv[15] = m[0] * m[5] * m[10] - m[0] * m[6] * m[9] - m[4] * m[1] * m[10] + m[4] * m[2] * m[9] + m[8] * m[1] * m[6] - m[8] * m[2] * m[5];
             return inv;
-        }
-
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            float x = m00 * p.x + m01 * p.y + m02 * p.z + m03;
-            float y = m10 * p.x + m11 * p.y + m12 * p.z + m13;
-            float z = m20 * p.x + m21 * p.y + m22 * p.z + m23;
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            w = 1f / w;
-            return new Vector3(x * w, y * w, z * w);
         }
 
         public Vector3 MultiplyPoint3x4(Vector3 p)
