@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,8 +5,11 @@ using UnityEngine;
 /// </summary>
 public class URLLabel : MonoBehaviour
 {
+	/// <summary>
+	/// The shop page of the full version, as the application has it for this system.
+	/// </summary>
 	public static string GetShopURL_FullVersion()
 	{
-		throw new NotImplementedException("Store: the shop page of the full version is not known yet.");
+		return ((BridgeConstructorApplication)TordeRelApplication.instance).shopURLFullVersion_currentOS;
 	}
 }

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok = 0, NotInitialized = 1, AnalyticsDisabled = 2, TooManyItems = 3, SizeLimitReached = 4, TooManyRequests = 5, InvalidData = 6, UnsupportedPlatform = 7 }
+    public enum AnalyticsResult { Ok = 0, AnalyticsDisabled = 2 }
     public enum AcquisitionType { Soft = 0, Premium = 1 }
 
     public static class Analytics

@@ -8,8 +8,7 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16,
-        WebGLPlayer = 17, WSAPlayerX86 = 18, WSAPlayerX64 = 19, WSAPlayerARM = 20, WP8Player = 21, PS4 = 25, XboxOne = 27, tvOS = 31, Switch = 32,
-        Lumin = 33, Stadia = 34, GameCoreXboxSeries = 36, GameCoreXboxOne = 37, PS5 = 38
+        WSAPlayerX86 = 18, WSAPlayerX64 = 19, WSAPlayerARM = 20, WP8Player = 21, tvOS = 31, Switch = 32
     }
 
     public enum SystemLanguage
@@ -21,7 +20,7 @@ namespace UnityEngine
         Turkish = 37, Ukrainian = 38, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42, Hindi = 43
     }
 
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum NetworkReachability { NotReachable = 0 }
 
     public static class Application
     {
@@ -41,33 +40,19 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "Program"); } }
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static bool isConsolePlatform { get { return false; } }
-        public static bool isFocused { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static SystemLanguage systemLanguage { get { return s_Language; } }
         public static string productName { get { return "Program"; } }
-        public static string companyName { get { return "Program"; } }
-        public static string identifier { get { return "com.program.game"; } }
-        public static string version { get { return "1.0"; } }
-        public static string unityVersion { get { return "2019.4.0f1"; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
 
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
-        public static event Action quitting;
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             logMessageReceived?.Invoke(condition, stackTrace, type);
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
         }
 
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
@@ -79,33 +64,22 @@ namespace UnityEngine
             Host.IsQuitting = true;
             foreach (MonoBehaviour mb in World.behaviours.ToArray())
                 if (!mb.m_Destroyed && mb.m_Awoken) Messages.Send(mb, "OnApplicationQuit");
-            try { quitting?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
             PlayerPrefs.Save();
         }
 
         public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
-        public static void LoadLevel(int index) { SceneManager.LoadScene(index); }
         public static string loadedLevelName { get { return SceneManager.GetActiveScene().name; } }
-        public static int loadedLevel { get { return SceneManager.GetActiveScene().buildIndex; } }
 
         internal static void Reset(string path)
         {
-            s_DataPath = path; s_Language = SystemLanguage.English; targetFrameRate = -1; runInBackground = false;
-            logMessageReceived = null; logMessageReceivedThreaded = null; quitting = null;
+            s_DataPath = path; s_Language = SystemLanguage.English; targetFrameRate = -1;
+            logMessageReceived = null;
         }
     }
 
     public static class SystemInfo
     {
-        public const string unsupportedIdentifier = "n/a";
         public static string deviceModel { get { return "Program"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string deviceUniqueIdentifier { get { return "program-" + Environment.MachineName.ToLowerInvariant(); } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static int systemMemorySize { get { return 8192; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static string graphicsDeviceName { get { return "Null Device"; } }
-        public static int graphicsMemorySize { get { return 0; } }
-        public static bool supportsGyroscope { get { return false; } }
     }
 }

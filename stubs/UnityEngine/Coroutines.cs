@@ -22,44 +22,13 @@ namespace UnityEngine
         public bool MoveNext() { return keepWaiting; }
         public virtual void Reset() { }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        double m_Until = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_Until < 0) m_Until = Time.s_Unscaled + waitTime;
-                bool wait = Time.s_Unscaled < m_Until - 1e-6;
-                if (!wait) m_Until = -1;
-                return wait;
-            }
-        }
-        public override void Reset() { m_Until = -1; }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return !m_Predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         bool m_Done;
         Action<AsyncOperation> m_Completed;
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0.9f; } }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed
         {
             add { if (m_Done) value?.Invoke(this); else m_Completed += value; }
@@ -78,7 +47,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
         internal readonly List<IEnumerator> m_Stack = new List<IEnumerator>();
         internal bool m_Done, m_Running;
         internal int m_Phase;                 // 0: after Update, 1: after FixedUpdate, 2: end of frame
@@ -101,17 +69,13 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!", owner);
                 return null;
             }
-            var c = new Coroutine { m_Owner = owner, m_Routine = routine };
+            var c = new Coroutine { m_Owner = owner };
             c.m_Stack.Add(routine);
             all.Add(c);
             Step(c);
             return c;
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in all.ToArray()) if (c.m_Owner == owner && c.m_Routine == routine) Finish(c, false);
-        }
         internal static void Stop(MonoBehaviour owner, Coroutine c) { if (c != null && c.m_Owner == owner) Finish(c, false); }
         internal static void StopAll(MonoBehaviour owner)
         {

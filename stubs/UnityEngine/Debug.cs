@@ -1,17 +1,13 @@
 // Part of the Unity engine stand-in: Debug logging to the console, Host.Log and Application.logMessageReceived.
 using System;
-using System.Diagnostics;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Debug
     {
         [ThreadStatic] static bool t_InHandler;
-
-        public static bool isDebugBuild { get { return true; } }
-        public static bool developerConsoleVisible { get; set; }
 
         internal static void Write(LogType type, string condition, string stackTrace)
         {
@@ -35,35 +31,17 @@ namespace UnityEngine
         public static void LogWarning(object message) { Write(LogType.Warning, Str(message), null); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(Fmt(format, args)); }
-        public static void LogWarningFormat(Object context, string format, params object[] args) { LogWarning(Fmt(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, Str(message), null); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(Fmt(format, args)); }
-        public static void LogErrorFormat(Object context, string format, params object[] args) { LogError(Fmt(format, args)); }
         public static void LogException(Exception exception) { LogException(exception, null); }
         public static void LogException(Exception exception, Object context)
         {
             if (exception == null) { LogError("Null exception logged"); return; }
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace);
         }
-        [Conditional("UNITY_ASSERTIONS")] public static void LogAssertion(object message) { Write(LogType.Assert, Str(message), null); }
-        [Conditional("UNITY_ASSERTIONS")] public static void LogAssertion(object message, Object context) { LogAssertion(message); }
-        [Conditional("UNITY_ASSERTIONS")] public static void LogAssertionFormat(string format, params object[] args) { LogAssertion(Fmt(format, args)); }
-        [Conditional("UNITY_ASSERTIONS")] public static void Assert(bool condition) { if (!condition) LogAssertion("Assertion failed"); }
-        [Conditional("UNITY_ASSERTIONS")] public static void Assert(bool condition, object message) { if (!condition) LogAssertion(message); }
-        [Conditional("UNITY_ASSERTIONS")] public static void Assert(bool condition, string message) { if (!condition) LogAssertion(message); }
-        [Conditional("UNITY_ASSERTIONS")] public static void Assert(bool condition, Object context) { if (!condition) LogAssertion("Assertion failed"); }
-        [Conditional("UNITY_ASSERTIONS")] public static void Assert(bool condition, object message, Object context) { if (!condition) LogAssertion(message); }
-        [Conditional("UNITY_ASSERTIONS")] public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) LogAssertion(Fmt(format, args)); }
 
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
-        public static void Break() { }
     }
 }

@@ -18,7 +18,7 @@ namespace UnityEngine
             World.objects.Clear(); World.behaviours.Clear(); World.startQueue.Clear(); World.destroyQueue.Clear();
             Coroutines.all.Clear(); Camera.s_All.Clear(); Collider.s_All.Clear();
             ScheduledItem.all.Clear();
-            World.inFrame = false; World.phase = 0; World.buildScene = 0; World.sceneBuild = null; World.levelLoadTime = 0;
+            World.inFrame = false; World.phase = 0; World.buildScene = 0; World.sceneBuild = null;
             SceneManager.Reset();
             Application.Reset(persistentDataPath);
             PlayerPrefs.Reset();
@@ -79,21 +79,13 @@ namespace UnityEngine
 
         public static void SetMousePosition(float x, float y) { Input.s_Mouse = new Vector3(x, y, 0f); }
         public static void SetMouseButton(int button, bool down) { Input.SetKey(KeyCode.Mouse0 + button, down); }
-        public static void SetMouseScrollDelta(float x, float y) { Input.s_Scroll = new Vector2(x, y); }
         public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
-        public static void SetTouches(params Touch[] touches) { Input.SetTouches(touches); }
         public static void SetScreenSize(int width, int height) { Screen.s_Width = width; Screen.s_Height = height; }
-        public static void SetSystemLanguage(SystemLanguage language) { Application.s_Language = language; }
 
         public static void ApplicationPause(bool paused)
         {
             foreach (MonoBehaviour mb in World.behaviours.ToArray())
                 if (!mb.m_Destroyed && mb.m_Awoken) Messages.Send(mb, "OnApplicationPause", paused);
-        }
-
-        public static Collision MakeCollision(Collider other, Vector3 relativeVelocity = default(Vector3))
-        {
-            return new Collision { m_Collider = other, m_RelativeVelocity = relativeVelocity };
         }
     }
 
@@ -109,7 +101,6 @@ namespace UnityEngine
         internal static int phase;            // 1 fixed, 2 update, 3 late update, 4 end of frame
         internal static int ddolScene, buildScene;
         internal static List<MonoBehaviour> sceneBuild;
-        internal static double levelLoadTime;
 
         internal static int CurrentScene { get { return buildScene != 0 ? buildScene : SceneManager.GetActiveScene().handle; } }
 

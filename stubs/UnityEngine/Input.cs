@@ -1,52 +1,33 @@
-// Part of the Unity engine stand-in: Input (mouse, keys, touches set through Host, with per-frame edges).
+// Part of the Unity engine stand-in: Input (mouse and keys set through Host, with per-frame edges; no touch is ever set).
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-    public enum TouchType { Direct = 0, Indirect = 1, Stylus = 2 }
+    public enum TouchPhase { Began = 0, Stationary = 2, Ended = 3, Canceled = 4 }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
-        public float maximumPossiblePressure { get; set; }
-        public TouchType type { get; set; }
-        public float radius { get; set; }
     }
 
     public static class Input
     {
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
         internal static Vector3 s_Mouse;
-        internal static Vector2 s_Scroll;
         static Touch[] s_Touches = new Touch[0];
 
         public static Vector3 mousePosition { get { return s_Mouse; } }
-        public static Vector2 mouseScrollDelta { get { return s_Scroll; } }
-        public static bool mousePresent { get { return true; } }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-        public static bool anyKey { get { return s_Held.Count > 0; } }
-        public static bool anyKeyDown { get { return s_Down.Count > 0; } }
-        public static string inputString { get { return ""; } }
-        public static float GetAxis(string axisName) { return 0f; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
-        public static bool GetButton(string buttonName) { return false; }
-        public static bool GetButtonDown(string buttonName) { return false; }
-        public static bool GetButtonUp(string buttonName) { return false; }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
 
         public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
         public static int touchCount { get { return s_Touches.Length; } }
@@ -55,21 +36,18 @@ namespace UnityEngine
             if (index < 0 || index >= s_Touches.Length) throw new ArgumentException("Index out of bounds.");
             return s_Touches[index];
         }
-        public static bool touchSupported { get { return true; } }
         public static bool simulateMouseWithTouches { get; set; } = true;
-        public static bool multiTouchEnabled { get; set; } = true;
 
         internal static void SetKey(KeyCode key, bool down)
         {
             if (down) { if (s_Held.Add(key)) s_Down.Add(key); }
             else if (s_Held.Remove(key)) s_Up.Add(key);
         }
-        internal static void SetTouches(Touch[] touches) { s_Touches = touches != null ? (Touch[])touches.Clone() : new Touch[0]; }
 
         // After a frame: edges end, ended touches go away, began/moved touches become stationary.
         internal static void EndFrame()
         {
-            s_Down.Clear(); s_Up.Clear(); s_Scroll = Vector2.zero;
+            s_Down.Clear(); s_Up.Clear();
             var left = new List<Touch>();
             foreach (Touch t in s_Touches)
             {
@@ -82,7 +60,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_Touches = new Touch[0];
-            s_Mouse = Vector3.zero; s_Scroll = Vector2.zero; simulateMouseWithTouches = true; multiTouchEnabled = true;
+            s_Mouse = Vector3.zero; simulateMouseWithTouches = true;
         }
     }
 

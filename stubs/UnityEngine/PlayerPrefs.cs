@@ -7,8 +7,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public class PlayerPrefsException : Exception { public PlayerPrefsException(string error) : base(error) { } }
-
     public class PlayerPrefs
     {
         static Dictionary<string, object> s_Values;
@@ -58,13 +56,10 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Values[key] = value ?? ""; }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {

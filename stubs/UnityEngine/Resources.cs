@@ -8,20 +8,12 @@ namespace UnityEngine
 {
     public class UnityException : Exception
     {
-        public UnityException() : base("A Unity Runtime error occurred!") { }
         public UnityException(string message) : base(message) { }
-        public UnityException(string message, Exception innerException) : base(message, innerException) { }
-    }
-    public class MissingReferenceException : Exception
-    {
-        public MissingReferenceException() { }
-        public MissingReferenceException(string message) : base(message) { }
     }
 
     public class TextAsset : Object
     {
         readonly byte[] m_Bytes;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes, string name) { m_Bytes = bytes; m_Name = name; }
         public string text { get { return Decode(m_Bytes); } }
@@ -46,7 +38,6 @@ namespace UnityEngine
             return Directory.GetFiles(dir, file + ".*").OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault(f => !f.EndsWith(".meta"));
         }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -62,9 +53,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
-        public static void UnloadAsset(Object assetToUnload) { }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 
     public class WWW : CustomYieldInstruction, IDisposable
@@ -72,7 +60,6 @@ namespace UnityEngine
         readonly byte[] m_Bytes;
         public WWW(string url)
         {
-            this.url = url;
             try
             {
                 if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
@@ -82,15 +69,9 @@ namespace UnityEngine
             }
             catch (Exception e) { error = e.Message; m_Bytes = new byte[0]; }
         }
-        public string url { get; }
         public string error { get; }
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-        public byte[] bytes { get { return m_Bytes; } }
         public string text { get { return TextAsset.Decode(m_Bytes); } }
         public override bool keepWaiting { get { return false; } }
         public void Dispose() { }
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
     }
 }

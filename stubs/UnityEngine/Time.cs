@@ -5,38 +5,26 @@ namespace UnityEngine
     {
         internal static double s_Time, s_Unscaled, s_FixedTime;
         internal static long s_FixedSteps;
-        internal static float s_Delta = 1f / 60f, s_UnscaledDelta = 1f / 60f;
+        internal static float s_Delta = 1f / 60f;
         internal static bool s_InFixed;
         static float s_TimeScale = 1f, s_FixedDelta = 0.02f;
         static int s_FrameCount;
 
         public static float time { get { return (float)(s_InFixed ? s_FixedTime : s_Time); } }
-        public static float timeSinceLevelLoad { get { return (float)(s_Time - World.levelLoadTime); } }
         public static float deltaTime { get { return s_InFixed ? s_FixedDelta : s_Delta; } }
-        public static float unscaledTime { get { return (float)s_Unscaled; } }
-        public static float unscaledDeltaTime { get { return s_UnscaledDelta; } }
         public static float fixedTime { get { return (float)s_FixedTime; } }
-        public static float fixedUnscaledTime { get { return (float)s_FixedTime; } }
-        public static float fixedDeltaTime { get { return s_FixedDelta; } set { s_FixedDelta = Mathf.Max(0.0001f, value); } }
         public static float smoothDeltaTime { get { return s_Delta; } }
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
-        public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Mathf.Max(0f, value); } }
         public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-        public static double realtimeSinceStartupAsDouble { get { return s_Unscaled; } }
-        public static double timeAsDouble { get { return s_Time; } }
         public static int frameCount { get { return s_FrameCount; } }
-        public static bool inFixedTimeStep { get { return s_InFixed; } }
-        public static int captureFramerate { get; set; }
 
         internal static void Reset()
         {
             s_Time = s_Unscaled = s_FixedTime = 0; s_FixedSteps = 0; s_FrameCount = 0; s_InFixed = false;
-            s_Delta = s_UnscaledDelta = 1f / 60f; s_TimeScale = 1f; s_FixedDelta = 0.02f; maximumDeltaTime = 1f / 3f; captureFramerate = 0;
+            s_Delta = 1f / 60f; s_TimeScale = 1f; s_FixedDelta = 0.02f;
         }
         internal static void Advance(float dt)
         {
             s_FrameCount++;
-            s_UnscaledDelta = dt;
             s_Delta = dt * s_TimeScale;
             s_Time += s_Delta;
             s_Unscaled += dt;

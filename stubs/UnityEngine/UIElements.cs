@@ -8,15 +8,8 @@ namespace UnityEngine.UIElements
 
     public interface IVisualElementScheduledItem
     {
-        VisualElement element { get; }
-        bool isActive { get; }
-        void Resume();
-        void Pause();
-        void ExecuteLater(long delayMs);
-        IVisualElementScheduledItem StartingIn(long delayMs);
         IVisualElementScheduledItem Every(long intervalMs);
         IVisualElementScheduledItem Until(Func<bool> stopCondition);
-        IVisualElementScheduledItem ForDuration(long durationMs);
     }
 
     public interface IVisualElementScheduler
@@ -29,18 +22,12 @@ namespace UnityEngine.UIElements
         readonly VisualElement m_Element;
         internal VisualElementStyleSheetSet(VisualElement element) { m_Element = element; }
         public void Add(StyleSheet styleSheet) { if (styleSheet != null && !m_Element.m_StyleSheets.Contains(styleSheet)) m_Element.m_StyleSheets.Add(styleSheet); }
-        public bool Remove(StyleSheet styleSheet) { return m_Element.m_StyleSheets.Remove(styleSheet); }
-        public bool Contains(StyleSheet styleSheet) { return m_Element.m_StyleSheets.Contains(styleSheet); }
-        public void Clear() { m_Element.m_StyleSheets.Clear(); }
-        public int count { get { return m_Element.m_StyleSheets.Count; } }
-        public StyleSheet this[int index] { get { return m_Element.m_StyleSheets[index]; } }
     }
 
     public class VisualElement
     {
         internal readonly List<StyleSheet> m_StyleSheets = new List<StyleSheet>();
         Scheduler m_Scheduler;
-        public string name { get; set; }
         public IVisualElementScheduler schedule { get { return m_Scheduler ?? (m_Scheduler = new Scheduler(this)); } }
         public VisualElementStyleSheetSet styleSheets { get { return new VisualElementStyleSheetSet(this); } }
 
@@ -72,14 +59,8 @@ namespace UnityEngine.UIElements
         static long Now { get { return (long)Math.Round(Time.s_Unscaled * 1000.0); } }
 
         public VisualElement element { get; }
-        public bool isActive { get { return !m_Removed && !m_Paused; } }
-        public void Pause() { m_Paused = true; }
-        public void Resume() { if (m_Removed) { m_Removed = false; all.Add(this); } m_Paused = false; }
-        public void ExecuteLater(long delayMs) { Resume(); m_NextRun = Now + delayMs; }
-        public IVisualElementScheduledItem StartingIn(long delayMs) { m_NextRun = m_Start + delayMs; return this; }
         public IVisualElementScheduledItem Every(long intervalMs) { m_Interval = intervalMs; return this; }
         public IVisualElementScheduledItem Until(Func<bool> stopCondition) { m_Until = stopCondition; return this; }
-        public IVisualElementScheduledItem ForDuration(long durationMs) { m_Duration = durationMs; return this; }
 
         void Remove() { m_Removed = true; all.Remove(this); }
 

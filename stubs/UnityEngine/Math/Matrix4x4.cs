@@ -89,13 +89,6 @@ namespace UnityEngine
             this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
         }
 
-        public static Matrix4x4 Scale(Vector3 vector)
-        {
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = vector.x; m.m11 = vector.y; m.m22 = vector.z; m.m33 = 1f;
-            return m;
-        }
-
         public static Matrix4x4 Rotate(Quaternion q)
         {
             float x2 = q.x * 2f, y2 = q.y * 2f, z2 = q.z * 2f;
@@ -117,31 +110,6 @@ namespace UnityEngine
             m.m01 *= s.y; m.m11 *= s.y; m.m21 *= s.y;
             m.m02 *= s.z; m.m12 *= s.z; m.m22 *= s.z;
             m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
-            return m;
-        }
-
-        public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-        {
-            float cot = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-            float depth = zNear - zFar;
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = cot / aspect;
-            m.m11 = cot;
-            m.m22 = (zFar + zNear) / depth;
-            m.m23 = 2f * zFar * zNear / depth;
-            m.m32 = -1f;
-            return m;
-        }
-
-        public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-        {
-            Matrix4x4 m = identity;
-            m.m00 = 2f / (right - left);
-            m.m11 = 2f / (top - bottom);
-            m.m22 = -2f / (zFar - zNear);
-            m.m03 = -(right + left) / (right - left);
-            m.m13 = -(top + bottom) / (top - bottom);
-            m.m23 = -(zFar + zNear) / (zFar - zNear);
             return m;
         }
 

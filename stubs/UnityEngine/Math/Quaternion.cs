@@ -58,15 +58,6 @@ namespace UnityEngine
             return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
         }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            float mag = axis.magnitude;
-            if (mag < Vector3.kEpsilon) return identity;
-            double half = angle * Mathf.Deg2Rad * 0.5;
-            float s = (float)Math.Sin(half) / mag;
-            return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
-        }
-
         public static Quaternion Euler(float x, float y, float z)
         {
             double hx = x * Mathf.Deg2Rad * 0.5, hy = y * Mathf.Deg2Rad * 0.5, hz = z * Mathf.Deg2Rad * 0.5;
@@ -79,43 +70,6 @@ namespace UnityEngine
                 (float)(sy * cx * cz - cy * sx * sz),
                 (float)(cy * cx * sz - sy * sx * cz),
                 (float)(cy * cx * cz + sy * sx * sz));
-        }
-
-        public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                double qx = x, qy = y, qz = z, qw = w;
-                double m12 = 2.0 * (qy * qz - qw * qx);
-                double ex, ey, ez;
-                if (m12 < -0.999999 || m12 > 0.999999)
-                {
-                    ex = m12 < 0 ? Math.PI * 0.5 : -Math.PI * 0.5;
-                    double m00 = 1.0 - 2.0 * (qy * qy + qz * qz);
-                    double m20 = 2.0 * (qx * qz - qw * qy);
-                    ey = Math.Atan2(-m20, m00);
-                    ez = 0.0;
-                }
-                else
-                {
-                    ex = Math.Asin(-m12);
-                    ey = Math.Atan2(2.0 * (qx * qz + qw * qy), 1.0 - 2.0 * (qx * qx + qy * qy));
-                    ez = Math.Atan2(2.0 * (qx * qy + qw * qz), 1.0 - 2.0 * (qx * qx + qz * qz));
-                }
-                return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
-            }
-            set { this = Euler(value); }
-        }
-
-        private static float WrapDegrees(double radians)
-        {
-            double d = radians * (180.0 / Math.PI);
-            d %= 360.0;
-            if (d < 0) d += 360.0;
-            float f = (float)d;
-            return f >= 360f ? 0f : f;
         }
 
         public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
