@@ -186,8 +186,8 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
     }
 
     /// <summary>
-    /// The pointer's position where it points at the construction plane; a mouse points where
-    /// it is.
+    /// The pointer's position for moving a joint; no offset is applied, so it is where the
+    /// pointer is.
     /// </summary>
     public Vector2 PointerPositionWithOffset(Vector2 screenPosition)
     {
