@@ -398,12 +398,7 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
     {
         get
         {
-            if (!isWoodAvailable && _LinkCounts[BridgeLinkType.WOOD] > 0) return false;
-            if (!isSteelAvailable && _LinkCounts[BridgeLinkType.STEEL] > 0) return false;
-            if (!isCableAvailable && _LinkCounts[BridgeLinkType.CABLE] > 0) return false;
-            if (!isConcreteAvailable && _LinkCounts[BridgeLinkType.CONCRETE] > 0) return false;
-
-            return true;
+            return _CheckLinkCountsLimits(_LinkCounts);
         }
     }
 
