@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using TordeRel.Tracker;
 using UnityEngine;
@@ -150,6 +151,8 @@ public static class Scenes
         bridge.Concrete_Materials = Materials(Color.white);
         bridge.MaximumAllowedLinks = LevelMaximumLinks;
 
+        gameController.AddComponent<JointsPinner>();
+
         var level = gameController.AddComponent<LevelController>();
         SetSerialized(level, "MoneyTotalAvailable", LevelBudget);
 
@@ -168,15 +171,19 @@ public static class Scenes
         var gui = new GameObject("GUI");
         gui.AddComponent<PointerTypeManager>();
         gui.AddComponent<DeviceInput>();
-        gui.AddComponent<InputSettings>();
+        var inputSettings = gui.AddComponent<InputSettings>();
+        SetSerialized(inputSettings, "_moveTolerance", new InputSettings.MoveTolerance());
+        SetSerialized(inputSettings, "_longPressDuration", new InputSettings.LongPressDuration());
         gui.AddComponent<CursorPosition>();
         gui.AddComponent<UndoStack>();
         gui.AddComponent<GameInputController>().autoTrackBuildConstraints = new GameInputController.AutoTrackBuildConstraints();
         gui.AddComponent<CursorPositionSnapper>();
         gui.AddComponent<OldFingerGestures.LongPressGestureRecognizer>();
+        gui.AddComponent<SetLongPressGestureInputSettings>();
         gui.AddComponent<OldFingerGestures.DragGestureRecognizer>();
+        gui.AddComponent<SetDragGestureInputSettings>();
         gui.AddComponent<JointSelector>();
-        gui.AddComponent<JointMover>();
+        SetSerialized(gui.AddComponent<JointMover>(), "minimumDragDistanceInCentimeters", 0.5f);
         var ingame = gui.AddComponent<Ingame>();
 
         var messages = Child(gui, "Messages");
@@ -187,6 +194,14 @@ public static class Scenes
         ingame.messageTooManyLinksBuilt = tooManyLinks;
 
         BuildToolbar(gui, messages);
+
+        // The hints: one while a joint is held, one while a link is being built.
+        var moving = Child(gui, "JointMovingVisibility");
+        moving.AddComponent<JointMovingVisibility>();
+        Child(moving, "MoveHint");
+        var building = Child(gui, "CurrentBuildingStateVisibility");
+        building.AddComponent<CurrentBuildingStateVisibility>().visibleOn = new List<GameInputController.State> { GameInputController.State.Building };
+        Child(building, "BuildingHint");
 
         var counter = Child(gui, "LinkCounter");
         counter.AddComponent<tk2dTextMesh>();

@@ -52,7 +52,7 @@ public class BridgeController : SingletonInitializationBehaviour<BridgeControlle
     public float Cable_Costs = 150;
     public float Concrete_Costs = 400;
 
-    public float Wood_MaxLength = 4;
+    public float Wood_MaxLength = 5;
     public float Steel_MaxLength = 4;
     public float Cable_MaxLength = 12;
     public float Concrete_MaxLength = 8;

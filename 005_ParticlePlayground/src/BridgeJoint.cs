@@ -68,9 +68,12 @@ public class BridgeJoint : BridgeConstructionElement
         links.Remove(link);
     }
 
+    /// <summary>
+    /// A copy: JointMover keeps it while it removes and rebuilds the joint's links.
+    /// </summary>
     public List<BridgeLink> GetLinks()
     {
-        return links;
+        return new List<BridgeLink>(links);
     }
 
     public Vector2 GetOriginalPos()

@@ -113,7 +113,7 @@ public class BuildingTests : LevelTest
     {
         Drag(new Vector2(-4, 0), new Vector2(3, 0));
 
-        Assert.Equal(new[] { "Wood (-4, 0) (0, 0) track" }, Links());
+        Assert.Equal(new[] { "Wood (-4, 0) (1, 0) track" }, Links());
     }
 
     [Fact]
