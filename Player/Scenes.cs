@@ -29,6 +29,13 @@ public static class Scenes
     public static readonly Vector2[] LevelAnchors = { new Vector2(-4, 0), new Vector2(4, 0) };
 
     /// <summary>
+    /// Where the level's vehicles start on the near bank, and its checkpoints on the far bank,
+    /// the last one the final checkpoint.
+    /// </summary>
+    public static readonly Vector2 LevelStart = new Vector2(-7, 0);
+    public static readonly Vector2[] LevelCheckpoints = { new Vector2(5, 0), new Vector2(7, 0) };
+
+    /// <summary>
     /// The toolbar's buttons, each pressed by its name.
     /// </summary>
     public static readonly string[] ToolbarButtons =
@@ -101,11 +108,36 @@ public static class Scenes
         undo.AddComponent<UndoButtonVisibility>();
         Button(undo, "UndoButton");
 
+        var simulationToolbar = Child(gui, "SimulationToolbar");
+        simulationToolbar.transform.localPosition = new Vector3(0, 0, 100);
+        simulationToolbar.AddComponent<SimulationMenuButtonHandler>();
+        Button(simulationToolbar, "EditButton");
+
         var dialog = Child(prefabs, "ClearBridgeMenu");
         dialog.AddComponent<ClearBridgeMenuButtonHandler>();
         Button(dialog, "Yes");
         Button(dialog, "No");
         handler.clearBridgeMenuPrefab = dialog.transform;
+    }
+
+    /// <summary>
+    /// A vehicle prefab: its body and two wheels, each with its rigid body and collider.
+    /// </summary>
+    private static GameObject Vehicle(GameObject prefabs, string name)
+    {
+        var vehicle = Child(prefabs, name);
+        vehicle.AddComponent<Rigidbody>();
+        vehicle.AddComponent<BoxCollider>().size = new Vector3(2, 1, 1);
+        vehicle.AddComponent<Vehicle>();
+        foreach (var x in new[] { -0.8f, 0.8f })
+        {
+            var wheel = Child(vehicle, "Wheel");
+            wheel.tag = "VehicleWheel";
+            wheel.transform.localPosition = new Vector3(x, -0.5f, 0);
+            wheel.AddComponent<SphereCollider>().radius = 0.3f;
+            wheel.AddComponent<VehicleWheel>();
+        }
+        return vehicle;
     }
 
     private static BridgeLinkMaterialSet Materials(Color color)
@@ -153,6 +185,21 @@ public static class Scenes
 
         gameController.AddComponent<JointsPinner>();
 
+        bridge.vehicleSpecs = new[] { new VehicleSpecs { Prefab = Vehicle(prefabs, "Car"), startingSound = "CarStart", runningSound = "CarEngine", reachedGoalSound = "CarReachedGoal" } };
+        bridge.checkpointVisualizationPrefab = Child(prefabs, "CheckpointVisualization");
+        bridge.finalCheckpointVisualizationPrefab = Child(prefabs, "FinalCheckpointVisualization");
+        bridge.checkpointReachedEffectPrefab = Child(prefabs, "CheckpointReachedEffect");
+        bridge.checkpointPassedEffectPrefab = Child(prefabs, "CheckpointPassedEffect");
+        var start = new GameObject("BridgeStart");
+        start.transform.position = BridgeController.CoordWorld(LevelStart);
+        start.AddComponent<BridgeStart>();
+        foreach (var position in LevelCheckpoints)
+        {
+            var checkpoint = new GameObject("Checkpoint");
+            checkpoint.transform.position = BridgeController.CoordWorld(position);
+            checkpoint.AddComponent<Checkpoint>();
+        }
+
         var level = gameController.AddComponent<LevelController>();
         SetSerialized(level, "MoneyTotalAvailable", LevelBudget);
 
@@ -192,6 +239,11 @@ public static class Scenes
         tooManyLinks.AddComponent<LocalizedLabel>();
         tooManyLinks.GetComponent<tk2dTextMesh>().text = "LC_Message_TooManyLinks";
         ingame.messageTooManyLinksBuilt = tooManyLinks;
+        var checkpointMissed = Child(messages, "MessageCheckpointMissed");
+        checkpointMissed.AddComponent<LocalizedLabel>();
+        checkpointMissed.GetComponent<tk2dTextMesh>().text = "LC_Message_CheckpointMissed";
+        ingame.messageCheckpointMissed = checkpointMissed;
+        gui.AddComponent<TutorialButtonHandler>();
 
         BuildToolbar(gui, messages);
 
@@ -202,6 +254,10 @@ public static class Scenes
         var building = Child(gui, "CurrentBuildingStateVisibility");
         building.AddComponent<CurrentBuildingStateVisibility>().visibleOn = new List<GameInputController.State> { GameInputController.State.Building };
         Child(building, "BuildingHint");
+        // The mark of a level passed with a car.
+        var passed = Child(gui, "VehicleProgressVisibility");
+        SetSerialized(passed.AddComponent<VehicleProgressVisibility>(), "vehicleId", VehicleId.Car);
+        Child(passed, "PassedWithCar");
 
         var counter = Child(gui, "LinkCounter");
         counter.AddComponent<tk2dTextMesh>();

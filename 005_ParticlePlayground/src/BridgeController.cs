@@ -86,15 +86,52 @@ public class BridgeController : SingletonInitializationBehaviour<BridgeControlle
     public float LinkForceSmoothFactor = 4;
     public float LinkForceSmoothFactorColor = 4;
 
-    public float Score_LevelBase;
-    public float Score_LevelPerTotalMoney;
-    public float Score_PerMoneyLeft;
-    public float Score_LevelBase_Truck;
-    public float Score_LevelPerTotalMoney_Truck;
-    public float Score_PerMoneyLeft_Truck;
-    public float Score_LevelBase_Juggernaut;
-    public float Score_LevelPerTotalMoney_Juggernaut;
-    public float Score_PerMoneyLeft_Juggernaut;
+    public float Score_LevelBase = 1000;
+    public float Score_LevelPerTotalMoney = 0.5f;
+    public float Score_PerMoneyLeft = 1;
+    public float Score_LevelBase_Truck = 2000;
+    public float Score_LevelPerTotalMoney_Truck = 0.5f;
+    public float Score_PerMoneyLeft_Truck = 1;
+    public float Score_LevelBase_Juggernaut = 3000;
+    public float Score_LevelPerTotalMoney_Juggernaut = 0.5f;
+    public float Score_PerMoneyLeft_Juggernaut = 1;
+
+    /// <summary>
+    /// A link's force per unit it is stretched or pressed, and the force that breaks it.
+    /// </summary>
+    public float Wood_Stiffness = 1000;
+    public float Steel_Stiffness = 2000;
+    public float Cable_Stiffness = 1500;
+    public float Concrete_Stiffness = 5000;
+    public float Wood_BreakForce = 200;
+    public float Steel_BreakForce = 400;
+    public float Cable_BreakForce = 300;
+    public float Concrete_BreakForce = 2000;
+
+    /// <summary>
+    /// In plane units per second squared, downwards.
+    /// </summary>
+    public float GravityAcceleration = 9.81f;
+
+    /// <summary>
+    /// The speed no rigid body of the simulation goes beyond, in world units per second.
+    /// </summary>
+    public const float MaximumVelocity = 50;
+
+    /// <summary>
+    /// The vehicles of the level, the car's first, then the truck's and the juggernaut's; the
+    /// simulation runs those of currentVehicle from the level's BridgeStart.
+    /// </summary>
+    public VehicleSpecs[] vehicleSpecs;
+    public VehicleId currentVehicle = VehicleId.Car;
+    public List<Vehicle> _vehicles = new List<Vehicle>();
+
+    public GameObject checkpointVisualizationPrefab;
+    public GameObject finalCheckpointVisualizationPrefab;
+    public GameObject easterworldCheckpointVisualizationPrefab;
+    public GameObject halloweenworldCheckpointVisualizationPrefab;
+    public GameObject checkpointReachedEffectPrefab;
+    public GameObject checkpointPassedEffectPrefab;
 
     /// <summary>
     /// Raised when the player has built a link.
@@ -107,6 +144,12 @@ public class BridgeController : SingletonInitializationBehaviour<BridgeControlle
     public bool isSimulationRunning { get; private set; }
 
     public bool isBridgeIntact { get; private set; }
+
+    /// <summary>
+    /// The bridge as it was built when the simulation started, to go back to.
+    /// </summary>
+    private List<BridgeLinkSaveData> bridgeBeforeSimulation;
+    private bool levelAccomplished;
 
     protected override IEnumerable AwakeEx()
     {
@@ -645,29 +688,193 @@ public class BridgeController : SingletonInitializationBehaviour<BridgeControlle
 
     #region Simulation
 
+    public int VehicleRunCount
+    {
+        get { return CurrentVehicleSpecs.runCount; }
+    }
+
+    private VehicleSpecs CurrentVehicleSpecs
+    {
+        get { return vehicleSpecs[(int)currentVehicle - (int)VehicleId.Car]; }
+    }
+
+    /// <summary>
+    /// The free joints get their rigid bodies, the checkpoints start again and the vehicles are
+    /// put at the level's start, one behind the other.
+    /// </summary>
+    public void StartSimulation()
+    {
+        DestroyAllBuildingUIElements();
+        bridgeBeforeSimulation = GetCurrentBridgeLinks();
+        isSimulationRunning = true;
+        isBridgeIntact = true;
+        levelAccomplished = false;
+        foreach (var joint in joints.Where(j => !j.Grounded))
+        {
+            joint.EnableRigidbody(true, true);
+        }
+        foreach (var link in BuiltLinks)
+        {
+            link.OnSimulationEnabled();
+        }
+        foreach (var checkpoint in GetCheckpoints())
+        {
+            checkpoint.Reset();
+        }
+
+        var specs = CurrentVehicleSpecs;
+        var start = FindObjectOfType<BridgeStart>();
+        var startPosition = (start != null ? CoordPlane(start.transform.position) : Vector2.zero) + specs.StartPosOffset;
+        for (int i = 0; i < specs.runCount; i++)
+        {
+            var go = Instantiate(specs.Prefab, CoordWorld(startPosition - new Vector2(i * specs.offsetBetweenVehicles, 0)), Quaternion.identity);
+            go.SetActive(true);
+            var vehicle = go.GetComponent<Vehicle>();
+            vehicle.VehicleGameMass = specs.Mass;
+            _vehicles.Add(vehicle);
+        }
+        PlaySound(specs.startingSound, null);
+        PlaySound(specs.runningSound, null);
+        LevelController.Instance.simulatedCount++;
+        Debug.Log(string.Format("Simulation started with {0} {1}", specs.runCount, currentVehicle));
+        SetChanged();
+    }
+
+    /// <summary>
+    /// Back to editing: the vehicles go, and the bridge is as it was built.
+    /// </summary>
+    public void StopSimulation()
+    {
+        isSimulationRunning = false;
+        StopVehicleSounds();
+        foreach (var vehicle in _vehicles.Where(v => v != null))
+        {
+            Destroy(vehicle.gameObject);
+        }
+        _vehicles.Clear();
+        foreach (var joint in joints)
+        {
+            joint.EnableRigidbody(false, true);
+        }
+        foreach (var link in links.ToArray())
+        {
+            RemoveLink(link, false);
+        }
+        foreach (var link in bridgeBeforeSimulation)
+        {
+            AddLink(link.linkType, link.posFrom, link.posTo, link.isTrack, false, false, false).OnSimulationDisabled();
+        }
+        Debug.Log("Simulation stopped");
+        FireBridgeChangedEvent();
+    }
+
+    /// <summary>
+    /// Each fixed step the links load their joints and the vehicles' wheels, and the joints
+    /// pass the forces on to their rigid bodies.
+    /// </summary>
+    private void FixedUpdate()
+    {
+        if (!isSimulationRunning) return;
+        foreach (var link in links.ToArray())
+        {
+            link.PhysicsUpdate();
+        }
+        foreach (var joint in joints)
+        {
+            joint.PhysicsUpdate();
+        }
+    }
+
+    /// <summary>
+    /// The level is accomplished once the vehicles have passed all of its checkpoints.
+    /// </summary>
+    private void Update()
+    {
+        if (!isSimulationRunning || levelAccomplished || GetCheckpoints().Count == 0 || !AllCheckpointsPassed()) return;
+        levelAccomplished = true;
+        LevelController.Instance.NotifyLevelAccomplished(currentVehicle);
+        Debug.Log(string.Format("Level accomplished with {0}: score {1}", currentVehicle, LevelController.Instance.GetTotalScore()));
+    }
+
+    public List<Checkpoint> GetCheckpoints()
+    {
+        return FindObjectsOfType<Checkpoint>().ToList();
+    }
+
+    public bool AllCheckpointsPassed()
+    {
+        return GetCheckpoints().All(c => c.IsPassed());
+    }
+
     public static void LimitVelocity(Rigidbody rigidbody)
     {
-        throw new NotImplementedException("The simulation is not there yet");
+        if (rigidbody != null && rigidbody.velocity.magnitude > MaximumVelocity)
+        {
+            rigidbody.velocity = rigidbody.velocity.normalized * MaximumVelocity;
+        }
     }
 
     public Vector2 GetGravityAcceleration()
     {
-        throw new NotImplementedException("The simulation is not there yet");
+        return new Vector2(0, -GravityAcceleration);
     }
 
+    /// <summary>
+    /// Negative when the link is stretched beyond its rest length, so that it pulls its joints
+    /// together; a cable is never pressed.
+    /// </summary>
     public float ComputeLinkForce(BridgeLinkType type, float restLength, float currentLength)
     {
-        throw new NotImplementedException("The simulation is not there yet");
+        var force = GetByMaterial(type, Wood_Stiffness, Steel_Stiffness, Cable_Stiffness, Concrete_Stiffness) * (restLength - currentLength);
+        return type == BridgeLinkType.Cable ? Mathf.Min(force, 0) : force;
     }
 
     public float GetBreakForce(BridgeLinkType type)
     {
-        throw new NotImplementedException("The simulation is not there yet");
+        return GetByMaterial(type, Wood_BreakForce, Steel_BreakForce, Cable_BreakForce, Concrete_BreakForce);
+    }
+
+    private static float GetByMaterial(BridgeLinkType type, float wood, float steel, float cable, float concrete)
+    {
+        switch (type)
+        {
+            case BridgeLinkType.Steel: return steel;
+            case BridgeLinkType.Cable: return cable;
+            case BridgeLinkType.Concrete: return concrete;
+            default: return wood;
+        }
     }
 
     public void _NotifyBridgeLinkBroken()
     {
-        throw new NotImplementedException("The simulation is not there yet");
+        isBridgeIntact = false;
+        Debug.Log("A link broke");
+        SetChanged();
+    }
+
+    public void PlayVehicleReachedGoalSound()
+    {
+        PlaySound(CurrentVehicleSpecs.reachedGoalSound, null);
+    }
+
+    public void PlayVehicleExplodedSound(Transform source)
+    {
+        PlaySound(CurrentVehicleSpecs.explodedSound, source);
+    }
+
+    public void StopVehicleSounds()
+    {
+        if (!string.IsNullOrEmpty(CurrentVehicleSpecs.runningSound))
+        {
+            AudioController.Stop(CurrentVehicleSpecs.runningSound);
+        }
+    }
+
+    private static void PlaySound(string audioID, Transform source)
+    {
+        if (string.IsNullOrEmpty(audioID)) return;
+        if (source != null) AudioController.Play(audioID, source);
+        else AudioController.Play(audioID);
     }
 
     public void PlayCollisionSound(Component source, string audioID)

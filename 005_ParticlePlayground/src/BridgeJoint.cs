@@ -87,19 +87,53 @@ public class BridgeJoint : BridgeConstructionElement
         transform.position = BridgeController.CoordWorld(position);
     }
 
+    /// <summary>
+    /// While the simulation runs, a free joint is where its rigid body is.
+    /// </summary>
     public Vector2 GetCurrentPos()
     {
-        return currentPosition;
+        return _rigidbody != null ? BridgeController.CoordPlane(_rigidbody.position) : currentPosition;
     }
 
     public Vector2 GetVelocity()
     {
-        return velocity;
+        return _rigidbody != null ? BridgeController.CoordPlane(_rigidbody.velocity) : velocity;
+    }
+
+    /// <summary>
+    /// Half the mass of each of its links.
+    /// </summary>
+    public override float GetMass()
+    {
+        float mass = 0;
+        foreach (var link in links)
+        {
+            mass += link.GetMass() * 0.5f;
+        }
+        return mass;
     }
 
     public void AddForce_world(Vector3 force)
     {
-        throw new NotImplementedException("The simulation is not there yet");
+        if (_rigidbody != null)
+        {
+            _rigidbody.AddForce(force);
+        }
+    }
+
+    /// <summary>
+    /// A free joint carries its weight and the forces of its links.
+    /// </summary>
+    internal void PhysicsUpdate()
+    {
+        if (_rigidbody == null) return;
+        Vector2 force = bridgeController.GetGravityAcceleration() * _rigidbody.mass;
+        foreach (var link in links)
+        {
+            force += link.GetForce(this);
+        }
+        AddForce_world(BridgeController.CoordWorld(force));
+        BridgeController.LimitVelocity(_rigidbody);
     }
 
     public bool IsValid()
@@ -107,8 +141,11 @@ public class BridgeJoint : BridgeConstructionElement
         return bridgeController != null;
     }
 
+    /// <summary>
+    /// A free joint that only tracks hold.
+    /// </summary>
     public bool isFreeHangingTrackJoint()
     {
-        throw new NotImplementedException("The simulation is not there yet");
+        return !grounded && links.Count > 0 && links.TrueForAll(l => l.IsTrack);
     }
 }

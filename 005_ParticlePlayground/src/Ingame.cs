@@ -6,7 +6,8 @@ using UnityEngine;
 /// The level's GUI and state. While building is allowed, it hands the pointer on to the
 /// GameInputController: the left button pressed on a joint starts a link, moving updates its
 /// end, releasing builds it (a build that stays open after a failed end goes on until the next
-/// release); the right button removes the element under the pointer.
+/// release); the right button removes the element under the pointer. In the Simulate state the
+/// bridge's simulation runs, and it stops when the state is left.
 /// </summary>
 public class Ingame : SingletonInitializationBehaviour<Ingame>
 {
@@ -24,6 +25,10 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
     public GameObject messageNoInternetConnection;
     public GameObject messageFreeBuildModeUnlocked;
     public GameObject messageFreeBuildModeUnlockedGame;
+    public GameObject messageCheckpointMissed;
+    public GameObject messageWinterworldCheckpointMissed;
+    public GameObject messageEasterworldCheckpointMissed;
+    public GameObject messageHalloweenworldCheckpointMissed;
 
     /// <summary>
     /// Idle until the level's services are ready, then Normal.
@@ -46,7 +51,9 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
         private set
         {
             if (_currentState == value) return;
+            if (_currentState == State.Simulate) _bridgeController.StopSimulation();
             _currentState = value;
+            if (value == State.Simulate) _bridgeController.StartSimulation();
             SetChanged();
         }
     }
@@ -115,6 +122,14 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
         currentState = State.Simulate;
     }
 
+    /// <summary>
+    /// Back to building.
+    /// </summary>
+    public void SetNormalState()
+    {
+        currentState = State.Normal;
+    }
+
     public void SetSaveState()
     {
         currentState = State.Save;
@@ -161,6 +176,26 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
         }
         _messageBox = Instantiate(messageBoxPrefab, transform);
         _messageBox.SetActive(true);
+    }
+
+    public void ShowCheckpointMissedMessageBox()
+    {
+        ShowMessageBox(messageCheckpointMissed);
+    }
+
+    public void ShowWinterworldCheckpointMissedMessageBox()
+    {
+        ShowMessageBox(messageWinterworldCheckpointMissed);
+    }
+
+    public void ShowEasterworldCheckpointMissedMessageBox()
+    {
+        ShowMessageBox(messageEasterworldCheckpointMissed);
+    }
+
+    public void ShowHalloweenworldCheckpointMissedMessageBox()
+    {
+        ShowMessageBox(messageHalloweenworldCheckpointMissed);
     }
 
     public bool IsShowingMessage()

@@ -15,12 +15,22 @@ public class LevelProfile
 	public readonly ProfileInt passedVehicle;
 	public readonly ProfileInt passedVehicleUnclean;
 
+	private readonly string key;
+
 	public LevelProfile(int region, int level)
 	{
-		var key = LevelLoader.GetLevelSceneName(region, level);
+		key = LevelLoader.GetLevelSceneName(region, level);
 		freeBuildModeUnlocked = new ProfileInt(key + ".freeBuildModeUnlocked");
 		passedVehicle = new ProfileInt(key + ".passedVehicle");
 		passedVehicleUnclean = new ProfileInt(key + ".passedVehicleUnclean");
+	}
+
+	/// <summary>
+	/// The best score of a clean pass with the vehicle; 0 when there is none.
+	/// </summary>
+	public ProfileInt BestScore(VehicleId vehicle)
+	{
+		return new ProfileInt(key + ".bestScore." + vehicle);
 	}
 
 	public bool IsPassedWith(VehicleId vehicle, bool includeUnclean)

@@ -7,6 +7,17 @@ using UnityEngine;
 /// </summary>
 public class TutorialButtonHandler : MonoBehaviour
 {
+	/// <summary>
+	/// The mode the level goes on in when the tutorial ends.
+	/// </summary>
+	public enum Mode
+	{
+		Normal,
+		Simulate
+	}
+
+	public Mode nextMode;
+
 	public class Step
 	{
 		public bool enableUndoButton;

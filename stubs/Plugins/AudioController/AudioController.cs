@@ -24,6 +24,10 @@ public class AudioController : MonoBehaviour
     {
     }
 
+    public static void Stop(string audioID)
+    {
+    }
+
     public static void PlayMusic(string audioID)
     {
     }

@@ -10,6 +10,14 @@ public class tk2dSprite : MonoBehaviour
     public int spriteId = -1;
     public Color color = Color.white;
 
+    public tk2dSpriteCollectionData collection;
+
+    public void SwitchCollectionAndSprite(tk2dSpriteCollectionData newCollection, int newSpriteId)
+    {
+        collection = newCollection;
+        spriteId = newSpriteId;
+    }
+
     public int GetSpriteIdByName(string name)
     {
         if (!spriteNames.Contains(name))
