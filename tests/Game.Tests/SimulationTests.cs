@@ -98,6 +98,7 @@ public class SimulationTests : LevelTest
         var checkpoints = Checkpoints;
 
         Enter(checkpoints[0], vehicles[0]);
+        Enter(checkpoints[0], vehicles[0]);
         Assert.False(checkpoints[0].IsPassed());
         Enter(checkpoints[0], vehicles[1]);
         Assert.True(checkpoints[0].IsPassed());
@@ -158,5 +159,66 @@ public class SimulationTests : LevelTest
         Assert.True(PlayerProfile.instance.IsAccomplished(0, 0, true));
         Assert.Equal(VehicleId.Car, PlayerProfile.instance.GetMaximumVehicleId(0, 0));
         Assert.Equal(0, PlayerProfile.instance.GetGlobalScore());
+    }
+}
+
+/// <summary>
+/// The progress the profile keeps for the levels and what it tells of a region.
+/// </summary>
+public class ProgressTests : LevelTest
+{
+    [Fact]
+    public void ALevelKeepsItsBestScorePerVehicleAndTheGlobalScoreSumsTheLevelsBest()
+    {
+        var profile = PlayerProfile.instance;
+        profile.NotifyCurrentLevelAccomplished(VehicleId.Car, 1000, false);
+        profile.NotifyCurrentLevelAccomplished(VehicleId.Car, 500, false);
+        Assert.Equal(1000, profile.GetGlobalScore());
+
+        profile.NotifyCurrentLevelAccomplished(VehicleId.Truck, 3000, false);
+        profile.NotifyCurrentLevelAccomplished(VehicleId.Juggernaut, 9000, true);
+        Assert.Equal(3000, profile.GetGlobalScore());
+        Assert.Equal(VehicleId.Juggernaut, profile.GetMaximumVehicleId(0, 0));
+    }
+
+    [Fact]
+    public void ARegionIsAccomplishedWhenEachLevelIsPassedWithTheVehicleOrAHeavierOne()
+    {
+        var profile = PlayerProfile.instance;
+        for (int level = 0; level < LevelLoader.levelCount; level++)
+        {
+            profile.GetLevelProfile(1, level).passedVehicle.Set((int)VehicleId.Truck);
+        }
+        Assert.True(profile.IsRegionAccomplished(1, false));
+        Assert.True(profile.IsRegionTruckAccomplished(1, false));
+        Assert.False(profile.IsRegionJuggernautAccomplished(1, false));
+
+        profile.GetLevelProfile(1, 11).passedVehicle.Set((int)VehicleId.None);
+        profile.GetLevelProfile(1, 11).passedVehicleUnclean.Set((int)VehicleId.Car);
+        Assert.False(profile.IsRegionAccomplished(1, false));
+        Assert.True(profile.IsRegionAccomplished(1, true));
+        Assert.False(profile.IsDefaultWorldCompletedWithTrucks());
+    }
+}
+
+public class TrackBreakingTests : LevelTest
+{
+    [Fact]
+    public void ALinkBetweenJointsThatOnlyTracksHoldBreaksSooner()
+    {
+        Drag(new Vector2(-4, 0), new Vector2(-2, 3));
+        Drag(new Vector2(-4, 0), new Vector2(-2, 0));
+        Drag(new Vector2(-2, 0), new Vector2(0, 0));
+        Run("press SimulateButton");
+        Run("frames 2");
+
+        var stretched = new Vector2(-2, 3) + new Vector2(2, 3).normalized * 0.17f;
+        Bridge.GetJointAt(new Vector2(-2, 3)).GetComponent<Rigidbody>().position = BridgeController.CoordWorld(stretched);
+        Bridge.GetJointAt(new Vector2(0, 0)).GetComponent<Rigidbody>().position = BridgeController.CoordWorld(new Vector2(0.17f, 0));
+        Run("frames 10");
+
+        var broken = Object.FindObjectsOfType<BridgeLink>().Where(l => l.IsBroken()).ToArray();
+        Assert.Single(broken);
+        Assert.True(broken[0].IsTrack);
     }
 }
