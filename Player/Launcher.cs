@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The Unity player's part: the screen, the entry scene, the frame loop and the commands read
@@ -21,7 +22,7 @@ public static class Launcher
         // The pointer rests in the middle of the window.
         Host.SetMousePosition(ScreenWidth / 2, ScreenHeight / 2);
         Scenes.Register();
-        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.Entry);
+        SceneManager.LoadScene(Scenes.Entry);
         Host.Frame();
     }
 
@@ -30,6 +31,7 @@ public static class Launcher
     /// </summary>
     public static bool Run(string line)
     {
+        var scene = SceneManager.GetActiveScene().name;
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         try
         {
@@ -65,6 +67,11 @@ public static class Launcher
         catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
         {
             Console.WriteLine("Bad command: " + line);
+        }
+        // What a window would show: the screen the game is on.
+        if (SceneManager.GetActiveScene().name != scene)
+        {
+            Console.WriteLine("[Scene] " + SceneManager.GetActiveScene().name);
         }
         return !Host.IsQuitting;
     }

@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// Builds in code the objects and components that the game's scenes would hold.
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
     public const string Entry = "EntryScene";
 
@@ -18,6 +18,7 @@ public static class Scenes
     public static string FirstScene = StartMenu;
 
     public static string ShopURL = "https://shop.example.com/bridge";
+    public static string WebURL = "https://www.example.com/bridge";
 
     /// <summary>
     /// The first level: its budget, its link limit and its two anchors, whose gap the level's
@@ -48,14 +49,13 @@ public static class Scenes
     {
         Host.RegisterScene(Entry, BuildEntryScene);
         Host.RegisterScene(FirstLevel, BuildLevel);
-        // The loading screen between scenes shows nothing here.
-        Host.RegisterScene("MenuLoadingScreen", () => { });
+        RegisterMenus();
     }
 
     /// <summary>
     /// Sets a serialized field that is not public, as the scene data does.
     /// </summary>
-    private static void SetSerialized(object component, string field, object value)
+    internal static void SetSerialized(object component, string field, object value)
     {
         component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
     }
@@ -77,14 +77,14 @@ public static class Scenes
         field.SetValue(savegames, entries);
     }
 
-    private static GameObject Child(GameObject parent, string name)
+    internal static GameObject Child(GameObject parent, string name)
     {
         var child = new GameObject(name);
         child.transform.SetParent(parent.transform, false);
         return child;
     }
 
-    private static GameObject Button(GameObject parent, string name)
+    internal static GameObject Button(GameObject parent, string name)
     {
         var button = Child(parent, name);
         button.AddComponent<SpriteButton>();
@@ -259,6 +259,15 @@ public static class Scenes
         SetSerialized(passed.AddComponent<VehicleProgressVisibility>(), "vehicleId", VehicleId.Car);
         Child(passed, "PassedWithCar");
 
+        var savegameMenu = Child(gui, "SavegameMenu");
+        savegameMenu.transform.localPosition = new Vector3(0, 0, 100);
+        savegameMenu.AddComponent<SavegameMenuButtonHandler>();
+        for (int slot = 0; slot < SavegameController.SAVEGAME_COUNT; slot++)
+        {
+            Button(savegameMenu, SavegameController.GetSavegameIdentifier(slot));
+        }
+        Button(savegameMenu, "CancelButton");
+
         var counter = Child(gui, "LinkCounter");
         counter.AddComponent<tk2dTextMesh>();
         counter.AddComponent<MeshRenderer>();
@@ -302,12 +311,20 @@ public static class Scenes
         unityAnalytics.appVersionNumber = "1.0";
 
         application.AddComponent<PlayerProfile>();
+        application.AddComponent<RegionLoader>();
+        // The seasonal worlds' yearly windows.
+        application.AddComponent<TordeRel.Winterworld>().timeFrame = new TordeRel.TimeFrame { startMonth = 12, startDay = 1, days = 62 };
+        application.AddComponent<TordeRel.Easterworld>().timeFrame = new TordeRel.TimeFrame { startMonth = 3, startDay = 20, days = 40 };
+        application.AddComponent<TordeRel.Halloweenworld>().timeFrame = new TordeRel.TimeFrame { startMonth = 10, startDay = 15, days = 21 };
+        application.AddComponent<LevelLoader>();
         AddDefaultSavegame(application.AddComponent<SavegameController>(), 0, 0);
         application.AddComponent<EntryScene>();
 
         var bridgeConstructor = application.AddComponent<BridgeConstructorApplication>();
         bridgeConstructor.applicationVersion = "1.0";
         bridgeConstructor.shopURL = ShopURL;
+        bridgeConstructor.webURL = WebURL;
+        bridgeConstructor.shopURLFullVersion_PcMac = ShopURL;
         bridgeConstructor.firstScene = FirstScene;
 
         Object.DontDestroyOnLoad(application);

@@ -140,8 +140,13 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
         currentState = State.Load;
     }
 
+    /// <summary>
+    /// The bridge, as built, is kept in the level's autosave for the next visit.
+    /// </summary>
     public void ReturnToRegionScreen()
     {
+        SetNormalState();
+        SavegameController.Instance.CreateAutosave(RegionLoader.Instance.currentRegion, LevelLoader.Instance.currentLevel);
         RegionLoader.Instance.LoadCurrentRegion();
     }
 

@@ -35,6 +35,21 @@ public class PlayerProfile : SingletonInitializationBehaviour<PlayerProfile>
         set { hasPressedFineGridButtonPref.value = value; }
     }
 
+    public bool IsOverviewTutorialPassed { get { return Flag(nameof(IsOverviewTutorialPassed)).value; } set { Flag(nameof(IsOverviewTutorialPassed)).value = value; } }
+    public bool HasPressedWorldMapMoveButton { get { return Flag(nameof(HasPressedWorldMapMoveButton)).value; } set { Flag(nameof(HasPressedWorldMapMoveButton)).value = value; } }
+    public bool HasSeenDlc2TrainsWelcomeMessage { get { return Flag(nameof(HasSeenDlc2TrainsWelcomeMessage)).value; } set { Flag(nameof(HasSeenDlc2TrainsWelcomeMessage)).value = value; } }
+    public bool HasSeenWinterworldDifficultyInfo { get { return Flag(nameof(HasSeenWinterworldDifficultyInfo)).value; } set { Flag(nameof(HasSeenWinterworldDifficultyInfo)).value = value; } }
+    public bool HasSeenEasterworldDifficultyInfo { get { return Flag(nameof(HasSeenEasterworldDifficultyInfo)).value; } set { Flag(nameof(HasSeenEasterworldDifficultyInfo)).value = value; } }
+    public bool HasSeenHalloweenworldDifficultyInfo { get { return Flag(nameof(HasSeenHalloweenworldDifficultyInfo)).value; } set { Flag(nameof(HasSeenHalloweenworldDifficultyInfo)).value = value; } }
+    public bool HasSeenWinterworldSlopeManiaRecommendation { get { return Flag(nameof(HasSeenWinterworldSlopeManiaRecommendation)).value; } set { Flag(nameof(HasSeenWinterworldSlopeManiaRecommendation)).value = value; } }
+    public bool HasSeenEasterworldSlopeManiaRecommendation { get { return Flag(nameof(HasSeenEasterworldSlopeManiaRecommendation)).value; } set { Flag(nameof(HasSeenEasterworldSlopeManiaRecommendation)).value = value; } }
+    public bool HasSeenHalloweenworldSlopeManiaRecommendation { get { return Flag(nameof(HasSeenHalloweenworldSlopeManiaRecommendation)).value; } set { Flag(nameof(HasSeenHalloweenworldSlopeManiaRecommendation)).value = value; } }
+
+    private static Bool Flag(string key)
+    {
+        return new Bool(key, false);
+    }
+
     public static bool IsPersistentProfileLoaded()
     {
         return instance != null && instance.persistentProfileLoaded;
@@ -87,7 +102,24 @@ public class PlayerProfile : SingletonInitializationBehaviour<PlayerProfile>
     /// </summary>
     public void NotifyCurrentLevelAccomplished(VehicleId vehicleId, int score, bool passedUnclean)
     {
-        var profile = GetCurrentLevelProfile();
+        NotifyLevelAccomplished(RegionLoader.Instance.currentRegion, LevelLoader.Instance.currentLevel, vehicleId, score, passedUnclean);
+    }
+
+    public void NotifyLevelAccomplished(int region, int level, VehicleId vehicleId, int score)
+    {
+        NotifyLevelAccomplished(region, level, vehicleId, score, false);
+    }
+
+    /// <summary>
+    /// A pass that completes the level's world, or finishes its last level, for the first time is
+    /// noted for the world map to tell once.
+    /// </summary>
+    private void NotifyLevelAccomplished(int region, int level, VehicleId vehicleId, int score, bool passedUnclean)
+    {
+        var world = GetWorldOfRegion(region);
+        var before = new[] { IsWorldCompletedWith(world, VehicleId.Juggernaut), IsWorldCompletedWith(world, VehicleId.Truck), IsLastLevelOfWorldFinished(world) };
+
+        var profile = GetLevelProfile(region, level);
         var passed = passedUnclean ? profile.passedVehicleUnclean : profile.passedVehicle;
         int best = 0;
         passed.Get(ref best);
@@ -97,13 +129,97 @@ public class PlayerProfile : SingletonInitializationBehaviour<PlayerProfile>
             var changed = passedUnclean ? VehiclePassedID_freeBuildModeChanged : VehiclePassedIDChanged;
             if (changed != null) changed(vehicleId);
         }
-        if (passedUnclean) return;
+        if (!passedUnclean)
+        {
+            var bestScore = profile.BestScore(vehicleId);
+            best = 0;
+            bestScore.Get(ref best);
+            if (score > best) bestScore.Set(score);
+        }
 
-        var bestScore = profile.BestScore(vehicleId);
-        best = 0;
-        bestScore.Get(ref best);
-        if (score > best) bestScore.Set(score);
+        var after = new[] { IsWorldCompletedWith(world, VehicleId.Juggernaut), IsWorldCompletedWith(world, VehicleId.Truck), IsLastLevelOfWorldFinished(world) };
+        for (int i = 0; i < after.Length; i++)
+        {
+            if (after[i] && !before[i]) WorldNews(world, i).value = true;
+        }
     }
+
+    /// <summary>
+    /// Takes the level's passes back.
+    /// </summary>
+    public void NotifyLevelUnaccomplished(int region, int level)
+    {
+        var profile = GetLevelProfile(region, level);
+        profile.passedVehicle.Set((int)VehicleId.None);
+        profile.passedVehicleUnclean.Set((int)VehicleId.None);
+    }
+
+    public static PersistentProfile.World GetWorldOfRegion(int region)
+    {
+        if (RegionLoader.IsDlc1WorldRegion(region)) return PersistentProfile.World.Dlc1;
+        if (RegionLoader.IsWinterworldRegion(region)) return PersistentProfile.World.Winterworld;
+        if (RegionLoader.IsEasterworldRegion(region)) return PersistentProfile.World.Easterworld;
+        if (RegionLoader.IsDlc2TrainsRegion(region)) return PersistentProfile.World.Dlc2Trains;
+        if (RegionLoader.IsHalloweenworldRegion(region)) return PersistentProfile.World.Halloweenworld;
+        return PersistentProfile.World.Default;
+    }
+
+    private static int[] GetRegionsOfWorld(PersistentProfile.World world)
+    {
+        var regions = new System.Collections.Generic.List<int>();
+        for (int region = 0; region < RegionLoader.regionCount; region++)
+        {
+            if (GetWorldOfRegion(region) == world) regions.Add(region);
+        }
+        return regions.ToArray();
+    }
+
+    private bool IsWorldCompletedWith(PersistentProfile.World world, VehicleId vehicle)
+    {
+        return Array.TrueForAll(GetRegionsOfWorld(world), region => IsRegionAccomplishedWith(region, vehicle, false));
+    }
+
+    private bool IsLastLevelOfWorldFinished(PersistentProfile.World world)
+    {
+        var regions = GetRegionsOfWorld(world);
+        return IsAccomplished(regions[regions.Length - 1], LevelLoader.levelCount - 1, true);
+    }
+
+    /// <summary>
+    /// What the world map has yet to tell of the world: completed with juggernauts (0), with
+    /// trucks (1), its last level finished (2).
+    /// </summary>
+    private static Bool WorldNews(PersistentProfile.World world, int news)
+    {
+        return Flag(world + ".News" + news);
+    }
+
+    private static bool TakeWorldNews(PersistentProfile.World world, int news)
+    {
+        var flag = WorldNews(world, news);
+        var value = flag.value;
+        flag.value = false;
+        return value;
+    }
+
+    public bool IsDefaultWorldCompletedWithJuggernautAndReset() { return TakeWorldNews(PersistentProfile.World.Default, 0); }
+    public bool IsDefaultWorldCompletedWithTrucksAndReset() { return TakeWorldNews(PersistentProfile.World.Default, 1); }
+    public bool IsLastDefaultWorldLevelFinishedAndReset() { return TakeWorldNews(PersistentProfile.World.Default, 2); }
+    public bool IsDlc1WorldCompletedWithJuggernautAndReset() { return TakeWorldNews(PersistentProfile.World.Dlc1, 0); }
+    public bool IsDlc1WorldCompletedWithTrucksAndReset() { return TakeWorldNews(PersistentProfile.World.Dlc1, 1); }
+    public bool IsLastDlc1WorldLevelFinishedAndReset() { return TakeWorldNews(PersistentProfile.World.Dlc1, 2); }
+    public bool IsWinterworldCompletedWithJuggernautAndReset() { return TakeWorldNews(PersistentProfile.World.Winterworld, 0); }
+    public bool IsWinterworldCompletedWithTrucksAndReset() { return TakeWorldNews(PersistentProfile.World.Winterworld, 1); }
+    public bool IsLastWinterworldLevelFinishedAndReset() { return TakeWorldNews(PersistentProfile.World.Winterworld, 2); }
+    public bool IsEasterworldCompletedWithJuggernautAndReset() { return TakeWorldNews(PersistentProfile.World.Easterworld, 0); }
+    public bool IsEasterworldCompletedWithTrucksAndReset() { return TakeWorldNews(PersistentProfile.World.Easterworld, 1); }
+    public bool IsLastEasterworldLevelFinishedAndReset() { return TakeWorldNews(PersistentProfile.World.Easterworld, 2); }
+    public bool IsDlc2TrainsCompletedWithJuggernautAndReset() { return TakeWorldNews(PersistentProfile.World.Dlc2Trains, 0); }
+    public bool IsDlc2TrainsCompletedWithTrucksAndReset() { return TakeWorldNews(PersistentProfile.World.Dlc2Trains, 1); }
+    public bool IsLastDlc2TrainsLevelFinishedAndReset() { return TakeWorldNews(PersistentProfile.World.Dlc2Trains, 2); }
+    public bool IsHalloweenworldCompletedWithJuggernautAndReset() { return TakeWorldNews(PersistentProfile.World.Halloweenworld, 0); }
+    public bool IsHalloweenworldCompletedWithTrucksAndReset() { return TakeWorldNews(PersistentProfile.World.Halloweenworld, 1); }
+    public bool IsLastHalloweenworldLevelFinishedAndReset() { return TakeWorldNews(PersistentProfile.World.Halloweenworld, 2); }
 
     /// <summary>
     /// The sum over all levels of each level's best score.
@@ -195,8 +311,15 @@ public class PlayerProfile : SingletonInitializationBehaviour<PlayerProfile>
         }
     }
 
+    private readonly Int currentWorldPref = new Int("CurrentWorld", (int)PersistentProfile.World.Default);
+
+    public PersistentProfile.World GetCurrentWorld()
+    {
+        return (PersistentProfile.World)currentWorldPref.value;
+    }
+
     public void SetCurrentWorld(PersistentProfile.World world)
     {
-        throw new NotImplementedException("The world map is not there yet");
+        currentWorldPref.value = (int)world;
     }
 }

@@ -28,6 +28,21 @@ public class ScreenController : SingletonMonoBehaviour<ScreenController>
         StartCoroutine(LoadScenes(loadingScene, scene));
     }
 
+    public void GoToStartMenu()
+    {
+        LoadSceneWithLoadingScene("MenuLoadingScreen", "StartMenu");
+    }
+
+    public void GoToWorldMap()
+    {
+        LoadSceneWithLoadingScene("MenuLoadingScreen", "WorldMap");
+    }
+
+    public void GoToDlc1SplashScreen()
+    {
+        LoadSceneWithLoadingScene("MenuLoadingScreen", "Dlc1SplashScreen");
+    }
+
     private IEnumerator LoadScenes(string loadingScene, string scene)
     {
         yield return SceneManager.LoadSceneAsync(loadingScene);

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using System.Collections.Generic;
 using TordeRel;
+using WorldMapMoverInternal = TordeRel.WorldMapMoverInternal;
 
 /// <summary>
 /// Slides the world map and the world-name strip together so that the chosen world's child sits at

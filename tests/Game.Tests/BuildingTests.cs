@@ -26,19 +26,19 @@ public abstract class LevelTest : WorldTest
         get { return LevelController.Instance; }
     }
 
-    protected static void Run(string command)
+    internal static void Run(string command)
     {
         Assert.True(Launcher.Run(command));
     }
 
-    protected static void MouseAt(Vector2 planePosition)
+    internal static void MouseAt(Vector2 planePosition)
     {
         var screen = Camera.main.WorldToScreenPoint(BridgeController.CoordWorld(planePosition));
         Run(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", screen.x, screen.y));
         Run("frames 2");
     }
 
-    protected static void Drag(Vector2 from, Vector2 to)
+    internal static void Drag(Vector2 from, Vector2 to)
     {
         MouseAt(from);
         Run("down 0");
@@ -57,7 +57,7 @@ public abstract class LevelTest : WorldTest
         Run("frames 2");
     }
 
-    protected static string[] Links()
+    internal static string[] Links()
     {
         return Bridge.GetCurrentBridgeLinks()
             .Select(l => string.Format(CultureInfo.InvariantCulture, "{0} ({1}, {2}) ({3}, {4}){5}", l.linkType, l.posFrom.x, l.posFrom.y, l.posTo.x, l.posTo.y,

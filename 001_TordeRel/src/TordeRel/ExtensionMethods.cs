@@ -451,6 +451,11 @@ namespace TordeRel
 
         #region Transform
 
+        public static Transform FindChild(this Transform transform, string childName, bool recursive)
+        {
+            return transform.Find(childName, recursive);
+        }
+
         /// <summary>
         /// Depth-first search that returns the first child whose name matches exactly. The child's
         /// own subtree is searched before its later siblings.

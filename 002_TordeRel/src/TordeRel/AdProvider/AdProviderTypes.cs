@@ -14,6 +14,7 @@ namespace TordeRel.AdProvider
         Custom1,
         Custom2,
         Custom3,
+        WorldMap,
         Unknown = -1
     }
 

@@ -19,5 +19,14 @@ namespace TordeRel.GamersNetwork
         public static void ReportAchievement(string achievementID, float percent)
         {
         }
+
+        public static void ReportLeaderboardScore(string leaderboardID, long score)
+        {
+        }
+
+        // No network shows a leaderboard.
+        public static void ShowLeaderboard(string leaderboardID)
+        {
+        }
     }
 }

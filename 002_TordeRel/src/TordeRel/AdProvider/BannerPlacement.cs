@@ -1,0 +1,11 @@
+namespace TordeRel.AdProvider
+{
+    /// <summary>
+    /// Where a banner is shown.
+    /// </summary>
+    public enum BannerPlacement
+    {
+        Top,
+        Bottom
+    }
+}
