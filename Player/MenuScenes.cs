@@ -23,6 +23,7 @@ public static partial class Scenes
         Host.RegisterScene("Credits", () => Menu<CreditsButtonHandler>("Credits", "BackButton", "URLButton"));
         Host.RegisterScene("ExitConfirmation", () => Menu<ExitConfirmationButtonHandler>("ExitConfirmation", "YesButton", "NoButton"));
         Host.RegisterScene("DemoSplashScreen", BuildDemoSplashScreen);
+        RegisterStoreScenes();
     }
 
     /// <summary>
@@ -49,7 +50,8 @@ public static partial class Scenes
 
     public static void BuildStartMenu()
     {
-        var menu = Menu<StartMenuButtonHandler>(StartMenu, "PlayButton", "CreditsButton", "ExitButton");
+        var menu = Menu<StartMenuButtonHandler>(StartMenu, "PlayButton", "CreditsButton", "ExitButton", "RestorePurchasesButton");
+        menu.transform.Find("RestorePurchasesButton").gameObject.AddComponent<EnableRestorePurchasesButton>();
         var handler = menu.GetComponent<StartMenuButtonHandler>();
         handler.medievalCrossPromoUrl = "https://www.example.com/promo1";
         handler.playgroundCrossPromoUrl = "https://www.example.com/promo2";

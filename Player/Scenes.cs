@@ -25,6 +25,12 @@ public static partial class Scenes
     /// reference solution spans.
     /// </summary>
     public static readonly string FirstLevel = LevelLoader.GetLevelSceneName(0, 0);
+
+    /// <summary>
+    /// The second level is laid out as the first, with no default savegame; unlike the first, it
+    /// has the store's menu.
+    /// </summary>
+    public static readonly string SecondLevel = LevelLoader.GetLevelSceneName(0, 1);
     public const int LevelBudget = 4000;
     public const int LevelMaximumLinks = 10;
     public static readonly Vector2[] LevelAnchors = { new Vector2(-4, 0), new Vector2(4, 0) };
@@ -49,6 +55,7 @@ public static partial class Scenes
     {
         Host.RegisterScene(Entry, BuildEntryScene);
         Host.RegisterScene(FirstLevel, BuildLevel);
+        Host.RegisterScene(SecondLevel, BuildLevel);
         RegisterMenus();
     }
 
@@ -100,10 +107,13 @@ public static partial class Scenes
         var toolbar = Child(gui, "Toolbar");
         toolbar.transform.localPosition = new Vector3(0, 0, 100);
         var handler = toolbar.AddComponent<EditMapButtonHandler>();
+        toolbar.AddComponent<MaterialButtonsEnabler>();
         foreach (var name in ToolbarButtons)
         {
             Button(toolbar, name);
         }
+        Button(toolbar, "InAppStoreMenuButton").AddComponent<InAppStoreMenuButton>();
+        handler.freeBuildModeMenuPrefab = FreeBuildModeMenu(prefabs).transform;
         var undo = Child(toolbar, "UndoButtonVisibility");
         undo.AddComponent<UndoButtonVisibility>();
         Button(undo, "UndoButton");
@@ -243,6 +253,9 @@ public static partial class Scenes
         checkpointMissed.AddComponent<LocalizedLabel>();
         checkpointMissed.GetComponent<tk2dTextMesh>().text = "LC_Message_CheckpointMissed";
         ingame.messageCheckpointMissed = checkpointMissed;
+        ingame.messageFreeBuildModeUnlocked = Message(messages, "MessageFreeBuildModeUnlocked", "LC_Message_FreeBuildModeUnlocked");
+        ingame.messageFreeBuildModeUnlockedGame = Message(messages, "MessageFreeBuildModeUnlockedGame", "LC_Message_FreeBuildModeUnlockedGame");
+        ingame.messageNoInternetConnection = Message(messages, "MessageNoInternetConnection", "LC_Message_NoInternetConnection");
         gui.AddComponent<TutorialButtonHandler>();
 
         BuildToolbar(gui, messages);
@@ -267,6 +280,13 @@ public static partial class Scenes
             Button(savegameMenu, SavegameController.GetSavegameIdentifier(slot));
         }
         Button(savegameMenu, "CancelButton");
+
+        var hints = Child(gui, "HintSelectionPanel");
+        hints.transform.localPosition = new Vector3(0, 0, 100);
+        var hintPanel = hints.AddComponent<HintSelectionPanel>();
+        hintPanel.hints = new[] { Child(hints, "Hint0"), Child(hints, "Hint1") };
+        Button(hints, "UnlockHintButton");
+        Label(hints, "Credits").AddComponent<InAppStoreCreditsVisualization>();
 
         var counter = Child(gui, "LinkCounter");
         counter.AddComponent<tk2dTextMesh>();
@@ -311,6 +331,7 @@ public static partial class Scenes
         unityAnalytics.appVersionNumber = "1.0";
 
         application.AddComponent<PlayerProfile>();
+        BuildStore(application);
         application.AddComponent<RegionLoader>();
         // The seasonal worlds' yearly windows.
         application.AddComponent<TordeRel.Winterworld>().timeFrame = new TordeRel.TimeFrame { startMonth = 12, startDay = 1, days = 62 };
@@ -322,6 +343,8 @@ public static partial class Scenes
 
         var bridgeConstructor = application.AddComponent<BridgeConstructorApplication>();
         bridgeConstructor.applicationVersion = "1.0";
+        // A released game gives no credits for testing: credits are bought.
+        bridgeConstructor.giveIngameCreditsForTesting = false;
         bridgeConstructor.shopURL = ShopURL;
         bridgeConstructor.webURL = WebURL;
         bridgeConstructor.shopURLFullVersion_PcMac = ShopURL;

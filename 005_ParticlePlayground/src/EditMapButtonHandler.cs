@@ -11,6 +11,7 @@ public class EditMapButtonHandler : ButtonHandler
     Ingame ingame;
     ConstructionPlane constructionPlane;
     public Transform clearBridgeMenuPrefab;
+    public Transform freeBuildModeMenuPrefab;
     List<BoxCollider> disabledColls;
     List<GameObject> disabledGameObjects;
     
@@ -23,6 +24,22 @@ public class EditMapButtonHandler : ButtonHandler
         constructionPlane = FindObjectOfType(typeof(ConstructionPlane)) as ConstructionPlane;
     }
     
+    /// <summary>
+    /// The menu takes the input while it is open: the level's Ingame and this toolbar's colliders
+    /// are off until the menu frees them.
+    /// </summary>
+    void OpenFreeBuildModeMenu()
+    {
+        Transform menu = Instantiate(freeBuildModeMenuPrefab, ingame.transform);
+        menu.name = "FreeBuildModeMenu";
+        disabledColls = new List<BoxCollider>(GetComponentsInChildren<BoxCollider>(false));
+        disabledColls.ForEach(c => c.enabled = false);
+        ingame.enabled = false;
+        var handler = menu.GetComponent<FreeBuildModeButtonHandler>();
+        handler.Gui = ingame.transform;
+        handler.disabledColliders = disabledColls;
+    }
+
     public override void OnButtonPressed(Button button)
     {
         switch(button.name)
@@ -84,6 +101,11 @@ public class EditMapButtonHandler : ButtonHandler
             case "BackButton":
                 ingame.ReturnToRegionScreen(); 
                 ingame.HideFoldouts();                                            
+                break;
+
+            case "InAppStoreMenuButton":
+                ingame.HideFoldouts();
+                OpenFreeBuildModeMenu();
                 break;
 
             case "UndoButton":

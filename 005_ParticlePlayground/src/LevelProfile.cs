@@ -33,6 +33,14 @@ public class LevelProfile
 		return new ProfileInt(key + ".bestScore." + vehicle);
 	}
 
+	/// <summary>
+	/// How many of the level's hints for the vehicle were unlocked.
+	/// </summary>
+	public ProfileInt UnlockedHintCount(TordeRel.HintType hintType)
+	{
+		return new ProfileInt(key + ".unlockedHints." + hintType);
+	}
+
 	public bool IsPassedWith(VehicleId vehicle, bool includeUnclean)
 	{
 		int clean = 0, unclean = 0;

@@ -4,7 +4,8 @@ using UnityEngine;
 /// The world map's region buttons, named after their region ("Region3"), and a region's level
 /// buttons, named after their level ("Level5"), with its BackButton to the world map. A level is
 /// open when it is its world's first or the level before it was passed; a region, when its first
-/// level is.
+/// level is. The trains world's levels from its first that requires the purchase open its splash
+/// screen until it is bought.
 /// </summary>
 [AddComponentMenu("TordeRel/Bridge/GUI/RegionButtonHandler")]
 public class RegionButtonHandler : ButtonHandler
@@ -49,6 +50,12 @@ public class RegionButtonHandler : ButtonHandler
     public static void OpenLevel(int region, int level)
     {
         if (!IsLevelOpen(region, level)) return;
+        var trains = TordeRel.SingletonMonoBehaviour<TordeRel.Dlc2Trains>.Instance;
+        if (RegionLoader.IsDlc2TrainsRegion(region) && level >= trains.firstLevelThatRequiresPurchase && !trains.IsAcquired())
+        {
+            ScreenController.Instance.LoadSceneWithLoadingScene("MenuLoadingScreen", "Dlc2TrainsSplashScreen");
+            return;
+        }
         var savegames = SavegameController.Instance;
         if (savegames.HasAutosave(region, level)) savegames.LoadAutosaveWithScene(region, level);
         else if (savegames.HasDefaultSavegame(region, level)) savegames.LoadDefaultSaveWithScene(region, level);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The start menu: to the world map, the credits, the exit confirmation and the cross-promotion
-/// pages.
+/// pages, and the store's restoring of purchases.
 /// </summary>
 [AddComponentMenu("TordeRel/Bridge/GUI/StartMenuButtonHandler")]
 public class StartMenuButtonHandler : ButtonHandler
@@ -23,6 +23,9 @@ public class StartMenuButtonHandler : ButtonHandler
                 break;
             case "ExitButton":
                 ScreenController.Instance.LoadSceneWithLoadingScene("MenuLoadingScreen", "ExitConfirmation");
+                break;
+            case "RestorePurchasesButton":
+                TordeRel.InAppStore.InAppStore.RestoreTransactions();
                 break;
             case "CrossPromoButton1":
                 Application.OpenURL(medievalCrossPromoUrl);

@@ -17,6 +17,8 @@ public abstract class WorldTest : IDisposable
     protected WorldTest()
     {
         Host.Reset(DataPath);
+        // A static of the game that a new process starts without.
+        InAppStoreManager.freeBuildModeUnlocked = false;
     }
 
     public void Dispose()

@@ -7,5 +7,6 @@ namespace TordeRel.InAppStore
         public bool canRetrieveVirtualCurrencyAmount;
         public bool displaysConfirmationDialogues;
         public bool supportsShowGeneralTermsAndConditions;
+        public bool automaticallyRestoresTransactions;
     }
 }
