@@ -350,6 +350,8 @@ public static partial class Scenes
         bridgeConstructor.shopURLFullVersion_PcMac = ShopURL;
         bridgeConstructor.firstScene = FirstScene;
 
+        BuildGamersNetwork(application);
+
         Object.DontDestroyOnLoad(application);
         application.SetActive(true);
     }

@@ -175,6 +175,15 @@ public class MenuTests : WorldTest
     }
 
     [Fact]
+    public void TheWorldMapsScoreButtonShowsNoLeaderboardToASignedOutPlayer()
+    {
+        Press("PlayButton");
+        Press("OKButton");
+        Press("ScoreButton");
+        Assert.Contains("[GamersNetwork]: no player is signed in to show leaderboard Overall", Host.Log);
+    }
+
+    [Fact]
     public void ALockedRegionOrLevelDoesNotOpen()
     {
         Press("PlayButton");

@@ -10,5 +10,9 @@ namespace TordeRel.CheatGui
         public CheatGuiInvokableAttribute(bool flag)
         {
         }
+
+        public CheatGuiInvokableAttribute(bool flag, bool secondFlag)
+        {
+        }
     }
 }

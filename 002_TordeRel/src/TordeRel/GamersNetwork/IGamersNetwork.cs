@@ -10,6 +10,9 @@ namespace TordeRel.GamersNetwork
         PlayerNotAuthenticated,
         UnsupportedPlatform,
         NotAuthenticated,
+        OtherError,
+
+        None = Success,
     }
 
     /// <summary>

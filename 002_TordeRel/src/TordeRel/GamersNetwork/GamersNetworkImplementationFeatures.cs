@@ -1,0 +1,9 @@
+namespace TordeRel.GamersNetwork
+{
+    public class GamersNetworkImplementationFeatures
+    {
+        public bool logoutSupported;
+        public bool playerInfos;
+        public bool showLeaderbordsAndAchievements;
+    }
+}
