@@ -54,7 +54,8 @@ public static class Launcher
                     Host.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]), words[2] == "down");
                     break;
                 case "press":
-                    Press(words[1]);
+                    // The rest of the line: an immediate-mode button's label may hold spaces.
+                    Press(string.Join(" ", words, 1, Math.Max(words.Length - 1, 1)));
                     break;
                 case "quit":
                     Application.Quit();
@@ -77,14 +78,18 @@ public static class Launcher
     }
 
     /// <summary>
-    /// Presses the GUI button on the active object of that name, as a click does.
+    /// Presses the GUI button on the active object of that name, as a click does, or else the
+    /// immediate-mode GUI button with that label.
     /// </summary>
     public static void Press(string name)
     {
         var go = GameObject.Find(name);
         if (go == null)
         {
-            Console.WriteLine("No active object named " + name);
+            if (!Host.PressGUIButton(name))
+            {
+                Console.WriteLine("No active object or GUI button named " + name);
+            }
             return;
         }
         go.SendMessage("PressExt");

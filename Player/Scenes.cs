@@ -56,6 +56,7 @@ public static partial class Scenes
         Host.RegisterScene(Entry, BuildEntryScene);
         Host.RegisterScene(FirstLevel, BuildLevel);
         Host.RegisterScene(SecondLevel, BuildLevel);
+        Host.RegisterScene(AdProviderTest, BuildAdProviderTest);
         RegisterMenus();
     }
 
@@ -332,6 +333,7 @@ public static partial class Scenes
 
         application.AddComponent<PlayerProfile>();
         BuildStore(application);
+        BuildAds(application);
         application.AddComponent<RegionLoader>();
         // The seasonal worlds' yearly windows.
         application.AddComponent<TordeRel.Winterworld>().timeFrame = new TordeRel.TimeFrame { startMonth = 12, startDay = 1, days = 62 };

@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: immediate-mode GUI that draws nothing (buttons return false, fields return their input).
+// Part of the Unity engine stand-in: immediate-mode GUI that draws nothing (a button returns true only when Host.PressGUIButton presses its label, fields return their input).
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft = 0, MiddleCenter = 4, LowerLeft = 6, LowerRight = 8 }
@@ -69,15 +69,24 @@ namespace UnityEngine
         public static bool enabled { get; set; } = true;
         public static int depth { get; set; }
 
+        // The label Host.PressGUIButton presses until the first button drawn with it takes the press.
+        internal static string s_Pressed;
+        internal static bool Pressed(string text)
+        {
+            if (s_Pressed == null || text != s_Pressed) return false;
+            s_Pressed = null;
+            return true;
+        }
+
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static void Label(Rect position, GUIContent content) { }
         public static void Label(Rect position, GUIContent content, GUIStyle style) { }
         public static void Box(Rect position, string text) { }
-        public static bool Button(Rect position, string text) { return false; }
-        public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-        public static bool Button(Rect position, GUIContent content) { return false; }
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return false; }
+        public static bool Button(Rect position, string text) { return Pressed(text); }
+        public static bool Button(Rect position, string text, GUIStyle style) { return Pressed(text); }
+        public static bool Button(Rect position, GUIContent content) { return Pressed(content?.text); }
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Pressed(content?.text); }
         public static bool Toggle(Rect position, bool value, string text) { return value; }
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return value; }
         public static string TextField(Rect position, string text) { return text; }
@@ -92,8 +101,8 @@ namespace UnityEngine
         public static GUILayoutOption Height(float height) { return s_Option; }
 
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(text); }
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
         public static void Space(float pixels) { }
         public static void BeginArea(Rect screenRect) { }

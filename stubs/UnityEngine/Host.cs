@@ -82,6 +82,22 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
         public static void SetScreenSize(int width, int height) { Screen.s_Width = width; Screen.s_Height = height; }
 
+        /// <summary>
+        /// Presses the immediate-mode GUI button labelled text, as a click does: OnGUI is sent to
+        /// the running behaviours and the first button drawn with that label returns true. False
+        /// when none was drawn.
+        /// </summary>
+        public static bool PressGUIButton(string text)
+        {
+            GUI.s_Pressed = text;
+            try
+            {
+                World.Each("OnGUI");
+                return GUI.s_Pressed == null;
+            }
+            finally { GUI.s_Pressed = null; }
+        }
+
         public static void ApplicationPause(bool paused)
         {
             foreach (MonoBehaviour mb in World.behaviours.ToArray())

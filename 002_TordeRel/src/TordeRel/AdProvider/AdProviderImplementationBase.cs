@@ -29,6 +29,7 @@ namespace TordeRel.AdProvider
         public LocationSettings location_Custom1;
         public LocationSettings location_Custom2;
         public LocationSettings location_Custom3;
+        public LocationSettings location_WorldMap;
 
         /// <summary>
         /// Internal IDs already requested by the bulk cache path, so two locations sharing an ID
@@ -178,6 +179,8 @@ namespace TordeRel.AdProvider
                     return location_Custom2;
                 case AdLocation.Custom3:
                     return location_Custom3;
+                case AdLocation.WorldMap:
+                    return location_WorldMap;
                 default:
                     return null;
             }
@@ -200,6 +203,7 @@ namespace TordeRel.AdProvider
             _AddToUniqueList(location_Custom1, uniqueIDs);
             _AddToUniqueList(location_Custom2, uniqueIDs);
             _AddToUniqueList(location_Custom3, uniqueIDs);
+            _AddToUniqueList(location_WorldMap, uniqueIDs);
             
             return uniqueIDs.ToArray();
         }
@@ -472,6 +476,7 @@ namespace TordeRel.AdProvider
             _CacheFullScreenAd(location_Custom1, cachePromosOnly);
             _CacheFullScreenAd(location_Custom2, cachePromosOnly);
             _CacheFullScreenAd(location_Custom3, cachePromosOnly);
+            _CacheFullScreenAd(location_WorldMap, cachePromosOnly);
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 namespace TordeRel.AdProvider
 {
     /// <summary>
-    /// Unknown is -1, outside the 0 to 6 range the location settings cover, so it maps to no
+    /// Unknown is -1, outside the 0 to 7 range the location settings cover, so it maps to no
     /// settings. Event triggers use it as their default argument.
     /// </summary>
     [System.Serializable]

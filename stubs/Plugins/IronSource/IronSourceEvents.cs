@@ -1,0 +1,7 @@
+// Stand-in for the IronSource SDK's event receiver object. No SDK calls back here, so it raises
+// nothing.
+using UnityEngine;
+
+public class IronSourceEvents : MonoBehaviour
+{
+}
