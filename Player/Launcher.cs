@@ -53,6 +53,11 @@ public static class Launcher
                 case "key":
                     Host.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]), words[2] == "down");
                     break;
+                case "action":
+                    // As a gamepad would: the action of player 0, a button or an axis value.
+                    Rewired.ReInput.players.GetPlayer(0).Feed(words[1],
+                        words.Length > 2 ? float.Parse(words[2], CultureInfo.InvariantCulture) : (float?)null);
+                    break;
                 case "press":
                     // The rest of the line: an immediate-mode button's label may hold spaces.
                     Press(string.Join(" ", words, 1, Math.Max(words.Length - 1, 1)));

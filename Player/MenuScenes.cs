@@ -33,6 +33,7 @@ public static partial class Scenes
     {
         var camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(0, 0, -10);
         camera.AddComponent<Camera>();
     }
 
@@ -52,6 +53,15 @@ public static partial class Scenes
     {
         var menu = Menu<StartMenuButtonHandler>(StartMenu, "PlayButton", "CreditsButton", "ExitButton", "RestorePurchasesButton");
         menu.transform.Find("RestorePurchasesButton").gameObject.AddComponent<EnableRestorePurchasesButton>();
+        FocusStack(menu, "PlayButton", "CreditsButton", "ExitButton");
+        PointerKind(menu);
+        // The gamepad's Start presses the play button, whose prompt shows it.
+        var play = menu.transform.Find("PlayButton").GetComponent<RewiredActionButton>();
+        play.action = "Start";
+        play.buttonType |= RewiredButton.ButtonType.ListenOnAction;
+        var prompt = Child(play.gameObject, "ControllerPrompt");
+        prompt.AddComponent<ControllerShortcutVisibility>().checkInteractability = false;
+        Child(prompt, "Glyph");
         var handler = menu.GetComponent<StartMenuButtonHandler>();
         handler.medievalCrossPromoUrl = "https://www.example.com/promo1";
         handler.playgroundCrossPromoUrl = "https://www.example.com/promo2";

@@ -289,6 +289,13 @@ public static partial class Scenes
         Button(hints, "UnlockHintButton");
         Label(hints, "Credits").AddComponent<InAppStoreCreditsVisualization>();
 
+        // The in-game menu's focus, which the gamepad opens and closes.
+        var ingameMenu = Child(gui, "IngameMenu");
+        ingameMenu.AddComponent<SelectedRewiredButtonBinding>();
+        ingameMenu.AddComponent<InputFocusStack_Menu>().enabled = false;
+        ingameMenu.AddComponent<IngameMenuGuiFocusEnabler>();
+        PointerKind(gui);
+
         var counter = Child(gui, "LinkCounter");
         counter.AddComponent<tk2dTextMesh>();
         counter.AddComponent<MeshRenderer>();
@@ -353,6 +360,7 @@ public static partial class Scenes
         bridgeConstructor.firstScene = FirstScene;
 
         BuildGamersNetwork(application);
+        BuildInputManager(application);
 
         Object.DontDestroyOnLoad(application);
         application.SetActive(true);

@@ -2,13 +2,14 @@ using System.Collections;
 using TordeRel;
 using UnityEngine;
 using UnityEngine.UI;
+using UIButton = UnityEngine.UI.Button;
 
 /// <summary>
 /// Base for buttons that route the UI Button click into OnClicked while the component is enabled.
 /// </summary>
 public abstract class CSButton : InitializationBehaviour
 {
-	private Button button;
+	private UIButton button;
 
 	protected abstract void OnClicked();
 
@@ -16,7 +17,7 @@ public abstract class CSButton : InitializationBehaviour
 	{
 		// The Button is looked up before the base awake chain runs, so it is set by the time
 		// OnEnableEx can register.
-		button = GetComponent<Button>();
+		button = GetComponent<UIButton>();
 		yield return WaitAll(base.AwakeEx());
 	}
 

@@ -45,6 +45,22 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
     private BridgeController _bridgeController;
     private JointMover _jointMover;
 
+    private bool _showControls;
+
+    /// <summary>
+    /// Whether the controls screen is shown.
+    /// </summary>
+    public bool showControls
+    {
+        get { return _showControls; }
+        set
+        {
+            if (_showControls == value) return;
+            _showControls = value;
+            SetChanged();
+        }
+    }
+
     public State currentState
     {
         get { return _currentState; }

@@ -2,16 +2,16 @@ using System.Collections;
 using TordeRel;
 using Rewired;
 using UnityEngine;
-using Button = UnityEngine.UI.Button;
+using UIButton = UnityEngine.UI.Button;
 
 public class RewiredActionButton_UnityUI : RewiredButton
 {
-    public Button button { get; private set; }
+    public UIButton button { get; private set; }
 
     protected override IEnumerable AwakeEx()
     {
         yield return WaitAll(base.AwakeEx());
-        button = GetComponent<Button>();
+        button = GetComponent<UIButton>();
     }
 
     public override bool CanBePressed

@@ -190,6 +190,22 @@ namespace TordeRel
 
         #endregion
 
+        #region Lists
+
+        /// <summary>
+        /// The index of the first item that matches, or -1.
+        /// </summary>
+        public static int IndexOf<T>(this IList<T> list, Func<T, bool> match)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (match(list[i])) return i;
+            }
+            return -1;
+        }
+
+        #endregion
+
         #region Transform
 
         public static void DestroyChildren(this Transform transform, string name)
