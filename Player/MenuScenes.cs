@@ -54,6 +54,7 @@ public static partial class Scenes
         var menu = Menu<StartMenuButtonHandler>(StartMenu, "PlayButton", "CreditsButton", "ExitButton", "RestorePurchasesButton");
         menu.transform.Find("RestorePurchasesButton").gameObject.AddComponent<EnableRestorePurchasesButton>();
         FocusStack(menu, "PlayButton", "CreditsButton", "ExitButton");
+        BuildUnlockCodeButton(menu);
         PointerKind(menu);
         // The gamepad's Start presses the play button, whose prompt shows it.
         var play = menu.transform.Find("PlayButton").GetComponent<RewiredActionButton>();

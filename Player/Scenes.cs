@@ -361,6 +361,7 @@ public static partial class Scenes
 
         BuildGamersNetwork(application);
         BuildInputManager(application);
+        BuildUnlockCodeSettings(application);
 
         Object.DontDestroyOnLoad(application);
         application.SetActive(true);

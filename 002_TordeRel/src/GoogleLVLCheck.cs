@@ -105,4 +105,72 @@ public class GoogleLVLCheck : MonoBehaviour
     public LicenseStatus licenseStatusInEditor = LicenseStatus.Valid;
 
     public ResponseCode debugResponseCodeOnDevice = ResponseCode.NOT_LICENSED;
+
+    private const string LastValidLicenseKey = "GoogleLVL.LastValidLicense";
+
+    public LicenseInfo licenseInfo { get; private set; }
+
+    private void Start()
+    {
+        if (checkForLicenseAtStart)
+        {
+            CheckLicense();
+        }
+    }
+
+    /// <summary>
+    /// Asks the licensing server, or takes the debug response code; then an invalid licence, or
+    /// one not obtained outside the offline grace period, takes the paths the settings choose: the
+    /// dialog, the purchase page, quitting. A debug response exercises these paths; only the
+    /// server grants a licence or its offline grace.
+    /// </summary>
+    public void CheckLicense()
+    {
+        var info = new LicenseInfo();
+        bool fromServer = !useDebugResponseCodeOnDevice;
+        info.responseCode = fromServer ? (ResponseCode)GoogleLicensing.LicenseChecker.CheckAccess(publicLicenseKey) : debugResponseCodeOnDevice;
+        switch (info.responseCode)
+        {
+            case ResponseCode.LICENSED:
+            case ResponseCode.LICENSED_OLD_KEY:
+                info.status = fromServer ? LicenseStatus.Valid : LicenseStatus.Invalid;
+                break;
+            case ResponseCode.NOT_LICENSED:
+                info.status = LicenseStatus.Invalid;
+                break;
+            default:
+                info.status = LicenseStatus.FailedToObtainLicense;
+                info.error = info.responseCode.ToString();
+                info.duringOfflineGracePeriod = fromServer && IsWithinOfflineGracePeriod();
+                break;
+        }
+        if (info.status == LicenseStatus.Valid)
+        {
+            PlayerPrefs.SetString(LastValidLicenseKey, DateTime.UtcNow.ToString("o"));
+        }
+        licenseInfo = info;
+        Debug.Log("[GoogleLVLCheck] " + info.status + " (" + info.responseCode + ")");
+
+        if (info.status == LicenseStatus.Invalid)
+        {
+            if (showNoLicenseFoundDialog) GoogleLicensing.LicenseChecker.ShowDialog(licenseWindowTitle, noLicenseFoundText);
+            if (openPurchaseURLIfLicenseInvalid) Application.OpenURL(info.licensingURL ?? URLLabel.GetShopURL_FullVersion());
+            if (quitAppIfNoLicenseWasFound) Application.Quit();
+        }
+        else if (info.status == LicenseStatus.FailedToObtainLicense && !info.duringOfflineGracePeriod)
+        {
+            if (showOfflineGracePeriodEndedDialog) GoogleLicensing.LicenseChecker.ShowDialog(licenseWindowTitle, offlineGracePeriodEndedText);
+            if (quitAppIfNoLicenseWasFound) Application.Quit();
+        }
+    }
+
+    /// <summary>
+    /// Within the grace period after the last licence the server granted.
+    /// </summary>
+    private bool IsWithinOfflineGracePeriod()
+    {
+        DateTime lastValid;
+        return DateTime.TryParse(PlayerPrefs.GetString(LastValidLicenseKey, ""), null, System.Globalization.DateTimeStyles.RoundtripKind, out lastValid)
+               && (DateTime.UtcNow - lastValid).TotalHours <= offlineGracePeriodHours;
+    }
 }

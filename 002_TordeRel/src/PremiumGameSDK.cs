@@ -52,8 +52,11 @@ public class PremiumGameSDK : MonoBehaviour {
 
     }
 
+    /// <summary>
+    /// The SDK answers through one of the handlers below.
+    /// </summary>
     public void CheckLicense() {
-
+        PremiumGameLicensing.Licensing.CheckLicense(appId, appKey, publicKey, gameObject);
     }
 
     /// <summary>

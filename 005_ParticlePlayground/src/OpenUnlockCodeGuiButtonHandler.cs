@@ -36,7 +36,7 @@ public class OpenUnlockCodeGuiButtonHandler : ButtonHandler
 			count = 0;
 			// The current scene is stored so that the service-code screen can return to it on
 			// exit.
-			UnlockCode.ServiceCodeHandling.sceneToLoadOnExit = Application.loadedLevelName;
+			TordeRel.UnlockCode.ServiceCodeHandling.sceneToLoadOnExit = Application.loadedLevelName;
 			
 			Application.LoadLevel(sceneName);
 		}
