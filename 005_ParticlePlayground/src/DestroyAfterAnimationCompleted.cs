@@ -18,6 +18,6 @@ public class DestroyAfterAnimationCompleted : MonoBehaviour {
 	
 	void _CompleteDelegate(tk2dAnimatedSprite sprite, int clipId) {
 		// Goes through the pool rather than Object.Destroy so the instance can be reused.
-		ObjectPoolController.Destroy(gameObject);
+		Poolable.Destroy(gameObject);
 	}
 }

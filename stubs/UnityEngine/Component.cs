@@ -42,6 +42,17 @@ namespace UnityEngine
         [NonSerialized] internal bool m_Awoken, m_Started, m_On, m_StartQueued;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
+        // The routine is the method of that name on the script's class, private ones too.
+        public Coroutine StartCoroutine(string methodName)
+        {
+            for (Type t = GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                MethodInfo m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                if (m != null && typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) return StartCoroutine((IEnumerator)m.Invoke(this, null));
+            }
+            Debug.LogError("Coroutine '" + methodName + "' couldn't be started!", this);
+            return null;
+        }
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine); }
 
         internal override void OnAttached()

@@ -1,4 +1,4 @@
-// Stand-in for 2D Toolkit's sprite: keeps the sprite id and colour; draws nothing. Its sprite
+// Stand-in for 2D Toolkit's sprite: keeps the sprite id, colour and scale; draws nothing. Its sprite
 // collection is the list of the sprite names asked for, so each name keeps its id.
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,6 +9,7 @@ public class tk2dSprite : MonoBehaviour
 
     public int spriteId = -1;
     public Color color = Color.white;
+    public Vector3 scale = Vector3.one;
 
     public tk2dSpriteCollectionData collection;
 
