@@ -13,14 +13,15 @@ public static class Launcher
     public const int ScreenHeight = 720;
 
     /// <summary>
-    /// Opens the entry scene, which goes on to firstScene (the game's own default when null).
+    /// Opens the entry scene, which goes on to firstScene (the game's own default when null), on
+    /// a screen of width x height pixels.
     /// </summary>
-    public static void Start(string firstScene = null)
+    public static void Start(string firstScene = null, int width = ScreenWidth, int height = ScreenHeight)
     {
         Scenes.FirstScene = firstScene ?? Scenes.StartMenu;
-        Host.SetScreenSize(ScreenWidth, ScreenHeight);
+        Host.SetScreenSize(width, height);
         // The pointer rests in the middle of the window.
-        Host.SetMousePosition(ScreenWidth / 2, ScreenHeight / 2);
+        Host.SetMousePosition(width / 2, height / 2);
         Scenes.Register();
         SceneManager.LoadScene(Scenes.Entry);
         Host.Frame();
@@ -92,7 +93,9 @@ public static class Launcher
 
     public static int Main(string[] args)
     {
-        Start(args.Length > 0 ? args[0] : null);
+        // A second argument, WIDTHxHEIGHT, is the screen's size.
+        var size = args.Length > 1 ? args[1].Split('x') : new[] { ScreenWidth.ToString(), ScreenHeight.ToString() };
+        Start(args.Length > 0 ? args[0] : null, int.Parse(size[0], CultureInfo.InvariantCulture), int.Parse(size[1], CultureInfo.InvariantCulture));
         string line;
         while ((line = Console.ReadLine()) != null)
         {

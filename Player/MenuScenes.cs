@@ -62,6 +62,7 @@ public static partial class Scenes
         {
             Button(crossPromo, "CrossPromoButton" + i);
         }
+        BuildStartMenuSettings(menu);
     }
 
     /// <summary>

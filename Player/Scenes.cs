@@ -301,6 +301,7 @@ public static partial class Scenes
             // The road of each bank goes on away from the gap: the left anchor's track to its left.
             SetSerialized(anchor.GetComponent<BridgeJoint>(), "trackBuildType", position.x < 0 ? TordeRel.TrackBuildType.Right : TordeRel.TrackBuildType.Left);
         }
+        BuildWater();
     }
 
     /// <summary>
@@ -330,6 +331,7 @@ public static partial class Scenes
         unityAnalytics.appVersion = "Program";
         unityAnalytics.appVersionNumber = "1.0";
 
+        BuildSettingsServices(application);
         application.AddComponent<PlayerProfile>();
         BuildStore(application);
         application.AddComponent<RegionLoader>();

@@ -29,3 +29,14 @@ public enum SPenMotionEventType
     HoverButtonDown,
     Hover
 }
+
+/// <summary>
+/// The action of a pen's motion event, by the number Android's MotionEvent gives it.
+/// </summary>
+public enum SPenMotionEventAction
+{
+    Down = 0,
+    Up,
+    Move,
+    Cancel
+}

@@ -6,5 +6,11 @@ public enum WaterQuality
     High = 2,
     Medium = 1,
     Low = 0,
+    /// <summary>
+    /// The names AdjustWaterQuality gives them: the fastest water is the lowest, the simple one
+    /// the middle.
+    /// </summary>
+    Fastest = VeryLow,
+    Simple = Medium,
     VeryLow = -1
 }

@@ -42,7 +42,7 @@ public class AdjustWaterQuality : MonoBehaviour
         {
             waterB.edgeBlend = true;
         }
-        waterB.waterQuality = quality;
+        waterB.waterQuality = (WaterBase.WaterQuality)quality;
 
         GerstnerDisplace gd = GetComponent<GerstnerDisplace>();
         // Destroying the Gerstner component keeps it from running, in line with the

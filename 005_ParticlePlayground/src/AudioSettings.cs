@@ -23,6 +23,9 @@ public class AudioSettings : SingletonInitializationBehaviour<AudioSettings>
 		set {
 			// Setting a volume does not save it; call saveVolumeSettings to keep it.
 			fxVolume = value;
+			// The effects' categories follow: at 0 they are off, as SFXVolume switches them.
+			AudioController.SetCategoryVolume("Default", value);
+			AudioController.SetCategoryVolume("GUI", value);
 		}
 	}
 
@@ -32,6 +35,7 @@ public class AudioSettings : SingletonInitializationBehaviour<AudioSettings>
 		}
 		set {
 			musicVolume = value;
+			AudioController.SetCategoryVolume("Music", value);
 		}
 	}
 

@@ -21,6 +21,19 @@ public class BridgeController : SingletonInitializationBehaviour<BridgeControlle
     }
 
     /// <summary>
+    /// The engine's quality levels, in their order: AdjustWaterQuality names four of them.
+    /// </summary>
+    public enum GraphicsQuality
+    {
+        Fastest,
+        Fast,
+        Simple,
+        Good,
+        Beautiful,
+        Fantastic
+    }
+
+    /// <summary>
     /// Vertex data of a batched link: a colour and a position along the link per vertex.
     /// </summary>
     public class LinkVertexData
@@ -161,6 +174,14 @@ public class BridgeController : SingletonInitializationBehaviour<BridgeControlle
         {
             RegisterJoint(joint);
         }
+    }
+
+    /// <summary>
+    /// The graphics quality this machine runs at: the engine's current quality level.
+    /// </summary>
+    public static GraphicsQuality GetGraphicsQuality()
+    {
+        return (GraphicsQuality)QualitySettings.GetQualityLevel();
     }
 
     #region Coordinates

@@ -31,12 +31,14 @@ public class SetAudioSettings : InitializationBehaviour
         switch (type)
         {
             case AudioSettingType.Music:
-                slider.value = audioSettings.MusicVolume;
+                slider.SetValue(audioSettings.MusicVolume);
                 break;
             case AudioSettingType.FX:
-                slider.value = audioSettings.FxVolume;
+                slider.SetValue(audioSettings.FxVolume);
                 break;
         }
+        // Each value the user drags the slider to is the volume.
+        slider.valueChanged += (sender, e) => setAudioSettings(e.value);
     }
 
     /// <summary>
@@ -54,6 +56,7 @@ public class SetAudioSettings : InitializationBehaviour
                 audioSettings.FxVolume = value;
                 break;
         }
+        audioSettings.saveVolumeSettings();
 
     }
 }

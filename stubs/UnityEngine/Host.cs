@@ -23,6 +23,7 @@ namespace UnityEngine
             Application.Reset(persistentDataPath);
             PlayerPrefs.Reset();
             Time.Reset(); Input.Reset(); Screen.Reset();
+            QualitySettings.s_Level = QualitySettings.DefaultLevel;
             lock (Log) Log.Clear();
             IsQuitting = false;
         }
@@ -81,6 +82,8 @@ namespace UnityEngine
         public static void SetMouseButton(int button, bool down) { Input.SetKey(KeyCode.Mouse0 + button, down); }
         public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
         public static void SetScreenSize(int width, int height) { Screen.s_Width = width; Screen.s_Height = height; }
+        // The part of the screen no notch or rounded corner covers; null gives the whole screen.
+        public static void SetSafeArea(Rect? area) { Screen.s_SafeArea = area; }
 
         public static void ApplicationPause(bool paused)
         {

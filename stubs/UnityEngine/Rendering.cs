@@ -70,6 +70,7 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { m_Props[name] = value; }
         public Color GetColor(string name) { return Get(name, Color.white); }
         public void SetFloat(string name, float value) { m_Props[name] = value; }
+        public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
         public void SetTextureOffset(string name, Vector2 value) { m_Props[name + "_ST.offset"] = value; }
         public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
         public void SetTextureScale(string name, Vector2 value) { m_Props[name + "_ST.scale"] = value; }
@@ -122,9 +123,13 @@ namespace UnityEngine
 
     public sealed class QualitySettings : Object
     {
-        public static string[] names { get { return new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }; } }
+        // The project's quality levels, Unity's six of its time; a desktop player starts at the best.
+        public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
+        internal const int DefaultLevel = 5;
+        internal static int s_Level = DefaultLevel;
+        public static int GetQualityLevel() { return s_Level; }
         public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = Mathf.Clamp(index, 0, names.Length - 1); }
         public static int maxQueuedFrames { get; set; } = 2;
     }
 
