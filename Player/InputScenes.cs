@@ -31,6 +31,8 @@ public static partial class Scenes
     {
         menu.AddComponent<SelectedRewiredButtonBinding>();
         var stack = menu.AddComponent<InputFocusStack_Menu>();
+        // The buttons are seen with the menu's main camera.
+        stack.preferredCameraTag = "MainCamera";
         for (int i = 0; i < buttons.Length; i++)
         {
             var button = menu.transform.Find(buttons[i]).gameObject;

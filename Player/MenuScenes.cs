@@ -73,6 +73,7 @@ public static partial class Scenes
         {
             Button(crossPromo, "CrossPromoButton" + i);
         }
+        BuildStartMenuSettings(menu);
     }
 
     /// <summary>

@@ -31,12 +31,10 @@ public class GamepadTests : WorldTest
         Assert.Equal(PointerTypeManager.PointerType.CONTROLLER, PointerTypeManager.instance.lastPointerType);
         Assert.NotNull(GameObject.Find("Glyph"));
         Action("Down");
-        Action("Down");
-        Assert.Equal("ExitButton", Focused);
-        Action("Down");
-        Assert.Equal("ExitButton", Focused);
-        Action("Up");
         Assert.Equal("CreditsButton", Focused);
+        Action("Up");
+        Assert.Equal("PlayButton", Focused);
+        Action("Down");
 
         LevelTest.Run("mouse 10 10");
         LevelTest.Run("frames 2");
