@@ -56,6 +56,7 @@ public static partial class Scenes
         Host.RegisterScene(Entry, BuildEntryScene);
         Host.RegisterScene(FirstLevel, BuildLevel);
         Host.RegisterScene(SecondLevel, BuildLevel);
+        Host.RegisterScene(FineGridLevel, BuildLevel);
         Host.RegisterScene(AdProviderTest, BuildAdProviderTest);
         RegisterMenus();
     }
@@ -257,9 +258,10 @@ public static partial class Scenes
         ingame.messageFreeBuildModeUnlocked = Message(messages, "MessageFreeBuildModeUnlocked", "LC_Message_FreeBuildModeUnlocked");
         ingame.messageFreeBuildModeUnlockedGame = Message(messages, "MessageFreeBuildModeUnlockedGame", "LC_Message_FreeBuildModeUnlockedGame");
         ingame.messageNoInternetConnection = Message(messages, "MessageNoInternetConnection", "LC_Message_NoInternetConnection");
-        gui.AddComponent<TutorialButtonHandler>();
+        AddTutorial(gui, messages, ingame);
 
         BuildToolbar(gui, messages);
+        AddTooltips(gui, messages);
 
         // The hints: one while a joint is held, one while a link is being built.
         var moving = Child(gui, "JointMovingVisibility");

@@ -801,6 +801,11 @@ public class BridgeController : SingletonInitializationBehaviour<BridgeControlle
         return FindObjectsOfType<Checkpoint>().ToList();
     }
 
+    public int GetCheckpointCount()
+    {
+        return GetCheckpoints().Count;
+    }
+
     public bool AllCheckpointsPassed()
     {
         return GetCheckpoints().All(c => c.IsPassed());
@@ -849,6 +854,7 @@ public class BridgeController : SingletonInitializationBehaviour<BridgeControlle
     {
         isBridgeIntact = false;
         Debug.Log("A link broke");
+        LateUpdateTutorials.NotifyBridgeBroken();
         SetChanged();
     }
 

@@ -124,7 +124,10 @@ public class BridgeTooltip : Tooltip<BridgeTooltip.Tip>
     }
 
     public override void OnTrigger(Tip tip)
-    { }
+    {
+        _SetLabels(_GetLocalizedTooltip(tip), _IsAlignedLeft(tip), true);
+        _SetPosition();
+    }
 
     /// <summary>
     /// Needs a GameObject tagged "GUICamera" in the scene. The z of nearClipPlane + 0.1 puts the

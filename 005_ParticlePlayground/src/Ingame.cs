@@ -31,6 +31,25 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
     public GameObject messageHalloweenworldCheckpointMissed;
 
     /// <summary>
+    /// The hints that LateUpdateTutorials shows, each once.
+    /// </summary>
+    public GameObject messageJuggernaut;
+    public GameObject messageFineGrid;
+    public GameObject messageFineGrid2;
+    public GameObject messageSlope;
+    public GameObject messageCheckpoint;
+    public GameObject messageCrazyLevel;
+    public GameObject messageHint;
+    public GameObject messageWinterworldSlope;
+    public GameObject messageWinterworldCheckpoint;
+    public GameObject messageEasterworldSlope;
+    public GameObject messageEasterworldCheckpoint;
+    public GameObject messageEasterworldFlowerJoint;
+    public GameObject messageHalloweenworldSlope;
+    public GameObject messageHalloweenworldCheckpoint;
+    public GameObject messageHalloweenworldFlowerJoint;
+
+    /// <summary>
     /// Idle until the level's services are ready, then Normal.
     /// </summary>
     private State _currentState = State.Idle;
@@ -112,6 +131,20 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
         }
     }
 
+    /// <summary>
+    /// The level's hints are checked after each update, with the profile of the level.
+    /// </summary>
+    private void LateUpdate()
+    {
+        if (!IsInitialized()) return;
+
+        var levelProfile = PlayerProfile.instance.GetCurrentLevelProfile();
+        if (levelProfile != null)
+        {
+            LateUpdateTutorials.CheckTutorials(levelProfile);
+        }
+    }
+
     public void SetCurrentBuildType(BridgeLinkType type)
     {
         _gameInputController.SetCurrentBuildType(type);
@@ -144,6 +177,11 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
     public void SetNormalState()
     {
         currentState = State.Normal;
+    }
+
+    public void SetTutorialState()
+    {
+        currentState = State.Tutorial;
     }
 
     public void SetSaveState()
@@ -219,9 +257,104 @@ public class Ingame : SingletonInitializationBehaviour<Ingame>
         ShowMessageBox(messageHalloweenworldCheckpointMissed);
     }
 
+    public void ShowJuggernautMessageBox()
+    {
+        ShowMessageBox(messageJuggernaut);
+    }
+
+    public void ShowFineGridMessageBox()
+    {
+        ShowMessageBox(messageFineGrid);
+    }
+
+    public void ShowFineGridMessageBox2()
+    {
+        ShowMessageBox(messageFineGrid2);
+    }
+
+    public void ShowSlopeMessageBox()
+    {
+        ShowMessageBox(messageSlope);
+    }
+
+    public void ShowCheckpointMessageBox()
+    {
+        ShowMessageBox(messageCheckpoint);
+    }
+
+    public void ShowCrazyLevelMessageBox()
+    {
+        ShowMessageBox(messageCrazyLevel);
+    }
+
+    public void ShowHintMessageBox()
+    {
+        ShowMessageBox(messageHint);
+    }
+
+    public void ShowWinterworldSlopeMessageBox()
+    {
+        ShowMessageBox(messageWinterworldSlope);
+    }
+
+    public void ShowWinterworldCheckpointMessageBox()
+    {
+        ShowMessageBox(messageWinterworldCheckpoint);
+    }
+
+    public void ShowEasterworldSlopeMessageBox()
+    {
+        ShowMessageBox(messageEasterworldSlope);
+    }
+
+    public void ShowEasterworldCheckpointMessageBox()
+    {
+        ShowMessageBox(messageEasterworldCheckpoint);
+    }
+
+    public void ShowEasterworldFlowerJointMessageBox()
+    {
+        ShowMessageBox(messageEasterworldFlowerJoint);
+    }
+
+    public void ShowHalloweenworldSlopeMessageBox()
+    {
+        ShowMessageBox(messageHalloweenworldSlope);
+    }
+
+    public void ShowHalloweenworldCheckpointMessageBox()
+    {
+        ShowMessageBox(messageHalloweenworldCheckpoint);
+    }
+
+    public void ShowHalloweenworldFlowerJointMessageBox()
+    {
+        ShowMessageBox(messageHalloweenworldFlowerJoint);
+    }
+
+    /// <summary>
+    /// The message shown is closed.
+    /// </summary>
+    public void HideMessageBox()
+    {
+        if (_messageBox != null)
+        {
+            Destroy(_messageBox);
+            _messageBox = null;
+        }
+    }
+
     public bool IsShowingMessage()
     {
         return _messageBox != null && _messageBox.activeSelf;
+    }
+
+    /// <summary>
+    /// Building, with no tutorial, simulation or savegame menu in the way.
+    /// </summary>
+    public bool IsInEditState()
+    {
+        return currentState == State.Normal;
     }
 
     /// <summary>

@@ -17,6 +17,13 @@ public class LevelProfile
 
 	private readonly string key;
 
+	/// <summary>
+	/// The level's juggernaut and crazy-level hints were shown, and its tutorial was gone through.
+	/// </summary>
+	public bool hasPassedJuggernautTutorial { get { return Flag(nameof(hasPassedJuggernautTutorial)).value; } set { Flag(nameof(hasPassedJuggernautTutorial)).value = value; } }
+	public bool hasPassedCrazyLevelTutorial { get { return Flag(nameof(hasPassedCrazyLevelTutorial)).value; } set { Flag(nameof(hasPassedCrazyLevelTutorial)).value = value; } }
+	public bool hasPassedTutorial { get { return Flag(nameof(hasPassedTutorial)).value; } set { Flag(nameof(hasPassedTutorial)).value = value; } }
+
 	public LevelProfile(int region, int level)
 	{
 		key = LevelLoader.GetLevelSceneName(region, level);
@@ -39,6 +46,11 @@ public class LevelProfile
 	public ProfileInt UnlockedHintCount(TordeRel.HintType hintType)
 	{
 		return new ProfileInt(key + ".unlockedHints." + hintType);
+	}
+
+	private TordeRel.PlayerPreferences.Bool Flag(string name)
+	{
+		return new TordeRel.PlayerPreferences.Bool(key + "." + name, false);
 	}
 
 	public bool IsPassedWith(VehicleId vehicle, bool includeUnclean)

@@ -44,6 +44,19 @@ public class PlayerProfile : SingletonInitializationBehaviour<PlayerProfile>
     public bool HasSeenWinterworldSlopeManiaRecommendation { get { return Flag(nameof(HasSeenWinterworldSlopeManiaRecommendation)).value; } set { Flag(nameof(HasSeenWinterworldSlopeManiaRecommendation)).value = value; } }
     public bool HasSeenEasterworldSlopeManiaRecommendation { get { return Flag(nameof(HasSeenEasterworldSlopeManiaRecommendation)).value; } set { Flag(nameof(HasSeenEasterworldSlopeManiaRecommendation)).value = value; } }
     public bool HasSeenHalloweenworldSlopeManiaRecommendation { get { return Flag(nameof(HasSeenHalloweenworldSlopeManiaRecommendation)).value; } set { Flag(nameof(HasSeenHalloweenworldSlopeManiaRecommendation)).value = value; } }
+    public bool IsFineGridTutorialPassed { get { return Flag(nameof(IsFineGridTutorialPassed)).value; } set { Flag(nameof(IsFineGridTutorialPassed)).value = value; } }
+    public bool IsFineGridTutorial2Passed { get { return Flag(nameof(IsFineGridTutorial2Passed)).value; } set { Flag(nameof(IsFineGridTutorial2Passed)).value = value; } }
+    public bool IsSlopeTutorialPassed { get { return Flag(nameof(IsSlopeTutorialPassed)).value; } set { Flag(nameof(IsSlopeTutorialPassed)).value = value; } }
+    public bool IsCheckpointTutorialPassed { get { return Flag(nameof(IsCheckpointTutorialPassed)).value; } set { Flag(nameof(IsCheckpointTutorialPassed)).value = value; } }
+    public bool IsHintTutorialPassed { get { return Flag(nameof(IsHintTutorialPassed)).value; } set { Flag(nameof(IsHintTutorialPassed)).value = value; } }
+    public bool HasSeenWinterworldSlopeMessage { get { return Flag(nameof(HasSeenWinterworldSlopeMessage)).value; } set { Flag(nameof(HasSeenWinterworldSlopeMessage)).value = value; } }
+    public bool HasSeenEasterworldSlopeMessage { get { return Flag(nameof(HasSeenEasterworldSlopeMessage)).value; } set { Flag(nameof(HasSeenEasterworldSlopeMessage)).value = value; } }
+    public bool HasSeenHalloweenworldSlopeMessage { get { return Flag(nameof(HasSeenHalloweenworldSlopeMessage)).value; } set { Flag(nameof(HasSeenHalloweenworldSlopeMessage)).value = value; } }
+    public bool HasSeenWinterworldCheckpointMessage { get { return Flag(nameof(HasSeenWinterworldCheckpointMessage)).value; } set { Flag(nameof(HasSeenWinterworldCheckpointMessage)).value = value; } }
+    public bool HasSeenEasterworldCheckpointMessage { get { return Flag(nameof(HasSeenEasterworldCheckpointMessage)).value; } set { Flag(nameof(HasSeenEasterworldCheckpointMessage)).value = value; } }
+    public bool HasSeenHalloweenworldCheckpointMessage { get { return Flag(nameof(HasSeenHalloweenworldCheckpointMessage)).value; } set { Flag(nameof(HasSeenHalloweenworldCheckpointMessage)).value = value; } }
+    public bool HasSeenEasterworldFlowerJointMessage { get { return Flag(nameof(HasSeenEasterworldFlowerJointMessage)).value; } set { Flag(nameof(HasSeenEasterworldFlowerJointMessage)).value = value; } }
+    public bool HasSeenHalloweenworldFlowerJointMessage { get { return Flag(nameof(HasSeenHalloweenworldFlowerJointMessage)).value; } set { Flag(nameof(HasSeenHalloweenworldFlowerJointMessage)).value = value; } }
 
     private static Bool Flag(string key)
     {

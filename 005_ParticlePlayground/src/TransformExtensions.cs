@@ -19,4 +19,12 @@ public static class TransformExtensions
             child.gameObject.SetActive(isActive);
         }
     }
+
+    /// <summary>
+    /// The child at index, as Transform.GetChild gives it.
+    /// </summary>
+    public static Transform GetChildAt(this Transform transform, int index)
+    {
+        return transform.GetChild(index);
+    }
 }
