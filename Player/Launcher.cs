@@ -13,11 +13,13 @@ public static class Launcher
     public const int ScreenHeight = 720;
 
     /// <summary>
-    /// Opens the entry scene, which goes on to firstScene (the game's own default when null).
+    /// Opens the entry scene, which goes on to firstScene (the game's own default when null);
+    /// allowCheatGui builds it as a developer build's, whose Cheat allows the cheat GUI.
     /// </summary>
-    public static void Start(string firstScene = null)
+    public static void Start(string firstScene = null, bool allowCheatGui = false)
     {
         Scenes.FirstScene = firstScene ?? Scenes.StartMenu;
+        Scenes.AllowCheatGui = allowCheatGui;
         Host.SetScreenSize(ScreenWidth, ScreenHeight);
         // The pointer rests in the middle of the window.
         Host.SetMousePosition(ScreenWidth / 2, ScreenHeight / 2);
@@ -62,6 +64,13 @@ public static class Launcher
                     // The rest of the line: an immediate-mode button's label may hold spaces.
                     Press(string.Join(" ", words, 1, Math.Max(words.Length - 1, 1)));
                     break;
+                case "gui":
+                    // What a window shows of the immediate-mode GUI: the texts drawn once.
+                    foreach (var text in Host.DrawGUI())
+                    {
+                        Console.WriteLine("[GUI] " + text);
+                    }
+                    break;
                 case "quit":
                     Application.Quit();
                     break;
@@ -83,8 +92,8 @@ public static class Launcher
     }
 
     /// <summary>
-    /// Presses the GUI button on the active object of that name, as a click does, or else the
-    /// immediate-mode GUI button with that label.
+    /// Presses the GUI button on the active object of that name, as a click does (a UI button
+    /// through the event system), or else the immediate-mode GUI button with that label.
     /// </summary>
     public static void Press(string name)
     {
@@ -97,12 +106,21 @@ public static class Launcher
             }
             return;
         }
+        var uiButton = go.GetComponent<UnityEngine.UI.Button>();
+        if (uiButton != null)
+        {
+            Host.Click(uiButton);
+            return;
+        }
         go.SendMessage("PressExt");
     }
 
     public static int Main(string[] args)
     {
-        Start(args.Length > 0 ? args[0] : null);
+        // --allow-cheat-gui before the scene: a developer build.
+        var allowCheatGui = args.Length > 0 && args[0] == "--allow-cheat-gui";
+        var rest = allowCheatGui ? args.Length - 1 : args.Length;
+        Start(rest > 0 ? args[args.Length - 1] : null, allowCheatGui);
         string line;
         while ((line = Console.ReadLine()) != null)
         {

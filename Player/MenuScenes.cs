@@ -72,6 +72,7 @@ public static partial class Scenes
         {
             Button(crossPromo, "CrossPromoButton" + i);
         }
+        CheatButton(menu);
     }
 
     /// <summary>

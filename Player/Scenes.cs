@@ -57,6 +57,7 @@ public static partial class Scenes
         Host.RegisterScene(FirstLevel, BuildLevel);
         Host.RegisterScene(SecondLevel, BuildLevel);
         Host.RegisterScene(AdProviderTest, BuildAdProviderTest);
+        Host.RegisterScene(DebugScreen, BuildDebugScreen);
         RegisterMenus();
     }
 
@@ -320,6 +321,8 @@ public static partial class Scenes
         var application = new GameObject("Application");
         application.SetActive(false);
         application.AddComponent<UniqueGameObjectByName>();
+        // First, so that the log tool sees the whole start.
+        BuildDeveloperTools(application);
 
         application.AddComponent<ShaderReferences>().shaders = new[] { "Unlit/Texture", "Sprites/Default", "Transparent/Diffuse" };
 

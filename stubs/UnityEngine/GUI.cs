@@ -1,4 +1,6 @@
-// Part of the Unity engine stand-in: immediate-mode GUI that draws nothing (a button returns true only when Host.PressGUIButton presses its label, fields return their input).
+// Part of the Unity engine stand-in: immediate-mode GUI that draws nothing (a button returns true only when Host.PressGUIButton presses its label and the GUI is enabled, fields return their input); Host.DrawGUI collects the texts drawn.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft = 0, MiddleCenter = 4, LowerLeft = 6, LowerRight = 8 }
@@ -73,24 +75,32 @@ namespace UnityEngine
         internal static string s_Pressed;
         internal static bool Pressed(string text)
         {
-            if (s_Pressed == null || text != s_Pressed) return false;
+            Drawn(text);
+            if (s_Pressed == null || text != s_Pressed || !enabled) return false;
             s_Pressed = null;
             return true;
         }
 
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Label(Rect position, GUIContent content) { }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { }
-        public static void Box(Rect position, string text) { }
+        // The texts drawn while Host.DrawGUI runs, else null.
+        internal static List<string> s_Drawn;
+        internal static void Drawn(string text)
+        {
+            if (s_Drawn != null && !string.IsNullOrEmpty(text)) s_Drawn.Add(text);
+        }
+
+        public static void Label(Rect position, string text) { Drawn(text); }
+        public static void Label(Rect position, string text, GUIStyle style) { Drawn(text); }
+        public static void Label(Rect position, GUIContent content) { Drawn(content?.text); }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { Drawn(content?.text); }
+        public static void Box(Rect position, string text) { Drawn(text); }
         public static bool Button(Rect position, string text) { return Pressed(text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Pressed(text); }
         public static bool Button(Rect position, GUIContent content) { return Pressed(content?.text); }
         public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Pressed(content?.text); }
-        public static bool Toggle(Rect position, bool value, string text) { return value; }
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return value; }
-        public static string TextField(Rect position, string text) { return text; }
-        public static string TextField(Rect position, string text, GUIStyle style) { return text; }
+        public static bool Toggle(Rect position, bool value, string text) { Drawn(text); return value; }
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { Drawn(text); return value; }
+        public static string TextField(Rect position, string text) { Drawn(text); return text; }
+        public static string TextField(Rect position, string text, GUIStyle style) { Drawn(text); return text; }
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
         public static void EndScrollView() { }
     }
@@ -100,10 +110,10 @@ namespace UnityEngine
         static readonly GUILayoutOption s_Option = new GUILayoutOption();
         public static GUILayoutOption Height(float height) { return s_Option; }
 
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Drawn(text); }
         public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(text); }
-        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
+        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Drawn(text); return text; }
         public static void Space(float pixels) { }
         public static void BeginArea(Rect screenRect) { }
         public static void EndArea() { }

@@ -98,6 +98,30 @@ namespace UnityEngine
             finally { GUI.s_Pressed = null; }
         }
 
+        /// <summary>
+        /// Draws the immediate-mode GUI once, as a window's repaint does: OnGUI is sent to the
+        /// running behaviours. Returns the texts drawn, in order.
+        /// </summary>
+        public static List<string> DrawGUI()
+        {
+            GUI.s_Drawn = new List<string>();
+            try
+            {
+                World.Each("OnGUI");
+                return GUI.s_Drawn;
+            }
+            finally { GUI.s_Drawn = null; }
+        }
+
+        /// <summary>
+        /// Clicks a UI button, as the event system does: its onClick runs when it is active,
+        /// enabled and interactable.
+        /// </summary>
+        public static void Click(UnityEngine.UI.Button button)
+        {
+            if (button.enabled && button.gameObject.activeInHierarchy && button.interactable) button.onClick.Invoke();
+        }
+
         public static void ApplicationPause(bool paused)
         {
             foreach (MonoBehaviour mb in World.behaviours.ToArray())
