@@ -63,6 +63,13 @@ public static class Launcher
                     // The rest of the line: an immediate-mode button's label may hold spaces.
                     Press(string.Join(" ", words, 1, Math.Max(words.Length - 1, 1)));
                     break;
+                case "gui":
+                    // What a window shows of the immediate-mode GUI: the texts drawn once.
+                    foreach (var text in Host.DrawGUI())
+                    {
+                        Console.WriteLine("[GUI] " + text);
+                    }
+                    break;
                 case "quit":
                     Application.Quit();
                     break;
@@ -84,8 +91,8 @@ public static class Launcher
     }
 
     /// <summary>
-    /// Presses the GUI button on the active object of that name, as a click does, or else the
-    /// immediate-mode GUI button with that label.
+    /// Presses the GUI button on the active object of that name, as a click does (a UI button
+    /// through the event system), or else the immediate-mode GUI button with that label.
     /// </summary>
     public static void Press(string name)
     {
@@ -96,6 +103,12 @@ public static class Launcher
             {
                 Console.WriteLine("No active object or GUI button named " + name);
             }
+            return;
+        }
+        var uiButton = go.GetComponent<UnityEngine.UI.Button>();
+        if (uiButton != null)
+        {
+            Host.Click(uiButton);
             return;
         }
         go.SendMessage("PressExt");

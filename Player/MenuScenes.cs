@@ -74,6 +74,7 @@ public static partial class Scenes
             Button(crossPromo, "CrossPromoButton" + i);
         }
         BuildStartMenuSettings(menu);
+        CheatButton(menu);
     }
 
     /// <summary>

@@ -17,8 +17,9 @@ public abstract class WorldTest : IDisposable
     protected WorldTest()
     {
         Host.Reset(DataPath);
-        // A static of the game that a new process starts without.
+        // Statics of the game and of the Player that a new process starts without.
         InAppStoreManager.freeBuildModeUnlocked = false;
+        Scenes.AllowCheatGui = false;
     }
 
     public void Dispose()
