@@ -59,7 +59,7 @@ namespace TordeRel.GamersNetwork
                 {
                     playerAuthenticated = _OnPlayerAuthenticated,
                     playerLoggedOut = () => { if (OnPlayerLoggedOut != null) OnPlayerLoggedOut(); },
-                    reportAchievementFailed = id => _KeepAchievement(GetAchievement(id), GetAchievement(id).percent),
+                    reportAchievementFailed = _OnReportAchievementFailed,
                     reportLeaderboardSuccess = id => Debug.Log("[GamersNetwork]: score reported to " + id),
                     reportLeaderboardFailed = id => Debug.LogWarning("[GamersNetwork]: score not reported to " + id)
                 });
@@ -91,6 +91,15 @@ namespace TordeRel.GamersNetwork
             _keptScores.Clear();
             foreach (var kept in achievementsToReport) _ReportAchievement(GetAchievement(kept.Key), kept.Value);
             foreach (var kept in scoresToReport) _ReportLeaderboardScore(_GetLeaderboard(kept.Key), kept.Value);
+        }
+
+        /// <summary>
+        /// A report the implementation took and then failed is kept like one it did not take.
+        /// </summary>
+        private void _OnReportAchievementFailed(string achievementID)
+        {
+            var achievement = GetAchievement(achievementID);
+            if (achievement != null) _KeepAchievement(achievement, achievement.percent);
         }
 
         public static Achievement GetAchievement(string achievementID)
