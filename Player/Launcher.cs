@@ -25,6 +25,13 @@ public static class Launcher
         Scenes.Register();
         SceneManager.LoadScene(Scenes.Entry);
         Host.Frame();
+        // The store has told what was bought: a region of a world that the world map would not
+        // move to is not opened either.
+        if (!Scenes.IsWorldOpen(Scenes.FirstScene))
+        {
+            Console.WriteLine("Not opening " + Scenes.FirstScene + ": its world is not open");
+            UnityEngine.Object.FindObjectOfType<BridgeConstructorApplication>().firstScene = Scenes.StartMenu;
+        }
     }
 
     /// <summary>
@@ -91,17 +98,18 @@ public static class Launcher
     }
 
     /// <summary>
-    /// Presses the GUI button on the active object of that name, as a click does (a UI button
-    /// through the event system), or else the immediate-mode GUI button with that label.
+    /// Presses the GUI button on the active object of that name that is on the screen, as a click
+    /// does (a UI button through the event system), or else the immediate-mode GUI button with
+    /// that label.
     /// </summary>
     public static void Press(string name)
     {
-        var go = GameObject.Find(name);
+        var go = OnScreen(name);
         if (go == null)
         {
             if (!Host.PressGUIButton(name))
             {
-                Console.WriteLine("No active object or GUI button named " + name);
+                Console.WriteLine("No button or GUI button named " + name + " on the screen");
             }
             return;
         }
@@ -112,6 +120,24 @@ public static class Launcher
             return;
         }
         go.SendMessage("PressExt");
+    }
+
+    /// <summary>
+    /// The active object of that name that a camera shows within the screen: a click reaches
+    /// nothing else.
+    /// </summary>
+    private static GameObject OnScreen(string name)
+    {
+        foreach (var transform in UnityEngine.Object.FindObjectsOfType<Transform>())
+        {
+            if (transform.name != name) continue;
+            foreach (var camera in Camera.allCameras)
+            {
+                var point = camera.WorldToViewportPoint(transform.position);
+                if (point.z > 0 && point.x >= 0 && point.x <= 1 && point.y >= 0 && point.y <= 1) return transform.gameObject;
+            }
+        }
+        return null;
     }
 
     public static int Main(string[] args)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -24,6 +25,25 @@ public static partial class Scenes
         Host.RegisterScene("ExitConfirmation", () => Menu<ExitConfirmationButtonHandler>("ExitConfirmation", "YesButton", "NoButton"));
         Host.RegisterScene("DemoSplashScreen", BuildDemoSplashScreen);
         RegisterStoreScenes();
+    }
+
+    /// <summary>
+    /// False for the scene of a region, or of one of its levels, in a world that the world map does
+    /// not move to: the DLC1 world not bought, a seasonal world out of its window.
+    /// </summary>
+    public static bool IsWorldOpen(string scene)
+    {
+        int region;
+        var number = new string(scene.Skip(RegionLoader.regionPrefix.Length).TakeWhile(char.IsDigit).ToArray());
+        if (!scene.StartsWith(RegionLoader.regionPrefix) || !int.TryParse(number, out region)) return true;
+        switch (PlayerProfile.GetWorldOfRegion(region))
+        {
+            case PersistentProfile.World.ClimberWorld: return TordeRel.Dlc1.Instance.IsAcquired();
+            case PersistentProfile.World.WinterWorld: return TordeRel.Winterworld.Instance.IsWorldAvailable();
+            case PersistentProfile.World.EasterWorld: return TordeRel.Easterworld.Instance.IsWorldAvailable();
+            case PersistentProfile.World.HalloweenWorld: return TordeRel.Halloweenworld.Instance.IsWorldAvailable();
+            default: return true;
+        }
     }
 
     /// <summary>

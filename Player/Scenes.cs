@@ -87,6 +87,11 @@ public static partial class Scenes
         field.SetValue(savegames, entries);
     }
 
+    /// <summary>
+    /// Where the level's GUI panels sit: in the middle of what the GUI camera shows.
+    /// </summary>
+    private static readonly Vector3 GuiPanel = new Vector3(0, 16, 100);
+
     internal static GameObject Child(GameObject parent, string name)
     {
         var child = new GameObject(name);
@@ -102,13 +107,13 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The edit toolbar under the GUI root, out of the level camera's sight: the material, undo,
+    /// The edit toolbar under the GUI root, seen by the GUI camera: the material, undo,
     /// clear, grid, save, load, simulate and back buttons, and the clear-bridge dialog's prefab.
     /// </summary>
     private static void BuildToolbar(GameObject gui, GameObject prefabs)
     {
         var toolbar = Child(gui, "Toolbar");
-        toolbar.transform.localPosition = new Vector3(0, 0, 100);
+        toolbar.transform.localPosition = GuiPanel;
         var handler = toolbar.AddComponent<EditMapButtonHandler>();
         toolbar.AddComponent<MaterialButtonsEnabler>();
         foreach (var name in ToolbarButtons)
@@ -122,7 +127,7 @@ public static partial class Scenes
         Button(undo, "UndoButton");
 
         var simulationToolbar = Child(gui, "SimulationToolbar");
-        simulationToolbar.transform.localPosition = new Vector3(0, 0, 100);
+        simulationToolbar.transform.localPosition = GuiPanel;
         simulationToolbar.AddComponent<SimulationMenuButtonHandler>();
         Button(simulationToolbar, "EditButton");
 
@@ -277,7 +282,7 @@ public static partial class Scenes
         Child(passed, "PassedWithCar");
 
         var savegameMenu = Child(gui, "SavegameMenu");
-        savegameMenu.transform.localPosition = new Vector3(0, 0, 100);
+        savegameMenu.transform.localPosition = GuiPanel;
         savegameMenu.AddComponent<SavegameMenuButtonHandler>();
         for (int slot = 0; slot < SavegameController.SAVEGAME_COUNT; slot++)
         {
@@ -286,7 +291,7 @@ public static partial class Scenes
         Button(savegameMenu, "CancelButton");
 
         var hints = Child(gui, "HintSelectionPanel");
-        hints.transform.localPosition = new Vector3(0, 0, 100);
+        hints.transform.localPosition = GuiPanel;
         var hintPanel = hints.AddComponent<HintSelectionPanel>();
         hintPanel.hints = new[] { Child(hints, "Hint0"), Child(hints, "Hint1") };
         Button(hints, "UnlockHintButton");

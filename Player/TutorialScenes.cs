@@ -57,7 +57,7 @@ public static partial class Scenes
 
         Child(new GameObject("Entities"), "tutorial_build");
         var tutorial = Child(gui, "Tutorial");
-        tutorial.transform.localPosition = new Vector3(0, 0, 100);
+        tutorial.transform.localPosition = GuiPanel;
         handler.steps = new TutorialButtonHandler.Step[TutorialSteps.Length];
         for (int i = 0; i < TutorialSteps.Length; i++)
         {
@@ -83,7 +83,7 @@ public static partial class Scenes
     private static GameObject HintMessage(GameObject messages, string name, string text)
     {
         var message = Message(messages, name, text);
-        message.transform.localPosition = new Vector3(0, 0, 100);
+        message.transform.localPosition = GuiPanel;
         Button(message, "OKButton");
         return message;
     }
@@ -127,7 +127,7 @@ public static partial class Scenes
         for (int i = 0; i < TooltipButtons.Length; i++)
         {
             var button = toolbar.Find(TooltipButtons[i].button);
-            button.localPosition = new Vector3(-8 + 2 * i, 20, 0);
+            button.localPosition = new Vector3(-8 + 2 * i, 4, 0);
             button.gameObject.AddComponent<BridgeTooltipWidget>().tip = TooltipButtons[i].tip;
         }
     }

@@ -206,6 +206,26 @@ public class MenuTests : WorldTest
         Assert.False(RegionButtonHandler.IsLevelOpen(1, 0));
         profile.GetLevelProfile(0, LevelLoader.levelCount - 1).passedVehicle.Set((int)VehicleId.Car);
         Assert.True(RegionButtonHandler.IsLevelOpen(1, 0));
-        Assert.True(RegionButtonHandler.IsLevelOpen(RegionLoader.defaultWorldRegionCount, 0));
+    }
+
+    [Fact]
+    public void TheDlc1WorldsRegionsOpenNeitherFromTheMapNorAsTheFirstSceneUntilItIsBought()
+    {
+        Press("PlayButton");
+        Press("OKButton");
+        Press("Region5");
+        Assert.Equal("WorldMap", Scene);
+        Launcher.Run("quit");
+        Host.Reset(DataPath);
+        Launcher.Start("Region5");
+        Host.Frames(30);
+        Assert.Equal("StartMenu", Scene);
+
+        Press("PlayButton");
+        var dlc1 = TordeRel.InAppStore.InAppStore.GetProduct(InAppStoreManager.Product.Dlc1.ToString());
+        TordeRel.InAppStore.InAppStore.FireProductPurchaseSucceeded(dlc1, new TordeRel.InAppStore.InAppStorePurchaseInfo());
+        Press("Dlc1WorldButton", 60);
+        Press("Region5");
+        Assert.Equal("Region5", Scene);
     }
 }
