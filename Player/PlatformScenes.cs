@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The unlock-code system: its product settings on the application object, the start menu's
-/// hidden button that opens the service-code screen, and that screen.
+/// hidden button that opens the service-code screen, and that screen with its way back.
 /// </summary>
 public static partial class Scenes
 {
@@ -21,7 +21,7 @@ public static partial class Scenes
         var opener = Child(menu, "UnlockCode");
         SetSerialized(opener.AddComponent<OpenUnlockCodeGuiButtonHandler>(), "sceneName", ServiceCode);
         Child(opener, "UnlockCodeButton").AddComponent<OpenUnlockCodeGuiButton>();
-        // The service-code screen shows nothing here: no code is checked.
-        Host.RegisterScene(ServiceCode, () => { });
+        // The service-code screen: no code can be checked here, and its BackButton leads back.
+        Host.RegisterScene(ServiceCode, () => Label(Menu<TordeRel.UnlockCode.ServiceCodeButtonHandler>(ServiceCode, "BackButton"), "Text", "LC_ServiceCode_Unavailable"));
     }
 }

@@ -141,7 +141,11 @@ public class GoogleLVLCheck : MonoBehaviour
             default:
                 info.status = LicenseStatus.FailedToObtainLicense;
                 info.error = info.responseCode.ToString();
-                info.duringOfflineGracePeriod = fromServer && IsWithinOfflineGracePeriod();
+                // Only a server that could not be reached, or gave no valid answer, leaves the
+                // offline grace; the other errors say that the app is not the one sold.
+                bool offline = info.responseCode == ResponseCode.ERROR_CONTACTING_SERVER || info.responseCode == ResponseCode.ERROR_SERVER_FAILURE
+                               || info.responseCode == ResponseCode.ERROR_OVER_QUOTA || info.responseCode == ResponseCode.NoValidResponse;
+                info.duringOfflineGracePeriod = fromServer && offline && IsWithinOfflineGracePeriod();
                 break;
         }
         if (info.status == LicenseStatus.Valid)
@@ -165,12 +169,14 @@ public class GoogleLVLCheck : MonoBehaviour
     }
 
     /// <summary>
-    /// Within the grace period after the last licence the server granted.
+    /// Within the grace period after the last licence the server granted; one dated in the future
+    /// is not.
     /// </summary>
     private bool IsWithinOfflineGracePeriod()
     {
         DateTime lastValid;
-        return DateTime.TryParse(PlayerPrefs.GetString(LastValidLicenseKey, ""), null, System.Globalization.DateTimeStyles.RoundtripKind, out lastValid)
-               && (DateTime.UtcNow - lastValid).TotalHours <= offlineGracePeriodHours;
+        if (!DateTime.TryParse(PlayerPrefs.GetString(LastValidLicenseKey, ""), null, System.Globalization.DateTimeStyles.RoundtripKind, out lastValid)) return false;
+        double hours = (DateTime.UtcNow - lastValid).TotalHours;
+        return hours >= 0 && hours <= offlineGracePeriodHours;
     }
 }

@@ -25,8 +25,8 @@ public class SetAudioSettings : InitializationBehaviour
             GetService(out audioSettings)
         );
 
-        // Requires a Slider on the same GameObject. Setting its value may call setAudioSettings if
-        // the slider's change event is wired to it.
+        // Requires a Slider on the same GameObject. SetValue raises no change event, and the
+        // handler is added after it, so setting the value does not call setAudioSettings.
         slider = GetComponent<Slider>();
         switch (type)
         {

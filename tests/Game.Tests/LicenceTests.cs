@@ -51,6 +51,28 @@ public class LicenceTests : WorldTest
     }
 
     [Fact]
+    public void OnlyAServerNotReachedLeavesTheOfflineGraceAndOnlyAfterALicenceInThePast()
+    {
+        var check = LicenceCheck(false, GoogleLVLCheck.ResponseCode.LICENSED);
+        check.checkForLicenseAtStart = false;
+        check.quitAppIfNoLicenseWasFound = false;
+        PlayerPrefs.SetString("GoogleLVL.LastValidLicense", System.DateTime.UtcNow.AddHours(-1).ToString("o"));
+        GoogleLicensing.LicenseChecker.Failure = (int)GoogleLVLCheck.ResponseCode.ERROR_CONTACTING_SERVER;
+        check.CheckLicense();
+        Assert.True(check.licenseInfo.duringOfflineGracePeriod);
+
+        GoogleLicensing.LicenseChecker.Failure = (int)GoogleLVLCheck.ResponseCode.ERROR_NOT_MARKET_MANAGED;
+        check.CheckLicense();
+        Assert.False(check.licenseInfo.duringOfflineGracePeriod);
+
+        PlayerPrefs.SetString("GoogleLVL.LastValidLicense", System.DateTime.UtcNow.AddHours(1).ToString("o"));
+        GoogleLicensing.LicenseChecker.Failure = (int)GoogleLVLCheck.ResponseCode.ERROR_CONTACTING_SERVER;
+        check.CheckLicense();
+        Assert.False(check.licenseInfo.duringOfflineGracePeriod);
+        Assert.Equal(GoogleLVLCheck.LicenseStatus.FailedToObtainLicense, check.licenseInfo.status);
+    }
+
+    [Fact]
     public void ThePremiumGameSdkDoesNotAllowTheGame()
     {
         var sdk = new GameObject("PremiumGameSDK").AddComponent<PremiumGameSDK>();
@@ -76,6 +98,10 @@ public class LicenceTests : WorldTest
         Assert.Equal(Scenes.ServiceCode, SceneManager.GetActiveScene().name);
         Assert.Equal(Scenes.StartMenu, ServiceCodeHandling.sceneToLoadOnExit);
         Assert.Equal(1, ServiceCodeHandling.appID);
+        Assert.Equal("No service code can be checked here.", GameObject.Find("Text").GetComponent<tk2dTextMesh>().text);
+        LevelTest.Run("press BackButton");
+        Host.Frame();
+        Assert.Equal(Scenes.StartMenu, SceneManager.GetActiveScene().name);
     }
 
     [Fact]

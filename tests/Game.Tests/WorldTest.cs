@@ -20,6 +20,7 @@ public abstract class WorldTest : IDisposable
         // Statics of the game and of the Player that a new process starts without.
         InAppStoreManager.freeBuildModeUnlocked = false;
         Scenes.AllowCheatGui = false;
+        GoogleLicensing.LicenseChecker.Failure = 0;
     }
 
     public void Dispose()
