@@ -5,21 +5,22 @@ using UnityEngine;
 /// <summary>
 /// The developer tools: the cheat switches, the cheat GUI, the FPS display and the log tool with
 /// the log server it sends to, on the application object; the start menu's cheat button; the
-/// debug screen.
+/// debug screen and the in-app store's debug menu.
 /// </summary>
 public static partial class Scenes
 {
     public const string DebugScreen = "DebugScreen";
+    public const string InAppStoreDebugMenu = "InAppStoreDebugMenu";
 
     /// <summary>
-    /// Whether the entry scene's Cheat has _allowGui set, as a developer build's has. A released
-    /// game's has not, and the Player always starts as one; only a test builds a developer's.
+    /// The environment variable that, set to 1, starts a developer's build, whose entry scene's
+    /// Cheat has _allowGui set; a released game's has not. It allows the GUI and nothing else.
     /// </summary>
-    public static bool AllowCheatGui;
+    public const string DeveloperBuild = "PROGRAM_DEVELOPER_BUILD";
 
     private static void BuildDeveloperTools(GameObject application)
     {
-        SetSerialized(application.AddComponent<Cheat>(), "_allowGui", AllowCheatGui);
+        SetSerialized(application.AddComponent<Cheat>(), "_allowGui", System.Environment.GetEnvironmentVariable(DeveloperBuild) == "1");
         // The cheat GUI is closed until the cheat button opens it.
         application.AddComponent<CheatGui>().enabled = false;
         application.AddComponent<DisplayFPS>();
@@ -47,6 +48,18 @@ public static partial class Scenes
         var active = Child(menu, "CheatGuiActive");
         active.AddComponent<IsCheatGuiActiveVisibility>();
         Child(active, "CheatGuiOpen");
+    }
+
+    /// <summary>
+    /// The in-app store's debug menu, whose immediate-mode buttons show while the cheat GUI is
+    /// visible, with the cheat button that opens it.
+    /// </summary>
+    public static void BuildInAppStoreDebugMenu()
+    {
+        MenuCamera();
+        var menu = new GameObject(InAppStoreDebugMenu);
+        menu.AddComponent<global::InAppStoreDebugMenu>();
+        CheatButton(menu);
     }
 
     /// <summary>

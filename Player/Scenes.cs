@@ -59,6 +59,7 @@ public static partial class Scenes
         Host.RegisterScene(FineGridLevel, BuildLevel);
         Host.RegisterScene(AdProviderTest, BuildAdProviderTest);
         Host.RegisterScene(DebugScreen, BuildDebugScreen);
+        Host.RegisterScene(InAppStoreDebugMenu, BuildInAppStoreDebugMenu);
         RegisterMenus();
     }
 

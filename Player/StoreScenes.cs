@@ -9,7 +9,8 @@ using UnityEngine;
 public static partial class Scenes
 {
     /// <summary>
-    /// The store with the game's products, on the debug store's stand-in, and what it unlocks.
+    /// The store with the game's products and the debug menu's, on the debug store's stand-in,
+    /// and what it unlocks.
     /// </summary>
     private static void BuildStore(GameObject application)
     {
@@ -18,22 +19,24 @@ public static partial class Scenes
         store.useDebugImplementation = true;
         store.products = new[]
         {
-            Product(InAppStoreManager.Product.UnlockFreeBuildMode, false),
-            Product(InAppStoreManager.Product.Dlc1, false),
-            Product(InAppStoreManager.Product.Dlc1SmallCreditsPackage, true),
-            Product(InAppStoreManager.Product.Dlc1LargeCreditsPackage, true),
-            Product(InAppStoreManager.Product.Dlc2Trains, false)
+            Product(InAppStoreManager.Product.UnlockFreeBuildMode.ToString(), false),
+            Product(InAppStoreManager.Product.Dlc1.ToString(), false),
+            Product(InAppStoreManager.Product.Dlc1SmallCreditsPackage.ToString(), true),
+            Product(InAppStoreManager.Product.Dlc1LargeCreditsPackage.ToString(), true),
+            Product(InAppStoreManager.Product.Dlc2Trains.ToString(), false),
+            Product("LevelPack", false),
+            Product("TestProduct", false)
         };
         application.AddComponent<InAppStoreManager>();
         application.AddComponent<Dlc1>();
         application.AddComponent<Dlc2Trains>();
     }
 
-    private static InAppStoreProduct Product(InAppStoreManager.Product product, bool consumable)
+    private static InAppStoreProduct Product(string product, bool consumable)
     {
         var ids = new ImplementationIDContainer();
-        ids.Add("Debug", product.ToString());
-        return new InAppStoreProduct { productID = product.ToString(), consumable = consumable, implementationID = ids };
+        ids.Add("Debug", product);
+        return new InAppStoreProduct { productID = product, consumable = consumable, implementationID = ids };
     }
 
     internal static GameObject Label(GameObject parent, string name, string text = "")

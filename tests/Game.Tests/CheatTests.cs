@@ -19,8 +19,8 @@ public class CheatTests : WorldTest
 {
     private static void Start(string scene = null, bool allowCheatGui = false)
     {
-        // A developer build's scenes, which the Player never builds.
-        Scenes.AllowCheatGui = allowCheatGui;
+        // A developer's build where it is asked for, as its start sets it.
+        Environment.SetEnvironmentVariable(Scenes.DeveloperBuild, allowCheatGui ? "1" : null);
         Launcher.Start(scene);
         Host.Frames(30);
     }

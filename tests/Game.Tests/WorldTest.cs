@@ -19,7 +19,7 @@ public abstract class WorldTest : IDisposable
         Host.Reset(DataPath);
         // Statics of the game and of the Player that a new process starts without.
         InAppStoreManager.freeBuildModeUnlocked = false;
-        Scenes.AllowCheatGui = false;
+        Environment.SetEnvironmentVariable(Scenes.DeveloperBuild, null);
         GoogleLicensing.LicenseChecker.Failure = 0;
     }
 
