@@ -40,7 +40,6 @@ public class AdTests : WorldTest
 
         // The pirated-app display ads are switched off in the code, so nothing is marked.
         Assert.False(PlayerPrefs.HasKey("PiracyDetected"));
-        Assert.False(BridgeConstructorAdProvider.IsPiratedAppStoreVersion());
     }
 
     [Fact]

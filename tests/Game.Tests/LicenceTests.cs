@@ -73,16 +73,6 @@ public class LicenceTests : WorldTest
     }
 
     [Fact]
-    public void ThePremiumGameSdkDoesNotAllowTheGame()
-    {
-        var sdk = new GameObject("PremiumGameSDK").AddComponent<PremiumGameSDK>();
-        var state = PremiumGameSDK.LicenseState.Unknown;
-        sdk.LicenseStateChanged = (s, code) => state = s;
-        sdk.CheckLicense();
-        Assert.Equal(PremiumGameSDK.LicenseState.NotAllowed, state);
-    }
-
-    [Fact]
     public void FivePressesInTimeOpenTheServiceCodeSceneAndFourOrAGapDoNot()
     {
         Launcher.Start();

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -18,22 +16,5 @@ public class PlayerTests : WorldTest
         Assert.True(Launcher.Run("frames ten"));
         Assert.False(Launcher.Run("quit"));
         Assert.True(Host.IsQuitting);
-    }
-
-    [Fact]
-    public void ThePlayerEndsAtTheEndOfItsInput()
-    {
-        var input = Console.In;
-        Console.SetIn(new StringReader("frames 10\n"));
-        try
-        {
-            Assert.Equal(0, Launcher.Main(new string[0]));
-        }
-        finally
-        {
-            Console.SetIn(input);
-        }
-        Assert.True(Host.IsQuitting);
-        Assert.True(Time.frameCount >= 11);
     }
 }

@@ -75,18 +75,6 @@ public class SettingsTests : WorldTest
         Assert.Equal(1f, AudioSettings.instance.MusicVolume);
     }
 
-    [Fact]
-    public void TheQualityLevelAndTheWaterQualityAreThoseOfThisMachine()
-    {
-        Start(Scenes.FirstLevel);
-        Assert.Equal(BridgeController.GraphicsQuality.Fantastic, BridgeController.GetGraphicsQuality());
-        var water = GameObject.Find("Water").GetComponent<WaterBase>();
-        Assert.Equal(WaterQuality.High, (WaterQuality)water.waterQuality);
-        Assert.True(water.edgeBlend);
-        Assert.Null(water.GetComponent<GerstnerDisplace>());
-        Assert.Same(water, Find("WaterTile1").GetComponent<WaterTile>().waterBase);
-    }
-
     /// <summary>
     /// The quality drops to Fastest only at Fast on a screen at most 512 pixels wide; the water's
     /// edges blend above its fastest quality.
@@ -104,6 +92,7 @@ public class SettingsTests : WorldTest
         var waterBase = GameObject.Find("Water").GetComponent<WaterBase>();
         Assert.Equal(water, (WaterQuality)waterBase.waterQuality);
         Assert.Equal(edgeBlend, waterBase.edgeBlend);
+        Assert.Same(waterBase, Find("WaterTile1").GetComponent<WaterTile>().waterBase);
     }
 
     /// <summary>

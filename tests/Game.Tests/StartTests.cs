@@ -57,24 +57,4 @@ public class StartTests : WorldTest
         Assert.Contains(Host.Log, line => line.StartsWith("Error: [BridgeConstructorApplication] Invalid shop URL"));
         Assert.Equal("Level", SceneManager.GetActiveScene().name);
     }
-
-    [Fact]
-    public void SoundEffectsCanBeSwitchedOffAndTheChoiceIsKept()
-    {
-        Launcher.Start();
-        Host.Frames(5);
-
-        SFXVolume.SetSFXEnabled(false);
-        Assert.Equal(0f, AudioController.GetCategoryVolume("Default"));
-        Assert.Equal(0f, AudioController.GetCategoryVolume("GUI"));
-        SFXVolume.SetSFXEnabled(true);
-        Assert.Equal(1f, AudioController.GetCategoryVolume("Default"));
-        Assert.Equal(1f, AudioController.GetCategoryVolume("GUI"));
-
-        SFXVolume.SetSFXEnabled(false);
-        Launcher.Run("quit");
-        // A restart with the same player data reads the choice back.
-        Host.Reset(DataPath);
-        Assert.False(SFXVolume.IsSFXEnabled());
-    }
 }

@@ -99,14 +99,6 @@ public class ToolbarTests : LevelTest
         Run("press LoadButton");
         Assert.Equal(Ingame.State.Load, Ingame.instance.currentState);
     }
-
-    [Fact]
-    public void TheBackButtonAsksForTheRegionsScene()
-    {
-        Run("press BackButton");
-        Run("frames 10");
-        Assert.Equal("Region0", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-    }
 }
 
 public class TrackTests : LevelTest

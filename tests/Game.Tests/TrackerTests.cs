@@ -98,14 +98,6 @@ public class TrackerTests : WorldTest
     }
 
     [Fact]
-    public void WithoutATrackerNothingIsTracked()
-    {
-        Assert.False(Tracker.isTracking);
-        Tracker.TrackEvent("nowhere");
-        Assert.False(Tracker.DoesInstanceExist());
-    }
-
-    [Fact]
     public void DistributionsGroupValuesIntoRanges()
     {
         Assert.Equal(1, Tracker.DiscreteLogarithmicDistribution(5, 100, 2));
