@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -33,9 +32,9 @@ public static partial class Scenes
     /// </summary>
     public static bool IsWorldOpen(string scene)
     {
-        int region;
-        var number = new string(scene.Skip(RegionLoader.regionPrefix.Length).TakeWhile(char.IsDigit).ToArray());
-        if (!scene.StartsWith(RegionLoader.regionPrefix) || !int.TryParse(number, out region)) return true;
+        int region, level;
+        Identifier.ExtractRegionAndLevel(scene, out region, out level);
+        if (region < 0) return true;
         switch (PlayerProfile.GetWorldOfRegion(region))
         {
             case PersistentProfile.World.ClimberWorld: return TordeRel.Dlc1.Instance.IsAcquired();
