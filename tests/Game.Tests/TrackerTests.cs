@@ -106,6 +106,7 @@ public class TrackerTests : WorldTest
         Assert.Equal("<0", Tracker.DiscreteLogarithmicDistributionRange(-1, 100, 2));
         Assert.Equal(25, Tracker.DiscreteLinearDistribution(30, 0, 100, 4));
         Assert.Equal("25-49", Tracker.DiscreteLinearDistributionRange(30, 0, 100, 4));
+        Assert.Equal("0-3", Tracker.DiscreteLinearDistributionRange(3, 0, 10, 3));
         Assert.Equal("<10", Tracker.DiscreteLinearDistributionRange(5, 10, 100, 4));
         Assert.Equal(100, Tracker.DiscreteLinearDistribution(150, 0, 100, 4));
     }

@@ -79,9 +79,9 @@ namespace TordeRel.Tracker
             var lower_segment = Mathf.FloorToInt(v / stepSize);
             if (lower_segment == upper_segment) upper_segment++;
             var n = roundUp ? upper_segment : lower_segment;
-            // Rounding each boundary to an integer can make neighbouring segments share an edge
-            // when the step is not whole.
-            return vMin + Mathf.RoundToInt(n * stepSize);
+            // Each boundary rounds up to the first integer in its segment, so a step that is not
+            // whole still gives ranges that hold v, e.g. 3 in "0-3" for vMax 10 and 3 segments.
+            return vMin + Mathf.CeilToInt(n * stepSize);
         }
 
         public static string DiscreteLinearDistributionRange(int v, int vMin, int vMax, int nrSegments)
