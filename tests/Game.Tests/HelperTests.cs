@@ -33,8 +33,11 @@ public class CommandLineHelperTests : IDisposable
         Assert.Equal("value", text);
         Assert.True(CommandLineHelper.GetParam("level", ref level));
         Assert.Equal(3, level);
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
         var culture = Thread.CurrentThread.CurrentCulture;
-        Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+        Thread.CurrentThread.CurrentCulture = comma;
         try
         {
             Assert.True(CommandLineHelper.GetParam("ratio", ref ratio));
@@ -56,6 +59,7 @@ public class CommandLineHelperTests : IDisposable
     {
         string text = "unchanged";
         int count = 7;
+        float ratio = 2;
         string argument = "unchanged";
 
         Assert.True(CommandLineHelper.Exists("fast"));
@@ -64,7 +68,9 @@ public class CommandLineHelperTests : IDisposable
         Assert.False(CommandLineHelper.Exists("missing"));
         Assert.False(CommandLineHelper.GetParam("missing", ref text));
         Assert.False(CommandLineHelper.GetParam("count", ref count));
-        Assert.Equal(0, count);
+        Assert.Equal(7, count);
+        Assert.False(CommandLineHelper.GetParam("count", ref ratio));
+        Assert.Equal(2f, ratio);
         Assert.False(CommandLineHelper.GetArgument(2, ref argument));
         Assert.Equal("unchanged", argument);
     }

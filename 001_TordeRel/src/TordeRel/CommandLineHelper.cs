@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace TordeRel
@@ -101,10 +102,11 @@ namespace TordeRel
             string paramStr = null;
             if (!GetParam(paramName, ref paramStr))
                 return false;
-            // On a failed parse, TryParse has already overwritten paramValue with 0, so the
-            // caller's default is lost.
-            if (!Int32.TryParse(paramStr, out paramValue))
+            // Parsed into a local, so a failed parse keeps the caller's default.
+            int value;
+            if (!Int32.TryParse(paramStr, out value))
                 return false;
+            paramValue = value;
             return true;
         }
 
@@ -113,10 +115,12 @@ namespace TordeRel
             string paramStr = null;
             if (!GetParam(paramName, ref paramStr))
                 return false;
-            // Parsing uses the current culture, so "1.5" may fail on devices that use a comma
-            // decimal separator. CultureNeutralParse avoids this.
-            if (!float.TryParse(paramStr, out paramValue))
+            // Parsed with the invariant culture, so "1.5" reads the same on devices that use a
+            // comma decimal separator, and into a local, so a failed parse keeps the default.
+            float value;
+            if (!float.TryParse(paramStr, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
                 return false;
+            paramValue = value;
             return true;
         }
 
