@@ -163,7 +163,7 @@ public sealed class Poolable : MonoBehaviour {
     /// </summary>
     public static GameObject Instantiate(GameObject original) {
         if (original == null) throw new System.ArgumentNullException("original");
-        return Instantiate(original, position:original.transform.localPosition, rotation:original.transform.rotation);
+        return Instantiate(original, position:original.transform.position, rotation:original.transform.rotation);
     }
 
     /// <summary>
@@ -345,6 +345,11 @@ public sealed class Poolable : MonoBehaviour {
         }
 
         if(removed != null) {
+            // A dropped parked copy leaves the pool now, so until the destroy at frame end it is
+            // neither handed out nor counted.
+            if (removed != poolable) {
+                removed.transform.SetParent(null);
+            }
             Object.Destroy(removed.gameObject);
         }
     }
@@ -361,6 +366,9 @@ public sealed class Poolable : MonoBehaviour {
             // Reuses the most recently parked copy.
             var getFrom = pool.GetChild(cnt-1);
             getFrom.SetParent(null);
+            // Placed as a new copy would be, not where it was released.
+            getFrom.position = position;
+            getFrom.rotation = rotation;
             result = getFrom.gameObject;
             // Runs before activation. A copy that never awoke only gets OnPoolableAwake, since
             // activation delivers its real Awake.

@@ -73,6 +73,35 @@ public class PoolingTests : WorldTest
     }
 
     [Fact]
+    public void AReusedCopyTakesTheRequestedPlace()
+    {
+        var prefab = Prefab(0, 0);
+        var copy = Poolable.Instantiate(prefab, new Vector3(1, 2, 3), Quaternion.identity);
+        Poolable.DestroyImmediate(copy);
+
+        var again = Poolable.Instantiate(prefab, new Vector3(4, 5, 6), Quaternion.Euler(0, 90, 0));
+        Assert.Same(copy, again);
+        Assert.Equal(new Vector3(4, 5, 6), again.transform.position);
+        Assert.Equal(Quaternion.Euler(0, 90, 0), again.transform.rotation);
+    }
+
+    [Fact]
+    public void ACopyDroppedFromAFullPoolIsNotHandedOutAgain()
+    {
+        var prefab = Prefab(1, 0);
+        var older = Poolable.Instantiate(prefab);
+        var newer = Poolable.Instantiate(prefab);
+        Poolable.DestroyImmediate(newer);
+        Poolable.DestroyImmediate(older);
+        Assert.Equal(1, PoolOf(prefab).childCount);
+
+        Poolable.Instantiate(prefab);
+        var second = Poolable.Instantiate(prefab);
+        Host.Frame();
+        Assert.False(second == null);
+    }
+
+    [Fact]
     public void ReuseAndReleaseSendThePoolingMessages()
     {
         PoolMessages.Received.Clear();
