@@ -43,7 +43,6 @@ namespace TordeRel
         {
             var deltaAngle = 360f / segments;
             // Holds segments+1 points, so the last repeats the first at 360° and closes the loop.
-            // The points are computed here but never passed to DrawLines.
             var positions = new Vector3[segments + 1];
             for (int i = 0; i < segments + 1; i++)
             {
@@ -51,6 +50,7 @@ namespace TordeRel
                 var pos = center + localXAxis * Mathf.Cos(angle * Mathf.Deg2Rad) * radius + localYAxis * Mathf.Sin(angle * Mathf.Deg2Rad) * radius;
                 positions[i] = pos;
             }
+            DrawLines(color, duration, positions);
         }
 
         [Conditional("UNITY_EDITOR")]
@@ -60,9 +60,9 @@ namespace TordeRel
             var positions = new Vector3[segments + 1];
             var up = Vector3.right;
 
-            // Swaps the helper axis when the normal points along +X, because the cross product
-            // would otherwise be zero. An exact -X normal is not caught.
-            if (Vector3.Dot(up, normal) == 1)
+            // Swaps the helper axis when the normal points along +X or -X, because the cross
+            // product would otherwise be zero.
+            if (Mathf.Abs(Vector3.Dot(up, normal)) == 1)
                 up = Vector3.up;
 
             var axis_1 = Vector3.Cross(up, normal);
@@ -78,12 +78,14 @@ namespace TordeRel
                 var pos = center + axis_1 * Mathf.Cos(angle * Mathf.Deg2Rad) * radius + axis_2 * Mathf.Sin(angle * Mathf.Deg2Rad) * radius;
                 positions[i] = pos;
             }
+            DrawLines(color, duration, positions);
         }
 
         [Conditional("UNITY_EDITOR")]
         public static void DrawBounds(Color color, float duration, Bounds bounds)
         {
-            // 24 points covering box edges by position. The points are filled but never drawn.
+            // 24 points, drawn in pairs as the box's 12 edges: three from each of the corners
+            // min, (max.x, min.y, max.z), (max.x, max.y, min.z) and (min.x, max.y, max.z).
             var points = new Vector3[24];
 
             {
@@ -100,11 +102,11 @@ namespace TordeRel
                 points[4] = new Vector3(minX, minY, minZ);
                 points[5] = new Vector3(minX, minY, maxZ);
                 points[6] = new Vector3(maxX, minY, maxZ);
-                points[7] = new Vector3(minX, minY, minZ);
+                points[7] = new Vector3(minX, minY, maxZ);
                 points[8] = new Vector3(maxX, minY, maxZ);
-                points[9] = new Vector3(maxX, maxY, minZ);
+                points[9] = new Vector3(maxX, minY, minZ);
                 points[10] = new Vector3(maxX, minY, maxZ);
-                points[11] = new Vector3(maxX, minY, maxZ);
+                points[11] = new Vector3(maxX, maxY, maxZ);
                 points[12] = new Vector3(maxX, maxY, minZ);
                 points[13] = new Vector3(minX, maxY, minZ);
                 points[14] = new Vector3(maxX, maxY, minZ);
@@ -118,6 +120,8 @@ namespace TordeRel
                 points[22] = new Vector3(minX, maxY, maxZ);
                 points[23] = new Vector3(minX, maxY, minZ);
             }
+            for (int i = 0; i < points.Length; i += 2)
+                Debug.DrawLine(points[i], points[i + 1], color, duration);
         }
     }
 }
