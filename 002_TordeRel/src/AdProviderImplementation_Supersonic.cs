@@ -27,6 +27,7 @@ public class AdProviderImplementation_Supersonic : AdProviderImplementationBase
     private string _userID;
     private bool isPaused = false;
     private bool _initBaseCalled;
+    private GameObject _eventsObject;
 
     private enum SupersonicAdType
     {
@@ -138,7 +139,7 @@ public class AdProviderImplementation_Supersonic : AdProviderImplementationBase
         if (!_isInitialized)
         {
             // Guarded by _isInitialized so repeated Init calls create no second events object.
-            new GameObject("IronSourceEvents", typeof(IronSourceEvents));
+            _eventsObject = new GameObject("IronSourceEvents", typeof(IronSourceEvents));
 
             IronSourceConfig.Instance.setClientSideCallbacks(true);
             _isInitialized = true;
@@ -149,8 +150,10 @@ public class AdProviderImplementation_Supersonic : AdProviderImplementationBase
     {
         if (_isInitialized)
         {
-            // Only clears the flag, so offerwall calls and pause forwarding stop.
+            // Clears the flag, so offerwall calls and pause forwarding stop, and destroys the
+            // events object, which the next Init creates again.
             _isInitialized = false;
+            Destroy(_eventsObject);
         }
     }
 
@@ -167,6 +170,8 @@ public class AdProviderImplementation_Supersonic : AdProviderImplementationBase
     void _InterstitialLoadFailEvent(IronSourceError error)
     {
         Debug.Log("IronSource:_InterstitialLoadFailEvent: " + error);
+        // The failed load is no longer pending, so the next show or cache starts a new one.
+        _wasInterstitialRequested = false;
         // The SDK callback carries no location, so Unknown is reported.
         _TriggerLastFullScreenAdNotAvailableEvent(AdLocation.Unknown);
     }

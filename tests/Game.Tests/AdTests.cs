@@ -86,6 +86,7 @@ public class AdTests : WorldTest
         protected override void _CacheFullscreenAd(string id) { calls.Add("cache " + id); }
         protected override void _ShowFullscreenAd(string id) { calls.Add("show " + id); ready.Remove(id); }
         protected override bool _HasCachedFullscreenAd(string id) { return ready.Contains(id); }
+        protected override void _ShowRewardedVideo(string id) { calls.Add("rewarded " + id); }
         public override AdProviderImplementationFeatures GetSupportedFeatures() { return new AdProviderImplementationFeatures(); }
 
         public override void ReportIAPState(AdProvider.InAppPurchase iap, AdProvider.InAppPurchaseState state)
@@ -170,6 +171,41 @@ public class AdTests : WorldTest
         AdProvider.ReportIAPState(purchase, AdProvider.InAppPurchaseState.purchased);
         Object.DestroyImmediate(Object.FindObjectOfType<Hub>());
         Assert.All(n, network => Assert.Equal("init, purchased Dlc1, deinit", Calls(network)));
+    }
+
+    [Fact]
+    public void ARewardedVideoIsShownAgainOnceItsMinimumMinutesHavePassed()
+    {
+        var network = Networks()[0];
+        network.location_Default.supportRewardedVideos = true;
+        network.location_Default.minimumMinutesBetweenRewardedVideos = 1;
+        network.location_Default.showFullscreenAdIfRewardedVideoMinimumMinutesNotMet = false;
+        Host.Frame();
+        network.ShowRewardedVideo(AdLocation.Default);
+        Host.Frame(30);
+        network.ShowRewardedVideo(AdLocation.Default);
+        Host.Frame(31);
+        network.ShowRewardedVideo(AdLocation.Default);
+        Assert.Equal("init, rewarded D, rewarded D", Calls(network));
+    }
+
+    [Fact]
+    public void IronSourceLoadsAnInterstitialAgainAfterAFailedLoadAndKeepsOneEventsObject()
+    {
+        var go = new GameObject("Ads");
+        var ironSource = go.AddComponent<AdProviderImplementation_Supersonic>();
+        ironSource.location_Default = new AdProviderImplementationBase.LocationSettings { internalLocationID = "D" };
+        ironSource.useInterstitials = true;
+        ironSource.Init();
+        ironSource.CacheFullscreenAd(AdLocation.Default);
+        go.SendMessage("_InterstitialLoadFailEvent", new IronSourceError(), SendMessageOptions.RequireReceiver);
+        ironSource.CacheFullscreenAd(AdLocation.Default);
+        Assert.Equal(2, Lines("IronSource: loadInterstitial"));
+
+        ironSource.DeInit();
+        Host.Frame();
+        ironSource.Init();
+        Assert.Single(Object.FindObjectsOfType<IronSourceEvents>());
     }
 
     [Fact]

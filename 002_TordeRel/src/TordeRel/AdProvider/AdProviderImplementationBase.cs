@@ -431,7 +431,7 @@ namespace TordeRel.AdProvider
             // interstitial instead.
             if (showRV && set.minimumMinutesBetweenRewardedVideos > 0 && set.lastTimeRewardedVideoDisplayed > 0)
             {
-                float tIntervall = set.lastTimeAdDisplayed - set.lastTimeRewardedVideoDisplayed;
+                float tIntervall = Time.realtimeSinceStartup - set.lastTimeRewardedVideoDisplayed;
                 tIntervall /= 60;
                 if (tIntervall < set.minimumMinutesBetweenRewardedVideos)
                 {
