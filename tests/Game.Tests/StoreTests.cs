@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using TordeRel;
 using Assert = Xunit.Assert;
 using TordeRel.InAppStore;
@@ -142,6 +145,24 @@ public class StoreTests : WorldTest
         Press("OKButton", 30);
         Assert.True(Dlc2Trains.Instance.IsAcquired());
         Assert.Equal(PersistentProfile.World.Dlc2Trains, WorldMapMover.world);
+    }
+
+    [Fact]
+    public void AStoreWithoutAnImplementationIsNotAccessibleOfflineAndAFailedOneLeavesNoHandlerOnceDestroyed()
+    {
+        var store = BridgeConstructorInAppStore.CastedInstance();
+        InAppStore.DeInitialize();
+        store.useDebugImplementation = false;
+        Assert.False(store.IsAccessible());
+
+        store.disabled = true;
+        InAppStore.Initialize();
+        Assert.Equal(InAppStore.InitializationState.InitializeFailed, InAppStore.state);
+        UnityEngine.Object.DestroyImmediate(store);
+        InAppStore.OnInitialize_Failure("again");
+        Assert.DoesNotContain(Host.Log, line => line.EndsWith("Error: again"));
+        var purchaseHandlers = (Delegate)typeof(InAppStore).GetField("OnProductPurchase_Success", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.DoesNotContain(store, purchaseHandlers.GetInvocationList().Select(handler => handler.Target));
     }
 
     [Fact]

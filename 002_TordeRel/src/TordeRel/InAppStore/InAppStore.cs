@@ -254,6 +254,12 @@ namespace TordeRel.InAppStore
         {
             _productInfoObtained = true;
         }
+        void _MyOnProductPurchase_Changed(InAppStoreProduct product, InAppStorePurchaseInfo info)
+        {
+            // As this is only an entry in a dictionary and not an entire object, we mark the InAppStore object
+            // for saving instead of logging the products.
+            changed = true;
+        }
         void _MyOnInitialize_Success()
         {
             Debug.LogFormat("[InAppStore]: Initialization success ({0})", _implementation.GetType().ToString());
@@ -290,16 +296,8 @@ namespace TordeRel.InAppStore
 
                 OnProductInfoObtain_Success += _MyOnProductInfoObtain_Success;
 
-                OnProductPurchase_Success += (InAppStoreProduct product, InAppStorePurchaseInfo info ) =>
-                {
-                    // As this is only an entry in a dictionary and not an entire object, we mark the InAppStore object
-                    // for saving instead of logging the products.
-                    changed = true;
-                };
-                OnProductPurchaseValidationSucceeded += (InAppStoreProduct product, InAppStorePurchaseInfo info ) =>
-                {
-                    changed = true;
-                };
+                OnProductPurchase_Success += _MyOnProductPurchase_Changed;
+                OnProductPurchaseValidationSucceeded += _MyOnProductPurchase_Changed;
 
                 _firedPurchases.Clear();
                 _firedValidatedPurchases.Clear();
@@ -317,7 +315,7 @@ namespace TordeRel.InAppStore
 
         protected void _DeInitialize()
         {
-            if (_initializationState == InitializationState.Initialized)
+            if (_initializationState != InitializationState.NotInitialized)
             {
                 _implementation.DeInitialize();
                 _implementation = null;
@@ -328,6 +326,9 @@ namespace TordeRel.InAppStore
                 OnInitialize_Success -= _MyOnInitialize_Success;
 
                 OnProductInfoObtain_Success -= _MyOnProductInfoObtain_Success;
+
+                OnProductPurchase_Success -= _MyOnProductPurchase_Changed;
+                OnProductPurchaseValidationSucceeded -= _MyOnProductPurchase_Changed;
             }
         }
 
@@ -471,7 +472,7 @@ namespace TordeRel.InAppStore
 
         public virtual bool IsAccessible()
         {
-            return GetSupportedFeatures().supportsSMSInterface || _IsInternetReachable();
+            return GetSupportedFeatures()?.supportsSMSInterface == true || _IsInternetReachable();
         }
 
 
