@@ -129,11 +129,11 @@ namespace UnitySendLog
         public float originalHeight = 480;
 
         /// <summary>
-        /// Captured once when the component is created; the layout scale below is computed from
-        /// these values, not from the live screen size.
+        /// Captured once in Awake; the layout scale below is computed from these values, not from
+        /// the live screen size.
         /// </summary>
-        private float _screenWidth = Screen.width;
-        private float _screenHeight = Screen.height;
+        private float _screenWidth;
+        private float _screenHeight;
 
         private UnitySendLogConnectionClient connectionClient = new UnitySendLogConnectionClient();
 
@@ -164,6 +164,8 @@ namespace UnitySendLog
         protected override void Awake()
         {
             base.Awake();
+            _screenWidth = Screen.width;
+            _screenHeight = Screen.height;
             string logDir = Application.persistentDataPath;
             UnitySendLogSaver.SetPaths(logDir);
             // The paths are set first, and the copy runs before the logger for the same directory
