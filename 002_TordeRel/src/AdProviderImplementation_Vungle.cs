@@ -20,6 +20,7 @@ public class AdProviderImplementation_Vungle : AdProviderImplementationBase
 	private bool _wasInterstitialRequested;
 	private bool _wasInterstitialReceived;
 	private bool _showInterstitialAsSoonAsReceived;
+	private string _showInterstitialAsSoonAsReceivedLocation;
 	private bool _rewardedAdRequested;
 
 	#endregion
@@ -152,7 +153,7 @@ public class AdProviderImplementation_Vungle : AdProviderImplementationBase
 			// Plays the ad that a show call deferred while nothing was ready.
 			if (_showInterstitialAsSoonAsReceived)
 			{
-				_displayInterstitial(null, false);
+				_displayInterstitial(_showInterstitialAsSoonAsReceivedLocation, _rewardedAdRequested);
 			}
 		}
 		else
@@ -187,6 +188,7 @@ public class AdProviderImplementation_Vungle : AdProviderImplementationBase
 		else
 		{
 			_showInterstitialAsSoonAsReceived = true;
+			_showInterstitialAsSoonAsReceivedLocation = location;
 			if (!_wasInterstitialRequested)
 			{
 				_CacheInterstitial(location);

@@ -44,12 +44,8 @@ public class GamersNetworkImplementation_Steam : TordeRel.GamersNetwork.GamersNe
     private void ResetAllSteamStats() {
         ResetAchievements();
     }
-    /// <summary>
-    /// This reports Success without doing anything, so the cheat entry that calls it also appears
-    /// to succeed.
-    /// </summary>
     public override TordeRel.GamersNetwork.GamersNetworkError ResetAchievements() {
-        return TordeRel.GamersNetwork.GamersNetworkError.Success;
+        return TordeRel.GamersNetwork.GamersNetworkError.NotAvailable;
     }
     public override TordeRel.GamersNetwork.GamersNetworkError ShowAchievements() {
         return TordeRel.GamersNetwork.GamersNetworkError.NotAvailable;
@@ -130,6 +126,7 @@ public class RenderQueueSorter : UnityEngine.MonoBehaviour {
                 }
             }
         }
+        queuesSet = true;
         // This removes only the component; the GameObject and the queue values already written
         // stay.
         UnityEngine.Object.Destroy(this);

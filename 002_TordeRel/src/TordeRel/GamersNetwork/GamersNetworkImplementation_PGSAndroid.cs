@@ -92,7 +92,7 @@ namespace TordeRel.GamersNetwork
 
 		public override GamersNetworkError ResetAchievements()
 		{
-            return GamersNetworkError.Success;
+            return GamersNetworkError.UnsupportedPlatform;
         }
 
 		public override GamersNetworkError ShowAchievements()
