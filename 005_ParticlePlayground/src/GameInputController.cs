@@ -351,6 +351,7 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
         				Vector2 position = CursorPositionSnapper.instance.snappedCursorPosition_PS;
         				if(_bridgeController.IsJointAtPos(position,null) && _bridgeController.CanAddLinkAtPosition(_currentLinkBuildType, position, true, null))
         				{
+        					StartBuildPosition_PS = position;
         					this.currentState = State.Building;
                         	AudioController.Play("BuildJoint");
         				}else

@@ -135,6 +135,24 @@ public class BuildingTests : LevelTest
         Assert.Equal(new[] { "Wood (-4, 0) (-2, 0) track" }, Links());
     }
 
+    /// <summary>
+    /// A link ended on a joint where it cannot be built (here, twice the same link) goes on from
+    /// that joint: the next click builds from there.
+    /// </summary>
+    [Fact]
+    public void ARefusedEndOnAJointStartsTheNextLinkThere()
+    {
+        Drag(new Vector2(-4, 0), new Vector2(-2, 3));
+        Drag(new Vector2(-4, 0), new Vector2(-2, 3));
+        MouseAt(new Vector2(0, 0));
+        Run("down 0");
+        Run("frames 2");
+        Run("up 0");
+        Run("frames 2");
+
+        Assert.Equal(new[] { "Wood (-4, 0) (-2, 3)", "Wood (-2, 3) (0, 0)" }, Links());
+    }
+
     [Fact]
     public void ALinkIsRemovedWithTheRightButtonAndAnchorsStay()
     {
