@@ -89,11 +89,12 @@ public class WorldMapMover : MonoBehaviour
 
     private void UpdatePosition(float deltaTime)
     {
-        // Once the curve reaches 1 the movement stops advancing. If the curve never evaluates to 1
-        // or more, the lerp keeps re-evaluating past the end of the curve.
+        // The time runs on to the end of the slide, so moving ends, even when the curve reaches 1
+        // before it; the curve is read until it reaches 1. If it never evaluates to 1 or more, the
+        // lerp keeps re-evaluating past the end of the curve.
+        currentTime += deltaTime;
         if (movementAmount < 1f)
         {
-            currentTime += deltaTime;
             movementAmount = relativeDistance.Evaluate(currentTime/time);
         }
         UpdatePositionFromMovementAmount();

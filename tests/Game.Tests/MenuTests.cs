@@ -169,6 +169,22 @@ public class MenuTests : WorldTest
         Assert.Equal(Vector3.zero, hook.localPosition);
     }
 
+    /// <summary>
+    /// A curve that reaches its end early, as an S-curve does, still ends the slide after its time.
+    /// </summary>
+    [Fact]
+    public void TheMapsSlideEndsAfterItsTimeAlsoWithACurveEndingEarlier()
+    {
+        Press("PlayButton");
+        Press("OKButton");
+        var mover = UnityEngine.Object.FindObjectOfType<WorldMapMover>();
+        mover.relativeDistance = AnimationCurve.EaseInOut(0, 0, 0.5f, 1);
+        mover.SetWorld(PersistentProfile.World.Default);
+        Assert.True(mover.moving);
+        Host.Frames(32);
+        Assert.False(mover.moving);
+    }
+
     private static string MessageText()
     {
         return UnityEngine.Object.FindObjectOfType<TordeRel.MessageBox>().text.Replace("\n", " ");
