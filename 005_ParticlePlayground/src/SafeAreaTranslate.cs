@@ -49,11 +49,11 @@ public class SafeAreaTranslate : InitializationBehaviour
         var sideX = Mathf.Sign(moveXMul) > 0 ? safeArea.left : safeArea.right;
         var sideY = Mathf.Sign(moveYMul) > 0 ? safeArea.bottom : safeArea.top;
 
-        var initialScreenPos = cam.WorldToScreenPoint(initialPos);
+        var initialScreenPos = cam.WorldToScreenPoint(transform.parent != null ? transform.parent.TransformPoint(initialPos) : initialPos);
         // The offset is applied in screen pixels, keeping the original depth. For example, a 44 px
         // left inset with moveXMul 1 moves it 44 px right.
         var newPos = cam.ScreenToWorldPoint(initialScreenPos + new Vector3(sideX * moveXMul, sideY * moveYMul, 0));
 
-        transform.localPosition = newPos;
+        transform.position = newPos;
     }
 }

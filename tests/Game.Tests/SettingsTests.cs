@@ -117,6 +117,12 @@ public class SettingsTests : WorldTest
         Host.SetSafeArea(new Rect(0, 0, width - 40, height - 30));
         Host.Frames(2);
         Assert.True(Find("ExitButton").position == new Vector3(6 - 40 * unitsPerPixel, 4 - 30 * unitsPerPixel, 0));
+
+        // Under a parent at half its scale, it keeps its place in the parent and moves as far.
+        Find("ExitButton").parent.localScale = new Vector3(0.5f, 0.5f, 1);
+        Host.SetSafeArea(new Rect(0, 0, width - 20, height - 30));
+        Host.Frames(2);
+        Assert.True(Find("ExitButton").position == new Vector3(3 - 20 * unitsPerPixel, 2 - 30 * unitsPerPixel, 0));
     }
 
     [Fact]
