@@ -8,18 +8,14 @@ using UnityEngine;
 public class AssignCamera : MonoBehaviour 
 {
     public Canvas canvas;
-    public string cameraTag = "Main Camera"; // default
+    public string cameraTag = "MainCamera"; // default
     public Camera cam;
 
     void Update()
     {
-        // With no canvas assigned nothing happens; the GetComponent fallback below is never
-        // reached from here.
-        if (canvas == null)
-            return;
-
-        // Only fills an empty worldCamera, so a camera set by hand is kept.
-        if( canvas.worldCamera == null )
+        // Only fills an empty worldCamera, so a camera set by hand is kept; with no canvas assigned
+        // the object's own canvas is used.
+        if( canvas == null || canvas.worldCamera == null )
         {
             if (canvas == null)
             {

@@ -79,6 +79,17 @@ public class VisualTests : WorldTest
     }
 
     [Fact]
+    public void ACanvasWithoutACameraGetsTheMainCamera()
+    {
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        var canvas = new GameObject("Canvas").AddComponent<Canvas>();
+        canvas.gameObject.AddComponent<AssignCamera>();
+        Host.Frame();
+
+        Assert.Same(camera, canvas.worldCamera);
+    }
+
+    [Fact]
     public void GhostlineSpansItsEndsAndScrollsItsTexture()
     {
         var ghost = Inactive("Ghostline");
