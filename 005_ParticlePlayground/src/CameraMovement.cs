@@ -108,7 +108,7 @@ public class CameraMovement : InitializationBehaviour
             // Relative axes such as a scroll wheel give per-event deltas and need no frame-time
             // scaling; absolute ones such as triggers are held, so they scale by Time.deltaTime.
             // E.g. full trigger at 60 fps gives 650/60 ≈ 10.8 per frame.
-            if (player.GetAxisCoordinateMode("zoom") == AxisCoordinateMode.Relative)
+            if (player.GetAxisCoordinateMode("Zoom") == AxisCoordinateMode.Relative)
             {
                 zoomDelta *= scrollWheelZoomFactor;
             }
