@@ -81,7 +81,7 @@ public class ControllerButtonSpriteManager : SingletonInitializationBehaviour<Co
 	/// <summary>
 	/// Returns the sprite of the gamepad element bound to the named action on player 0's last
 	/// active joystick, or on the first joystick if none was active. Returns null if there is no
-	/// joystick, no binding, or no sprite entry.
+	/// joystick, no gamepad template, no binding, or no sprite entry.
 	/// </summary>
 	public static SpriteAndMaterial GetSprite(string actionName) 
 	{
@@ -96,6 +96,7 @@ public class ControllerButtonSpriteManager : SingletonInitializationBehaviour<Co
 		if (controller == null) return null;
 
 		IGamepadTemplate template = controller.GetTemplate<IGamepadTemplate>();
+		if (template == null) return null;
 
 		List<ControllerMap> maps = player.controllers.maps.GetMaps(ControllerType.Joystick, controller.id).Where(x => x.enabled).ToList();
 		for(int ii = 0; ii < maps.Count; ++ii) 
