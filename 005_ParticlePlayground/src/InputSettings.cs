@@ -61,9 +61,9 @@ public class InputSettings : InitializationBehaviour
     {
         get
         {
-            // The mouse duration is used whenever it is positive. The touch value only applies
-            // when mouse is zero or less.
-            if (_longPressDuration.mouse > 0)
+            // The mouse duration is used whenever it is positive, except on a touch device. The
+            // touch value applies there, or when mouse is zero or less.
+            if (_longPressDuration.mouse > 0 && !Input.touchSupported)
             {
                 return _longPressDuration.mouse;
             }

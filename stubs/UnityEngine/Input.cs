@@ -37,6 +37,8 @@ namespace UnityEngine
             return s_Touches[index];
         }
         public static bool simulateMouseWithTouches { get; set; } = true;
+        // This machine has no touch screen.
+        public static bool touchSupported { get { return false; } }
 
         internal static void SetKey(KeyCode key, bool down)
         {
