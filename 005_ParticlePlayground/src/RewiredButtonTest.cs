@@ -11,9 +11,12 @@ public class RewiredButtonTest : MonoBehaviour
     void OnEnable()
     {
         player = ReInput.players.GetPlayer(0);
-        // Each enable adds the delegate again and nothing removes it, so repeated enables log a
-        // press more than once.
         player.AddInputEventDelegate(OnInput, UpdateLoopType.Update, InputActionEventType.ButtonJustPressed);
+    }
+
+    void OnDisable()
+    {
+        player.RemoveInputEventDelegate(OnInput);
     }
 
     void OnInput(InputActionEventData obj)

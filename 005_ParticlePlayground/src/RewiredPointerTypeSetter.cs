@@ -27,6 +27,13 @@ public class RewiredPointerTypeSetter : InitializationBehaviour {
         ReInput.touch.simulateMouseWithTouches = false;
     }
 
+    protected override void OnDestroyEx()
+    {
+        base.OnDestroyEx();
+        if (player != null)
+            player.RemoveInputEventDelegate(InputGiven);
+    }
+
     void InputGiven(Rewired.InputActionEventData obj)
     {
         var src = obj.GetCurrentInputSources();

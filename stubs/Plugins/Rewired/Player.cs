@@ -52,6 +52,11 @@ namespace Rewired
             AddInputEventDelegate(callback, updateLoop, eventType, ReInput.mapping.GetAction(actionId).name);
         }
 
+        public void RemoveInputEventDelegate(Action<InputActionEventData> callback)
+        {
+            inputEventDelegates.RemoveAll(d => d.callback == callback);
+        }
+
         public void RemoveInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, string actionName)
         {
             inputEventDelegates.RemoveAll(d => d.callback == callback && d.updateLoop == updateLoop && d.actionName == actionName);
