@@ -29,7 +29,7 @@ public class ControllerShortcutVisibility : Visibility
 
 	void Update()
 	{
-		if (forceUpdateEachFrame)
+		if (forceUpdateEachFrame && pointerType != null)
 		{
 			OnServiceChanged();
 			return;

@@ -22,14 +22,15 @@ public class DeviceInput : InitializationBehaviour
 		{
 			return false;
 		}
-		// The first call only stores the position. lastMousePosition is never updated afterwards,
-		// so any later move away from that point counts as mouse use.
+		// The first call only stores the position. A later move away from the stored position
+		// counts as mouse use and stores the new one.
 		if (!lastMousePosition.HasValue)
 		{
 			lastMousePosition = Input.mousePosition;
 		}
 		if ((lastMousePosition.Value - Input.mousePosition).magnitude > 0.01f)
 		{
+			lastMousePosition = Input.mousePosition;
 			return true;
 		}
 		// Button-up is included so a release in the same frame still reports mouse input.

@@ -148,12 +148,12 @@ public class PointableWidget : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Movement is checked only in the positive x or y direction, beyond 0.9 pixels.
+	/// Movement is checked in x or y, in either direction, beyond 0.9 pixels.
 	/// </summary>
 	public static bool hasMouseMovedSinceStart() {
 		Vector3 diff = Input.mousePosition - PointableWidget.currentMousePos;
 		
-		if (diff.x > 0.9f || diff.y > 0.9f) {
+		if (Mathf.Abs(diff.x) > 0.9f || Mathf.Abs(diff.y) > 0.9f) {
 			return true;
 		}
 		return false;
