@@ -26,8 +26,8 @@ public class BridgeSerializer
 				CSFileSystem.FileSystem.WriteAllBytes(fileName, protobuf, null, false);
 			}
 		}
-		// Returns true even when serialization or writing fails.
-		return true;
+		// Returns false when the bridge could not be serialized, and nothing was written.
+		return protobuf != null;
 	}
 
 	public static bool SerializeBridge(ref byte[] protobuf, BridgeSaveData bridgeData)
@@ -61,9 +61,9 @@ public class BridgeSerializer
 		catch (Exception ex)
 		{
 			Debug.LogError("Exception during SerializeBridge: " + ex.Message);
+			// On failure protobuf keeps its incoming value.
+			return false;
 		}
-		// Exceptions are only logged; on failure protobuf keeps its incoming value and true is
-		// still returned.
 		return true;
 	}
 
@@ -91,6 +91,10 @@ public class BridgeSerializer
 							BridgeSerializer.SerializeBridge(fileName, obj, false);
 						}
 						onLoaded.InvokeNullChecked(obj);
+					}
+					else
+					{
+						onLoaded.InvokeNullChecked(null);
 					}
 				}
 			});

@@ -101,8 +101,30 @@ public class SavegameTests : LevelTest
         }
         Savegames.LoadSavegame(0, 0, 3);
         Assert.Contains("Invalid BridgeSaveDataHeader", Host.Log);
+        var answered = false;
+        BridgeSerializer.DeserializeBridge("Region0/Level0/Savegame3.bridge", data => answered = data == null);
+        Assert.True(answered);
 
         Assert.Equal(new[] { "Wood (-4, 0) (-2, 3)" }, Links());
+    }
+
+    [Fact]
+    public void ABridgeThatCannotBeSerializedIsNotWritten()
+    {
+        byte[] bytes = null;
+        var broken = new BridgeSaveData { Links = { null } };
+        Assert.False(BridgeSerializer.SerializeBridge(ref bytes, broken));
+        Assert.Null(bytes);
+        Assert.False(BridgeSerializer.SerializeBridge("Region0/Level0/Savegame1.bridge", broken, false));
+        Assert.False(File.Exists(SavePath("Region0/Level0/Savegame1.bridge")));
+    }
+
+    [Fact]
+    public void LinksEqualToTheComparerAreOneInAHashedSet()
+    {
+        var link = new BridgeLinkSaveData(BridgeLinkType.Wood, new Vector2(-4, 0), new Vector2(-2, 3), BuildTrackMode.None);
+        var reversed = new BridgeLinkSaveData(BridgeLinkType.Wood, new Vector2(-2.1f, 3), new Vector2(-4, 0.2f), BuildTrackMode.None);
+        Assert.Single(new[] { link, reversed }.Distinct(new BridgeLinkSaveDataComparer()));
     }
 
     [Fact]

@@ -12,11 +12,12 @@ namespace BridgeConstructor {
         }
 
         /// <summary>
-        /// Uses the default hash, which is not consistent with IsEqual; hashed collections may miss
-        /// matches that IsEqual would accept.
+        /// Hashes what IsEqual compares: type, track flag and the rounded endpoints in either order.
         /// </summary>
         int IEqualityComparer<BridgeLinkSaveData>.GetHashCode(BridgeLinkSaveData b) {
-            return b.GetHashCode();
+            return ((int)b.linkType * 31 + (int)b.isTrack) * 31 +
+                   Mathf.RoundToInt(b.posFrom.x) + Mathf.RoundToInt(b.posTo.x) +
+                   (Mathf.RoundToInt(b.posFrom.y) + Mathf.RoundToInt(b.posTo.y)) * 7;
         }
 
         internal static bool IsEqual(BridgeLinkSaveData a, BridgeLinkSaveData b) {
