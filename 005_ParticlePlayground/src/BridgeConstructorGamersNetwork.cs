@@ -23,9 +23,10 @@ public class BridgeConstructorGamersNetwork : GamersNetwork
         {
             implementation = GetComponent<GamersNetworkImplementation_Debug>();
         }
-        // This assignment runs in every case, so the GOG component always replaces whatever the
-        // debug branch found.
-        implementation = GetComponent<GamersNetworkImplementation_GOG>();
+        else
+        {
+            implementation = GetComponent<GamersNetworkImplementation_GOG>();
+        }
 
         if (implementation != null)
         {

@@ -32,13 +32,14 @@ public class CfgParser
 			{
 				string key = array2[0].TrimEnd().TrimStart();
 				string text = array2[1].TrimEnd().TrimStart();
-				if (text.StartsWith("\""))
+				if (text.StartsWith("\"") && text.Length > 1)
 				{
 					// A leading quote strips the first and last characters. For example, "abc"
 					// becomes abc.
 					text = text.Substring(1, text.Length - 2);
 				}
-				_entries.Add(key, text);
+				// A key given again takes the value of its later line.
+				_entries[key] = text;
 			}
 		}
 	}

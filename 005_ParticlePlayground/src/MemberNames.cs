@@ -10,17 +10,19 @@ public static class MemberNames
     /// <param name="obj">Object to search through</param>
     public static void Set<T>(T obj)
     {
-        // Uses the static type T rather than the runtime type, so fields declared only on a
-        // subclass are skipped when T is the base class.
-        FieldInfo[] fields = typeof(T).GetFields(BindingFlags.GetField | BindingFlags.Instance | BindingFlags.Public);
+        // The runtime type, so fields declared on a subclass are named too.
+        FieldInfo[] fields = obj.GetType().GetFields(BindingFlags.GetField | BindingFlags.Instance | BindingFlags.Public);
 
         foreach(FieldInfo field in fields)
         {
             if(typeof(IMemberName).IsAssignableFrom(field.FieldType))
             {
-                // A field of a matching type that holds null makes the next line throw.
+                // A field of a matching type that holds null is skipped.
                 IMemberName memberName = field.GetValue(obj) as IMemberName;
-                memberName.MemberName = field.Name;
+                if (memberName != null)
+                {
+                    memberName.MemberName = field.Name;
+                }
             }
         }
     }

@@ -87,7 +87,7 @@ public class RegionLoader : TordeRel.SingletonMonoBehaviour<RegionLoader>
 
         // The previous region is recorded before the overwrite so
         // IsCurrentRegionSameAsPreviousRegion can compare them after the load.
-        _previousRegion = _currentRegion;
+        _previousRegion = currentRegion;
         _currentRegion = region;
         // Depends on Start having cached the ScreenController, so calling this during Awake would
         // hit a null reference.
@@ -96,8 +96,7 @@ public class RegionLoader : TordeRel.SingletonMonoBehaviour<RegionLoader>
 
     public void LoadCurrentRegion()
     {
-        // Uses the raw field, not the property, so after Reset this requests "Region-1".
-        LoadRegion(_currentRegion);
+        LoadRegion(currentRegion);
 
     }
 

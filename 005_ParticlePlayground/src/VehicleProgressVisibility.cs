@@ -27,12 +27,20 @@ public class VehicleProgressVisibility : MonoBehaviour
     {
         cachedTransform = GetComponent<Transform>();
 
-        // These handlers are never removed in the shown code, so the profile keeps a reference to
-        // this component.
+        // The handlers are removed in OnDestroy.
         PlayerProfile.instance.VehiclePassedIDChanged += OnVehiclePassIdChanged;
         PlayerProfile.instance.VehiclePassedID_freeBuildModeChanged += OnVehiclePassIdChanged;
 
         SetVisible(IsVisible());
+    }
+
+    void OnDestroy()
+    {
+        if (PlayerProfile.DoesSingletonInstanceExist())
+        {
+            PlayerProfile.instance.VehiclePassedIDChanged -= OnVehiclePassIdChanged;
+            PlayerProfile.instance.VehiclePassedID_freeBuildModeChanged -= OnVehiclePassIdChanged;
+        }
     }
 
     bool IsVisible()

@@ -220,4 +220,18 @@ public class BuildingRuleTests : LevelTest
         Identifier.ExtractRegionAndLevel(Scenes.StartMenu, out region, out level);
         Assert.Equal(new[] { -1, -1 }, new[] { region, level });
     }
+
+    [Fact]
+    public void AfterAResetTheRegionIsTakenFromTheSceneToLoadItAndToCompare()
+    {
+        var regions = RegionLoader.Instance;
+        regions.Reset();
+        regions.LoadCurrentRegion();
+        Run("frames 10");
+        Assert.Equal("Region0", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+        regions.Reset();
+        regions.LoadRegion(0);
+        Assert.True(regions.IsCurrentRegionSameAsPreviousRegion());
+    }
 }

@@ -109,3 +109,40 @@ public class GamersNetworkRuleTests : WorldTest
         Assert.Contains("[GamersNetwork]: achievement A not reported: PlayerNotAuthenticated", Host.Log);
     }
 }
+
+/// <summary>
+/// The game's network picks its implementation, and names its achievements and leaderboards.
+/// </summary>
+public class GamersNetworkSetupTests : WorldTest
+{
+    private class Named
+    {
+        public BridgeAchievement First = new BridgeAchievement();
+    }
+
+    private class MoreNamed : Named
+    {
+        public BridgeAchievement Unset;
+        public BridgeAchievement Second = new BridgeAchievement();
+    }
+
+    [Fact]
+    public void TheDebugImplementationIsTakenWhenAsked()
+    {
+        var go = new GameObject("GamersNetwork");
+        go.AddComponent<GamersNetworkImplementation_GOG>();
+        go.AddComponent<GamersNetworkImplementation_Debug>();
+        go.AddComponent<BridgeConstructorGamersNetwork>().useDebugImplementation = true;
+        GamersNetwork.Initialize();
+        Assert.Contains("[GamersNetwork]: Debug not available: NotAvailable", Host.Log);
+    }
+
+    [Fact]
+    public void EveryMemberOfTheObjectIsNamedAndAnUnsetOneSkipped()
+    {
+        Named named = new MoreNamed();
+        MemberNames.Set(named);
+        Assert.Equal("First", named.First.MemberName);
+        Assert.Equal("Second", ((MoreNamed)named).Second.MemberName);
+    }
+}

@@ -34,6 +34,10 @@ public class ReaderTests : WorldTest
         Assert.False(cfg.Get("flag", ref flag));
         Assert.Equal(12, number);
         Assert.False(flag);
+
+        // A key given again takes its later value.
+        Assert.True(new CfgParser("levels = 12\nlevels = 14").Get("levels", ref number));
+        Assert.Equal(14, number);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -198,6 +199,16 @@ public class ProgressTests : LevelTest
         Assert.False(profile.IsRegionAccomplished(1, false));
         Assert.True(profile.IsRegionAccomplished(1, true));
         Assert.False(profile.IsDefaultWorldCompletedWithTrucks());
+    }
+
+    [Fact]
+    public void TheLevelsPassMarkLetsGoOfTheProfileWhenTheLevelIsLeft()
+    {
+        var passed = typeof(PlayerProfile).GetField("VehiclePassedIDChanged", BindingFlags.Instance | BindingFlags.NonPublic);
+        Assert.NotNull(passed.GetValue(PlayerProfile.instance));
+        Run("press BackButton");
+        Run("frames 10");
+        Assert.Null(passed.GetValue(PlayerProfile.instance));
     }
 }
 
