@@ -275,7 +275,7 @@ public class BridgeLink : BridgeConstructionElement
 
     protected void _SetHighlightedMaterialForConcretePart(GameObject go)
     {
-        Vector2 textureScale = go.GetComponent<Renderer>().material.mainTextureScale;
+        Vector2 textureScale = go.GetComponent<Renderer>().sharedMaterial.mainTextureScale;
 
         go.GetComponent<Renderer>().material = Material_Highlighted;
         go.GetComponent<Renderer>().material.mainTextureScale = textureScale;
@@ -309,18 +309,22 @@ public class BridgeLink : BridgeConstructionElement
     {
         if (_linkType == BridgeLinkType.Concrete)
         {
+            // The highlighted copies that _OnSelect made are destroyed.
             if (_upperPart)
             {
+                Object.Destroy(_upperPart.GetComponent<Renderer>().material);
                 _upperPart.GetComponent<Renderer>().material = _upperPartInitialMaterial;
             }
 
             if (_lowerPart)
             {
+                Object.Destroy(_lowerPart.GetComponent<Renderer>().material);
                 _lowerPart.GetComponent<Renderer>().material = _lowerPartInitialMaterial;
             }
 
             if (_tunnelPart)
             {
+                Object.Destroy(_tunnelPart.GetComponent<Renderer>().material);
                 _tunnelPart.GetComponent<Renderer>().material = _tunnelPartInitialMaterial;
             }
         }

@@ -19,8 +19,8 @@ public class Checkpoint : MonoBehaviour
 
 	private void Start()
 	{
-		// The final checkpoint is the one with the largest x among all checkpoints the
-		// BridgeController reports.
+		// The final checkpoint is the one with the largest plane x, the rightmost on the screen,
+		// among all checkpoints the BridgeController reports.
 		isFinalCheckpoint = this == GetFinalCheckpoint(SingletonInitializationBehaviour<BridgeController>.instance);
 		if (isFinalCheckpoint)
 		{
@@ -211,7 +211,8 @@ public class Checkpoint : MonoBehaviour
 
 	private static bool IsALeftOfB(Checkpoint a, Checkpoint b)
 	{
-		// True when a lies further right (larger x) than b.
+		// True when a lies left of b on the screen: the plane's x is the world's -x
+		// (BridgeController.CoordWorld), so a has the larger world x.
 		return a.transform.position.x > b.transform.position.x;
 	}
 
