@@ -30,10 +30,10 @@ namespace TordeRel
         /// <summary>
         /// Returns how many USD one unit of the currency is worth, or 0 for any code not listed.
         /// </summary>
-        static double ToUSD(string currencyCode_From)
+        static double ToUSD(string currencyCode)
         {
             var usd = 0.0;
-            switch (currencyCode_From)
+            switch (currencyCode)
             {
                 case "USD": usd = 1.0; break;
                 case "EUR": usd = 1.274; break;
