@@ -52,7 +52,7 @@ namespace TordeRel.Tracker
         /// This is a counter, not a flag: each DisableTracking call needs a matching EnableTracking
         /// call before tracking resumes.
         /// </summary>
-        static uint _disableTracking = 0;
+        static uint _disableTrackingCount = 0;
         static bool _isTracking = true;
         public static bool isTracking
         {
@@ -61,19 +61,19 @@ namespace TordeRel.Tracker
                 // Checked first so that a query never creates the singleton; without an instance,
                 // tracking reports false.
                 if (!Tracker.DoesInstanceExist()) return false;
-                return Tracker.Instance.isInitialized && _disableTracking <= 0 && _isTracking;
+                return Tracker.Instance.isInitialized && _disableTrackingCount <= 0 && _isTracking;
             }
         }
         public static void DisableTracking()
         {
-            _disableTracking += 1;
+            _disableTrackingCount += 1;
         }
         public static void EnableTracking()
         {
             // Extra EnableTracking calls are ignored, so the unsigned counter never wraps below
             // zero.
-            if (_disableTracking <= 0) return;
-            _disableTracking -= 1;
+            if (_disableTrackingCount <= 0) return;
+            _disableTrackingCount -= 1;
         }
 
         ITrackerImplementation[] _trackerImplementations;
