@@ -36,7 +36,7 @@ namespace TordeRel.Tracker
             // Maps the segment index back to a value: exp(n/nrSegments * log(vMax)). For example,
             // with vMax 100 and 2 segments, boundaries are about 1, 10 and 100, so v = 5 gives
             // lower bound 1 and upper bound 10.
-            return Mathf.CeilToInt(Mathf.Exp(((float)n) / ((float)nrSegments) * total_y));
+            return Mathf.CeilToInt(Mathf.Exp((float)n / nrSegments * total_y));
         }
 
         public static string DiscreteLogarithmicDistributionRange(int v, int vMax, int nrSegments)
@@ -46,11 +46,11 @@ namespace TordeRel.Tracker
             if (v >= vMax) return ">=" + vMax;
             if (v < 0) return "<0";
 
-            var f = _DiscreteLogarithmicDistribution(v, vMax, nrSegments, false);
+            var first = _DiscreteLogarithmicDistribution(v, vMax, nrSegments, false);
             // The upper boundary minus 1 gives an inclusive range such as "1-9". When the segment
             // holds a single integer, only that number is shown.
-            var t = _DiscreteLogarithmicDistribution(v, vMax, nrSegments, true) - 1;
-            return f >= t ? f.ToString() : f.ToString() + "-" + t.ToString();
+            var last = _DiscreteLogarithmicDistribution(v, vMax, nrSegments, true) - 1;
+            return first >= last ? first.ToString() : first.ToString() + "-" + last.ToString();
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace TordeRel.Tracker
             // The range is split into nrSegments equal steps; nrSegments must be positive. For
             // example, vMin 0, vMax 100 and 4 segments give a step of 25, so v = 30 yields
             // "25-49".
-            var stepSize = (float)(vMax - vMin) / (float)nrSegments;
+            var stepSize = (float)(vMax - vMin) / nrSegments;
             var upper_segment = Mathf.CeilToInt(v / stepSize);
             var lower_segment = Mathf.FloorToInt(v / stepSize);
             if (lower_segment == upper_segment) upper_segment++;
@@ -89,9 +89,9 @@ namespace TordeRel.Tracker
             if (v >= vMax) return ">=" + vMax;
             if (v < vMin) return "<" + vMin;
 
-            var f = _DiscreteLinearDistribution(v, vMin, vMax, nrSegments, false);
-            var t = _DiscreteLinearDistribution(v, vMin, vMax, nrSegments, true) - 1;
-            return f >= t ? f.ToString() : f.ToString() + "-" + t.ToString();
+            var first = _DiscreteLinearDistribution(v, vMin, vMax, nrSegments, false);
+            var last = _DiscreteLinearDistribution(v, vMin, vMax, nrSegments, true) - 1;
+            return first >= last ? first.ToString() : first.ToString() + "-" + last.ToString();
         }
     }
 }
