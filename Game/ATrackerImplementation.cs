@@ -142,11 +142,10 @@ public abstract class ATrackerImplementation : MonoBehaviour, TordeRel.Tracker.I
         // message can still be reported later.
         if (!this.isInitialized) return;
 
-        uint hash;
         // Deduplication is keyed on the message text only, not the stack trace, so one message
         // from different call sites is reported once. Distinct texts with equal checksums are also
         // treated as duplicates.
-        hash = TordeRel.Math.Adler32.ComputeChecksum(logString);
+        uint hash = TordeRel.Math.Adler32.ComputeChecksum(logString);
 
         // The list only grows and Contains is a linear scan, so each new distinct message costs a
         // little more for the lifetime of this component.
