@@ -8,25 +8,25 @@ using TordeRel;
 static class UnityAnalyticsTrackerImplementationExtensions
 {
     /// <summary>
-    /// Cuts a string so it fits the 500-character budget minus seed, and optionally also
-    /// maxLengthForMessage. For example, a 600-character message with seed 3 keeps 497 characters,
+    /// Cuts a string so it fits the 500-character budget minus reservedLength, and optionally also
+    /// maxLengthForMessage. For example, a 600-character message with 3 reserved keeps 497 characters,
     /// or 100 when the maximum is 100. The value -1 means no extra maximum.
     /// </summary>
-    public static string ClampStringLengthForAnalyticsEvent(this string message, int seed, int maxLengthForMessage = -1)
+    public static string ClampStringLengthForAnalyticsEvent(this string message, int reservedLength, int maxLengthForMessage = -1)
     {
-        int metadataSize = 500 - seed;
-        if (message.Length <= metadataSize && (maxLengthForMessage == -1 || message.Length <= maxLengthForMessage))
+        int maxLength = 500 - reservedLength;
+        if (message.Length <= maxLength && (maxLengthForMessage == -1 || message.Length <= maxLengthForMessage))
         {
             return message;
         }
 
         if (maxLengthForMessage > -1)
         {
-            metadataSize = Mathf.Min(metadataSize, maxLengthForMessage);
+            maxLength = Mathf.Min(maxLength, maxLengthForMessage);
         }
 
-        // If seed is above 500, metadataSize is negative and Substring throws.
-        return message.Substring(0, metadataSize);
+        // If reservedLength is above 500, maxLength is negative and Substring throws.
+        return message.Substring(0, maxLength);
     }
 
     public static void HandleAnalyticsError(this AnalyticsResult result)

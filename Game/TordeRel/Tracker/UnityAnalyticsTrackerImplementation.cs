@@ -298,10 +298,10 @@ namespace TordeRel.Tracker
                 this.customLogDictionary.Add("ver", version);
 
             // The limit for the message leaves room for the "ver" key, the version text and the
-            // "msg" key. With a 13-character version the seed is 19, so the message keeps at most
+            // "msg" key. With a 13-character version 19 are reserved, so the message keeps at most
             // 481 characters.
-            string saveMessage = UnityAnalyticsTrackerImplementationExtensions.ClampStringLengthForAnalyticsEvent(message, 3 + version.Length + 3);
-            this.customLogDictionary.Add("msg", saveMessage);
+            string clampedMessage = UnityAnalyticsTrackerImplementationExtensions.ClampStringLengthForAnalyticsEvent(message, 3 + version.Length + 3);
+            this.customLogDictionary.Add("msg", clampedMessage);
             UnityEngine.Analytics.AnalyticsEvent.Custom(severity.ToString(), this.customLogDictionary).HandleAnalyticsError();
         }
 
