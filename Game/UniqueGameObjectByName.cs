@@ -8,10 +8,10 @@ public class UniqueGameObjectByName : MonoBehaviour {
     /// GameObject. FindObjectsOfType skips inactive objects.
     /// </summary>
     void Awake () {
-		var usio = GameObject.FindObjectsOfType<UniqueGameObjectByName>().Any(s=> {
+		var hasNamesake = GameObject.FindObjectsOfType<UniqueGameObjectByName>().Any(s=> {
 			return s != this && s.gameObject.name == this.gameObject.name;
 		});
-        if (usio) {
+        if (hasNamesake) {
             DestroyImmediate(this.gameObject);
         }
 	}
