@@ -13,14 +13,14 @@ namespace TordeRel
         [Conditional("UNITY_EDITOR")]
         public static void DrawX(Vector3 position, Vector3 up, float lineLength, Color color, float duration = 0, bool depthTest = true)
         {
-            var min_X = lineLength / 2;
+            var halfLineLength = lineLength / 2;
 
             var rotation = Quaternion.FromToRotation(Vector3.forward, up);
 
             // Diagonal unit offsets scaled by half the length, so each stroke spans lineLength·√2
             // across the corners of a square whose side is lineLength.
-            var halfLength = rotation * new Vector3(1, 1, 0) * min_X;
-            var halfLength2 = rotation * new Vector3(1, -1, 0) * min_X;
+            var halfLength = rotation * new Vector3(1, 1, 0) * halfLineLength;
+            var halfLength2 = rotation * new Vector3(1, -1, 0) * halfLineLength;
 
             Debug.DrawLine(position - halfLength, position + halfLength, color, duration, depthTest);
             Debug.DrawLine(position - halfLength2, position + halfLength2, color, duration, depthTest);
@@ -32,9 +32,7 @@ namespace TordeRel
             // Joins consecutive points into an open polyline. Fewer than two points draw nothing.
             for (int i = 0; i < positions.Length - 1; i++)
             {
-                var a = positions[i];
-                var b = positions[i + 1];
-                Debug.DrawLine(a, b, color, duration);
+                Debug.DrawLine(positions[i], positions[i + 1], color, duration);
             }
         }
 
