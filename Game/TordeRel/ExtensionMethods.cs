@@ -358,19 +358,19 @@ namespace TordeRel
 
             // This is the offset from the rect's lower-left corner to its pivot, in local units of
             // the from rect.
-            var pivot_rectTo = new Vector2(from.rect.width * from.pivot.x + from.rect.xMin, from.rect.height * from.pivot.y + from.rect.yMin);
+            var pivot_rectFrom = new Vector2(from.rect.width * from.pivot.x + from.rect.xMin, from.rect.height * from.pivot.y + from.rect.yMin);
 
             var point_SS = UnityEngine.RectTransformUtility.WorldToScreenPoint(cam, from.position);
 
-            point_SS += pivot_rectTo;
+            point_SS += pivot_rectFrom;
 
             UnityEngine.RectTransformUtility.ScreenPointToLocalPointInRectangle(to, point_SS, cam, out Vector2 point_CS);
 
             // Subtracting the target pivot offset makes the result relative to the target's pivot
             // rather than its rect origin.
-            var pivot_rectTo_d = new Vector2(to.rect.width * to.pivot.x + to.rect.xMin, to.rect.height * to.pivot.y + to.rect.yMin);
+            var pivot_rectTo = new Vector2(to.rect.width * to.pivot.x + to.rect.xMin, to.rect.height * to.pivot.y + to.rect.yMin);
 
-            return point_CS - pivot_rectTo_d;
+            return point_CS - pivot_rectTo;
         }
 
         public static void Place(this Transform transform, Transform otherTransform)
