@@ -354,17 +354,17 @@ public sealed class Poolable : MonoBehaviour {
         }
     }
 
-    private static GameObject _Instantiate(Poolable Poolable, Vector3 position, Quaternion rotation) {
-        var original = Poolable.gameObject;
-        var pool = _GetPool(Poolable);
+    private static GameObject _Instantiate(Poolable poolable, Vector3 position, Quaternion rotation) {
+        var original = poolable.gameObject;
+        var pool = _GetPool(poolable);
         GameObject result;
 
-        int cnt = pool.childCount;
-        if (cnt == 0) {
+        int parkedCount = pool.childCount;
+        if (parkedCount == 0) {
             result = _InstantiateNew(pool, original, position, rotation);
         } else {
             // Reuses the most recently parked copy.
-            var getFrom = pool.GetChild(cnt-1);
+            var getFrom = pool.GetChild(parkedCount-1);
             getFrom.SetParent(null);
             // Placed as a new copy would be, not where it was released.
             getFrom.position = position;
