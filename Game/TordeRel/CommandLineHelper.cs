@@ -70,11 +70,11 @@ namespace TordeRel
             var arg = commandLineArgs[idx];
             // Searches the whole argument, prefix included, from the first separator. A bare
             // switch has no separator and reports no value.
-            int idx2 = arg.IndexOfAny(new char[2] { ':', '=' });
-            if (idx2 < 0)
+            int separatorIdx = arg.IndexOfAny(new char[2] { ':', '=' });
+            if (separatorIdx < 0)
                 return false;
 
-            string valStr = arg.Substring(idx2 + 1);
+            string valStr = arg.Substring(separatorIdx + 1);
             // Every quote is stripped, including ones inside the value.
             paramOut = valStr.Replace("\"", "");
             return true;
