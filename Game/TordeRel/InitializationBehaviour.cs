@@ -265,12 +265,12 @@ namespace TordeRel
         /// Assigns service at once and returns a wait for its AwakeEx. Lookup without a name: this
         /// GameObject and its parents, then the registered objects, then every active
         /// MonoBehaviour, then registered objects on inactive GameObjects. With a name, the same
-        /// order among the objects whose GameObject has that name. b1 and b2 are not used; b3
+        /// order among the objects whose GameObject has that name. b1 and b2 are not used; notify
         /// makes this a dependent that gets OnServiceChanged when the service changes.
         /// </summary>
-        public IEnumerable GetService<T>(out T service, string name = null, bool b1 = false, bool b2 = true, bool b3 = true)
+        public IEnumerable GetService<T>(out T service, string name = null, bool b1 = false, bool b2 = true, bool notify = true)
         {
-            var wait = Resolve(out service, name, b3);
+            var wait = Resolve(out service, name, notify);
             if (IsNull(service))
             {
                 Debug.LogWarning("[" + GetType().Name + "] " + gameObject.name + ": no service " + typeof(T).Name +
@@ -322,22 +322,22 @@ namespace TordeRel
         }
 
         /// <summary>
-        /// Ends when s has finished its AwakeEx, or at once when s is null or destroyed.
+        /// Ends when service has finished its AwakeEx, or at once when service is null or destroyed.
         /// </summary>
-        protected IEnumerable WaitForServiceToAwake(InitializationBehaviour s)
+        protected IEnumerable WaitForServiceToAwake(InitializationBehaviour service)
         {
-            while (s != null && !s.initialized)
+            while (service != null && !service.initialized)
             {
                 yield return null;
             }
         }
 
         /// <summary>
-        /// Ends when s has finished its synchronization.
+        /// Ends when service has finished its synchronization.
         /// </summary>
-        protected IEnumerable WaitForServiceSync(SyncInitializationBehaviour s)
+        protected IEnumerable WaitForServiceSync(SyncInitializationBehaviour service)
         {
-            while (s != null && s.SyncState != SyncState.Finished)
+            while (service != null && service.SyncState != SyncState.Finished)
             {
                 yield return null;
             }
