@@ -17,9 +17,9 @@ namespace TordeRel.CheatGui
 
         public Rect Allocate(float height)
         {
-            var r = new Rect(area.x, area.y, area.width, height);
+            var rect = new Rect(area.x, area.y, area.width, height);
             area.y += height;
-            return r;
+            return rect;
         }
     }
 }
