@@ -364,12 +364,12 @@ public sealed class Poolable : MonoBehaviour {
             result = _InstantiateNew(pool, original, position, rotation);
         } else {
             // Reuses the most recently parked copy.
-            var getFrom = pool.GetChild(parkedCount-1);
-            getFrom.SetParent(null);
+            var parked = pool.GetChild(parkedCount-1);
+            parked.SetParent(null);
             // Placed as a new copy would be, not where it was released.
-            getFrom.position = position;
-            getFrom.rotation = rotation;
-            result = getFrom.gameObject;
+            parked.position = position;
+            parked.rotation = rotation;
+            result = parked.gameObject;
             // Runs before activation. A copy that never awoke only gets OnPoolableAwake, since
             // activation delivers its real Awake.
             SimulateUnityAwake(result);
