@@ -615,22 +615,22 @@ namespace TordeRel
 
         #region Uri
 
-        public static string GetRelativePath(this string absoluteUri1, string absoluteReferenceDirectory)
+        public static string GetRelativePath(this string absoluteUri, string absoluteReferenceDirectory)
         {
             // format reference directory to end with '/'
             if (!absoluteReferenceDirectory.EndsWith("/"))
                 absoluteReferenceDirectory += "/";
 
             // replace double slashes with single slashes
-            absoluteUri1 = absoluteUri1.Replace("//", "/");
+            absoluteUri = absoluteUri.Replace("//", "/");
             absoluteReferenceDirectory = absoluteReferenceDirectory.Replace("//", "/");
 
             // convert absolute uris to Uri objects
-            Uri uri1 = new Uri(absoluteUri1, UriKind.Absolute);
+            Uri uri = new Uri(absoluteUri, UriKind.Absolute);
             Uri referenceDirectoryUri = new Uri(absoluteReferenceDirectory, UriKind.Absolute);
 
             // return a relative path with the reference directory path removed
-            string relativeUri = referenceDirectoryUri.MakeRelativeUri(uri1).ToString();
+            string relativeUri = referenceDirectoryUri.MakeRelativeUri(uri).ToString();
             // MakeRelativeUri escapes characters, so unescaping restores plain path text. Paths
             // under different roots come back absolute.
             return Uri.UnescapeDataString(relativeUri); // convert %20 to spaces
