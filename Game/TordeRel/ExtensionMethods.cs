@@ -358,19 +358,19 @@ namespace TordeRel
 
             // This is the offset from the rect's lower-left corner to its pivot, in local units of
             // the from rect.
-            var pivot_rectTo = new Vector2(from.rect.width * from.pivot.x + from.rect.xMin, from.rect.height * from.pivot.y + from.rect.yMin);
+            var pivot_rectFrom = new Vector2(from.rect.width * from.pivot.x + from.rect.xMin, from.rect.height * from.pivot.y + from.rect.yMin);
 
             var point_SS = UnityEngine.RectTransformUtility.WorldToScreenPoint(cam, from.position);
 
-            point_SS += pivot_rectTo;
+            point_SS += pivot_rectFrom;
 
             UnityEngine.RectTransformUtility.ScreenPointToLocalPointInRectangle(to, point_SS, cam, out Vector2 point_CS);
 
             // Subtracting the target pivot offset makes the result relative to the target's pivot
             // rather than its rect origin.
-            var pivot_rectTo_d = new Vector2(to.rect.width * to.pivot.x + to.rect.xMin, to.rect.height * to.pivot.y + to.rect.yMin);
+            var pivot_rectTo = new Vector2(to.rect.width * to.pivot.x + to.rect.xMin, to.rect.height * to.pivot.y + to.rect.yMin);
 
-            return point_CS - pivot_rectTo_d;
+            return point_CS - pivot_rectTo;
         }
 
         public static void Place(this Transform transform, Transform otherTransform)
@@ -615,22 +615,22 @@ namespace TordeRel
 
         #region Uri
 
-        public static string GetRelativePath(this string absoluteUri1, string absoluteReferenceDirectory)
+        public static string GetRelativePath(this string absoluteUri, string absoluteReferenceDirectory)
         {
             // format reference directory to end with '/'
             if (!absoluteReferenceDirectory.EndsWith("/"))
                 absoluteReferenceDirectory += "/";
 
             // replace double slashes with single slashes
-            absoluteUri1 = absoluteUri1.Replace("//", "/");
+            absoluteUri = absoluteUri.Replace("//", "/");
             absoluteReferenceDirectory = absoluteReferenceDirectory.Replace("//", "/");
 
             // convert absolute uris to Uri objects
-            Uri uri1 = new Uri(absoluteUri1, UriKind.Absolute);
+            Uri uri = new Uri(absoluteUri, UriKind.Absolute);
             Uri referenceDirectoryUri = new Uri(absoluteReferenceDirectory, UriKind.Absolute);
 
             // return a relative path with the reference directory path removed
-            string relativeUri = referenceDirectoryUri.MakeRelativeUri(uri1).ToString();
+            string relativeUri = referenceDirectoryUri.MakeRelativeUri(uri).ToString();
             // MakeRelativeUri escapes characters, so unescaping restores plain path text. Paths
             // under different roots come back absolute.
             return Uri.UnescapeDataString(relativeUri); // convert %20 to spaces

@@ -1,97 +1,246 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+using TordeRel;
 
 namespace TordeRel.Tracker
 {
-    public partial class Tracker
+    public enum ErrorSeverity
     {
-        /// <summary>
-        /// Generates a set of distribution ranges with size depeding on v on a uniform temporal distribution.
-        /// You can use this to reduce dimensionality target of the analysis.
-        /// </summary>
-        /// <param name="v">Based on v the created range is returned.</param>
-        /// <param name="vMax">All values above vMax will be projected onto vMax.</param>
-        public static int DiscreteLogarithmicDistribution(int v, int vMax, int nrSegments)
-        {
-            return _DiscreteLogarithmicDistribution(v, vMax, nrSegments, false);
-        }
+        Undefined,
+        Debug,
+        Info,
+        Warning,
+        Error,
+        Critical,
+    }
 
-        static int _DiscreteLogarithmicDistribution(int v, int vMax, int nrSegments, bool roundUp)
-        {
-            // Values at or above vMax clamp to vMax and values at or below 0 clamp to 0, so Log is
-            // never taken of 0 or a negative number.
-            if (v >= vMax) return vMax;
-            if (v <= 0) return 0;
+    public enum ProgressionStatus
+    {
+        Undefined,
+        Start,
+        Complete,
+        Fail,
+    }
 
-            // The 0.999999 factor makes the top segment end just below vMax, so that value is
-            // reached by the clamp above rather than by rounding.
-            float total_y = Mathf.Log(vMax * 0.999999f);
-            float v_n = Mathf.Log(v) / total_y;
-            var upper_segment = Mathf.CeilToInt(v_n * nrSegments);
-            var lower_segment = Mathf.FloorToInt(v_n * nrSegments);
-            // When v falls exactly on a boundary, floor equals ceil. Bumping upper keeps the range
-            // at least one segment wide, so the bound found by rounding up is always above the one
-            // found by rounding down.
-            if (lower_segment == upper_segment) upper_segment++;
-            var n = roundUp ? upper_segment : lower_segment;
-            // Maps the segment index back to a value: exp(n/nrSegments * log(vMax)). For example,
-            // with vMax 100 and 2 segments, boundaries are about 1, 10 and 100, so v = 5 gives
-            // lower bound 1 and upper bound 10.
-            return Mathf.CeilToInt(Mathf.Exp(((float)n) / ((float)nrSegments) * total_y));
-        }
+    public interface ITrackerImplementation
+    {
+        bool IsPlatformSupported { get; }
 
-        public static string DiscreteLogarithmicDistributionRange(int v, int vMax, int nrSegments)
-        {
-            // A value at vMax is shown as the open range ">=vMax". A value of 0 is not caught here
-            // and falls through to the clamp in the helper.
-            if (v >= vMax) return ">=" + vMax;
-            if (v < 0) return "<0";
+        void Initialize();
+        void Deinitialize();
+        void TrackError(string message, ErrorSeverity severity = ErrorSeverity.Error);
+        void TrackEvent(string eventName);
+        void TrackEvent(string eventName, float eventValue);
+        void TrackEvent(string eventName, Dictionary<string,string> parameters);
+        void TrackPurchase(string currencyCode, int amountInCents, string itemType, string itemId, string cartType, Dictionary<string, string> additionalInfo = null);
+        void TrackPurchase_iOS(string currencyCode, int amountInCents, string itemType, string itemId, string cartType, string receipt, Dictionary<string, string> additionalInfo = null);
+        void TrackPurchase_GooglePlay(string currencyCode, int amountInCents, string itemType, string itemId, string cartType, string receipt, string signature, Dictionary<string, string> additionalInfo = null);
+        void TrackResourceReceived(string resourceType, float amount, string sourceItemID);
+        void TrackResourceSpent(string resourceType, float amount, string purchasedItemID);
+        void TrackProgress(ProgressionStatus status, string progressionContext1, string progressionContext2);
+        void TrackScore(int score, string progressionContext1, string progressionContext2);
+    }
 
-            var f = _DiscreteLogarithmicDistribution(v, vMax, nrSegments, false);
-            // The upper boundary minus 1 gives an inclusive range such as "1-9". When the segment
-            // holds a single integer, only that number is shown.
-            var t = _DiscreteLogarithmicDistribution(v, vMax, nrSegments, true) - 1;
-            return f >= t ? f.ToString() : f.ToString() + "-" + t.ToString();
-        }
+    public partial class Tracker : SingletonMonoBehaviour<Tracker>
+    {
+        public bool initializeOnAwake = false;
+
+        public bool isInitialized { get; private set; }
 
         /// <summary>
-        /// Generates a set of distribution ranges with uniform size on a uniform spatial distribution.
-        /// You can use this to reduce dimensionality target of the analysis.
+        /// This is a counter, not a flag: each DisableTracking call needs a matching EnableTracking
+        /// call before tracking resumes.
         /// </summary>
-        /// <param name="v">Based on v the created range is returned.</param>
-        /// <param name="vMin">All values below vMin will be projected onto vMin.</param>
-        /// <param name="vMax">All values above vMax will be projected onto vMax.</param>
-        public static int DiscreteLinearDistribution(int v, int vMin, int vMax, int nrSegments)
+        static uint _disableTrackingCount = 0;
+        static bool _isTracking = true;
+        public static bool isTracking
         {
-            return _DiscreteLinearDistribution(v, vMin, vMax, nrSegments, false);
+            get
+            {
+                // Checked first so that a query never creates the singleton; without an instance,
+                // tracking reports false.
+                if (!Tracker.DoesInstanceExist()) return false;
+                return Tracker.Instance.isInitialized && _disableTrackingCount <= 0 && _isTracking;
+            }
+        }
+        public static void DisableTracking()
+        {
+            _disableTrackingCount += 1;
+        }
+        public static void EnableTracking()
+        {
+            // Extra EnableTracking calls are ignored, so the unsigned counter never wraps below
+            // zero.
+            if (_disableTrackingCount <= 0) return;
+            _disableTrackingCount -= 1;
         }
 
-        static int _DiscreteLinearDistribution(int v, int vMin, int vMax, int nrSegments, bool roundUp)
-        {
-            if (v > vMax) return vMax;
-            if (v < vMin) return vMin;
-            v = v - vMin;
+        ITrackerImplementation[] _trackerImplementations;
 
-            // The range is split into nrSegments equal steps; nrSegments must be positive. For
-            // example, vMin 0, vMax 100 and 4 segments give a step of 25, so v = 30 yields
-            // "25-49".
-            var stepSize = (float)(vMax - vMin) / (float)nrSegments;
-            var upper_segment = Mathf.CeilToInt(v / stepSize);
-            var lower_segment = Mathf.FloorToInt(v / stepSize);
-            if (lower_segment == upper_segment) upper_segment++;
-            var n = roundUp ? upper_segment : lower_segment;
-            // Each boundary rounds up to the first integer in its segment, so a step that is not
-            // whole still gives ranges that hold v, e.g. 3 in "0-3" for vMax 10 and 3 segments.
-            return vMin + Mathf.CeilToInt(n * stepSize);
+        protected override void Awake()
+        {
+            base.Awake();
+
+            if (this.initializeOnAwake) {
+                Tracker.Initialize();
+            }
         }
 
-        public static string DiscreteLinearDistributionRange(int v, int vMin, int vMax, int nrSegments)
+        public static void Initialize()
         {
-            if (v >= vMax) return ">=" + vMax;
-            if (v < vMin) return "<" + vMin;
+            Tracker.Instance._Initialize();
+        }
 
-            var f = _DiscreteLinearDistribution(v, vMin, vMax, nrSegments, false);
-            var t = _DiscreteLinearDistribution(v, vMin, vMax, nrSegments, true) - 1;
-            return f >= t ? f.ToString() : f.ToString() + "-" + t.ToString();
+        void _Initialize()
+        {
+            // Only backends that are enabled at this moment are collected; a backend enabled later
+            // is never called. Calling Initialize again rebuilds the list.
+            _trackerImplementations = this.gameObject.FindComponentsRecursive<ITrackerImplementation>()
+                                    .Where(t => ((MonoBehaviour)t).enabled)
+                                    .ToArray();
+
+            foreach (var t in _trackerImplementations)
+            {
+                // Unsupported backends stay in the array, but their own isInitialized check keeps
+                // them silent.
+                if (!t.IsPlatformSupported) {
+                    Debug.LogFormat(this, "[Tracker]: Tracker-Implementation {0} is not supported.", t.GetType().Name.Quoted());
+                    continue;
+                }
+                Debug.LogFormat(this, "[Tracker]: Trying to initialize Tracker-Implementation {0}", t.GetType().Name.Quoted());
+                t.Initialize();
+            }
+
+            // The hub is marked initialized even if every backend failed, so isTracking can be
+            // true with nothing being sent.
+            this.isInitialized = true;
+        }
+
+        /// <summary>
+        /// Runs the action on each backend in turn. An exception from one backend stops the
+        /// backends after it for that call.
+        /// </summary>
+        void _Execute(System.Action<ITrackerImplementation> action)
+        {
+            for (int i = 0; i < _trackerImplementations.Length; i++)
+            {
+                action(_trackerImplementations[i]);
+            }
+        }
+
+        public static void TrackError(string message, ErrorSeverity severity = ErrorSeverity.Error)
+        {
+            // Every static Track method first checks isTracking, so calls before Initialize, or
+            // while tracking is disabled, are dropped and never queued.
+            if (!Tracker.isTracking) return;
+            Instance._Execute((t) => t.TrackError(message, severity));
+        }
+
+        public static void TrackEvent(string eventName)
+        {
+            if (!Tracker.isTracking) return;
+            Instance._Execute((t) => t.TrackEvent(eventName));
+        }
+
+        public static void TrackEvent(string eventName, float eventValue)
+        {
+            if (!Tracker.isTracking) return;
+            Instance._Execute((t) => t.TrackEvent(eventName, eventValue));
+        }
+
+        public static void TrackEvent(string eventName, Dictionary<string,string> parameters)
+        {
+            if (!Tracker.isTracking) return;
+            Instance._Execute((t) => t.TrackEvent(eventName, parameters));
+        }
+
+        /// <summary>
+        /// Tracks IAP events.
+        /// </summary>
+        /// <param name="currencyCode">
+        /// The currency code for the payment transaction, unformatted.
+        /// For example, in the German Appstore, this value may
+        /// look like "EUR" rather than "€".
+        /// </param>
+        /// <param name="amountInCents">
+        /// <see cref="currencyCode"/>
+        /// Monetary amount in smallest denomination of given currency.
+        /// For example, where the price is 10.00 USD this value should 
+        /// be 1000 and in Japan where the Yen has no smaller denomination, 
+        /// this value will be exactly the same as the price amount.
+        /// See the Purchase Price Amount field on Google Play Developer 
+        /// Console for more details.
+        /// </param>
+        /// <param name="itemType">
+        /// The type of item that was purchased in game.
+        /// This field is likely to be one of "Gems", "Coins", "Guns", etc.
+        /// </param>
+        /// <param name="itemId">
+        /// The ID associated with the given item in the Google Play store
+        /// or Apple app store.
+        /// </param>
+        /// <param name="cartType">
+        /// Where the purchase was initiated from in the game. For example,
+        /// purchases accessed from the main menu may have a cart type of
+        /// "Main Menu" or any other identifier that is relevant.
+        /// </param>
+        /// <param name="additionalInfo">
+        /// Null can be passed here.
+        /// </param>
+        public static void TrackPurchase(string currencyCode, int amountInCents, string itemType, string itemId, string cartType, Dictionary<string, string> additionalInfo = null)
+        {
+            if (!Tracker.isTracking) return;
+            Instance._Execute((t) => t.TrackPurchase(currencyCode, amountInCents, itemType, itemId, cartType, additionalInfo));
+        }
+
+        /// <summary>
+        /// Tracks IAP events, with additional method for Apple verification of receipt token
+        /// </summary>
+        /// <param name="currencyCode">See <see cref="TrackPurchase"/></param>
+        /// <param name="amountInCents">See <see cref="TrackPurchase"/></param>
+        /// <param name="itemType">See <see cref="TrackPurchase"/></param>
+        /// <param name="itemId">See <see cref="TrackPurchase"/></param>
+        /// <param name="cartType">See <see cref="TrackPurchase"/></param>
+        /// <param name="receipt">Raw in-app-purchase receipt content</param>
+        /// <param name="additionalInfo">See <see cref="TrackPurchase"/></param>
+        public static void TrackPurchase_iOS(string currencyCode, int amountInCents, string itemType, string itemId, string cartType, string receipt, Dictionary<string, string> additionalInfo = null)
+        {
+            if (!Tracker.isTracking) return;
+            Instance._Execute((t) => t.TrackPurchase_iOS(currencyCode, amountInCents, itemType, itemId, cartType, receipt, additionalInfo));
+        }
+
+        /// <summary>
+        /// Tracks IAP Events, with additional parameters for Android verification of receipt token.
+        /// </summary>
+        public static void TrackPurchase_GooglePlay(string currencyCode, int amountInCents, string itemType, string itemId, string cartType, string receipt, string signature, Dictionary<string, string> additionalInfo = null)
+        {
+            if (!Tracker.isTracking) return;
+            Instance._Execute((t) => t.TrackPurchase_GooglePlay(currencyCode, amountInCents, itemType, itemId, cartType, receipt, signature, additionalInfo));
+        }
+
+        public static void TrackResourceReceived(string resourceType, float amount, string sourceItemID)
+        {
+            if (!Tracker.isTracking) return;
+            Instance._Execute((t) => t.TrackResourceReceived(resourceType, amount, sourceItemID));
+        }
+
+        public static void TrackResourceSpent(string resourceType, float amount, string purchasedItemID)
+        {
+            if (!Tracker.isTracking) return;
+            Instance._Execute((t) => t.TrackResourceSpent(resourceType, amount, purchasedItemID));
+        }
+
+        public static void TrackProgress(ProgressionStatus status, string progressionContext1, string progressionContext2)
+        {
+            if (!Tracker.isTracking) return;
+            Instance._Execute((t) => t.TrackProgress(status, progressionContext1, progressionContext2));
+        }
+
+        public static void TrackScore(int score, string progressionContext1, string progressionContext2)
+        {
+            if (!Tracker.isTracking) return;
+            Instance._Execute((t) => t.TrackScore(score, progressionContext1, progressionContext2));
         }
     }
 }
