@@ -26,29 +26,29 @@ namespace TordeRel.InAppStore
             NumberStyles parseNumberStyle = NumberStyles.AllowDecimalPoint;
             // We use the en-US number format since it uses dot as decimal separator.
             var numberFormat = CultureInfo.CreateSpecificCulture("en-US");
-            bool currencySymbolIsAtBeginning = Char.IsDigit(formattedPrice[0]);
+            bool currencySymbolIsAtEnd = Char.IsDigit(formattedPrice[0]);
 
             int start;
             int last;
-            int t;
-            if (currencySymbolIsAtBeginning)
+            int step;
+            if (currencySymbolIsAtEnd)
             {
                 start = formattedPrice.Length - 1;
                 last = 0;
-                t = -1;
+                step = -1;
             }
             else
             {
                 start = 0;
                 last = formattedPrice.Length - 1;
-                t = 1;
+                step = 1;
             }
             int i = start;
             while (true)
             {
                 if (Char.IsDigit(formattedPrice[i]))
                 {
-                    string priceString = currencySymbolIsAtBeginning ?
+                    string priceString = currencySymbolIsAtEnd ?
                         formattedPrice.Substring(0, i + 1) : formattedPrice.Substring(i);
                     string[] priceStringSplitted = priceString.Split(new char[] { ',', '.', ':', ' ' });
 
@@ -73,7 +73,7 @@ namespace TordeRel.InAppStore
                     {
                         Debug.LogWarning("Could not parse price number " + priceString + " from string '" + formattedPrice + "'");
                     }
-                    currencySymbol = currencySymbolIsAtBeginning ? formattedPrice.Substring(i + 1) : formattedPrice.Substring(0, i);
+                    currencySymbol = currencySymbolIsAtEnd ? formattedPrice.Substring(i + 1) : formattedPrice.Substring(0, i);
                     currencySymbol = currencySymbol.Trim();
                     return;
                 }
@@ -81,7 +81,7 @@ namespace TordeRel.InAppStore
                 {
                     break;
                 }
-                i = i + t;
+                i = i + step;
             }
             Debug.LogWarning("Could not parse price: " + formattedPrice);
         }
