@@ -180,7 +180,7 @@ namespace TordeRel.GamersNetwork
             return GamersNetworkError.Success;
 		}
 
-		private string _RemoveSpaces(string s)
+		private string _TrimWhitespace(string s)
 		{
             // Trim removes only leading and trailing whitespace; inner spaces stay. A null
             // argument throws.
@@ -212,9 +212,7 @@ namespace TordeRel.GamersNetwork
         public override GamersNetworkImplementationFeatures GetSupportedFeatures()
         {
             // A default-constructed feature set, so no optional feature is advertised.
-            GamersNetworkImplementationFeatures features = new GamersNetworkImplementationFeatures();
-            
-            return features;
+            return new GamersNetworkImplementationFeatures();
         }
 
         #endregion

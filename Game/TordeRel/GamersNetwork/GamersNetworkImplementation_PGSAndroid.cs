@@ -100,7 +100,7 @@ namespace TordeRel.GamersNetwork
             return GamersNetworkError.UnsupportedPlatform;
 		}
 
-		private string _RemoveSpaces(string s)
+		private string _TrimWhitespace(string s)
 		{
             return s.Trim();
 		}
@@ -125,8 +125,7 @@ namespace TordeRel.GamersNetwork
 
         public override PlayerInfo GetPlayerInfo()
         {
-            PlayerInfo playerInfo = new PlayerInfo();
-            return playerInfo;
+            return new PlayerInfo();
         }
 
         public override GamersNetworkImplementationFeatures GetSupportedFeatures()

@@ -38,13 +38,12 @@ namespace TordeRel.GamersNetwork
 
         public override GamersNetworkImplementationFeatures GetSupportedFeatures()
         {
-            GamersNetworkImplementationFeatures features = new GamersNetworkImplementationFeatures()
+            return new GamersNetworkImplementationFeatures()
             {
                 logoutSupported = false,
                 playerInfos = false,
                 showLeaderbordsAndAchievements = false,
             };
-            return features;
         }
 
         public override GamersNetworkError Initialize(GamersNetwork gamersNetwork, GamersNetwork.Callbacks callbacks)
