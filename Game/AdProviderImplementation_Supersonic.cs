@@ -23,7 +23,7 @@ public class AdProviderImplementation_Supersonic : AdProviderImplementationBase
     public bool validateIntegration;
 
     private bool _isInitialized;
-    private bool _isRewaredVideoAvailable;
+    private bool _isRewardedVideoAvailable;
     private string _userID;
     private bool isPaused = false;
     private bool _initBaseCalled;
@@ -181,7 +181,7 @@ public class AdProviderImplementation_Supersonic : AdProviderImplementationBase
     void _RewardedVideoAdAvailableEvent(bool isAvailable)
     {
         Debug.Log("IronSource:_RewardedVideoAdAvailableEvent: " + isAvailable);
-        _isRewaredVideoAvailable = isAvailable;
+        _isRewardedVideoAvailable = isAvailable;
         if (isAvailable)
         {
             _TriggerRewardedVideoAvailableEvent(AdLocation.Unknown);
@@ -211,7 +211,7 @@ public class AdProviderImplementation_Supersonic : AdProviderImplementationBase
     protected override bool _HasCachedRewardedVideo(string internalLocationID)
     {
         // Ignores the location; the SDK reports one availability state for all placements.
-        return _isRewaredVideoAvailable;
+        return _isRewardedVideoAvailable;
     }
 
     /// <summary>

@@ -431,9 +431,9 @@ namespace TordeRel.AdProvider
             // interstitial instead.
             if (showRV && set.minimumMinutesBetweenRewardedVideos > 0 && set.lastTimeRewardedVideoDisplayed > 0)
             {
-                float tIntervall = Time.realtimeSinceStartup - set.lastTimeRewardedVideoDisplayed;
-                tIntervall /= 60;
-                if (tIntervall < set.minimumMinutesBetweenRewardedVideos)
+                float timeSinceLastRewardedVideo = Time.realtimeSinceStartup - set.lastTimeRewardedVideoDisplayed;
+                timeSinceLastRewardedVideo /= 60;
+                if (timeSinceLastRewardedVideo < set.minimumMinutesBetweenRewardedVideos)
                 {
                     Debug.Log("AdProvider: Skip Rewarded Video because of time limit");
                     showRV = false;
