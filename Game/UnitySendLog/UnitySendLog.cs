@@ -208,9 +208,9 @@ namespace UnitySendLog
             // the Close button or Toggle.
             if (!showGui && AllowInThisScene())
             {
-                var aKeyPressed = Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl);
+                var isControlDown = Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl);
 
-                if (aKeyPressed)
+                if (isControlDown)
                 {
                     if (Input.GetKey(KeyCode.L))
                     {
@@ -329,7 +329,6 @@ namespace UnitySendLog
                     scrollSizeRect = new Rect(originalWidth * ShowLogBoxLeft, originalHeight * ShowLogBoxTop, originalWidth * ShowLogBoxWidth - 20, totalPreviousScrollHeight);
                 GUI.Box(totalLogRect, "");
                 GUI.Box(totalLogRect, "");
-                EventType eventType = Event.current.type;
                 scrollPosition = GUI.BeginScrollView(totalLogRect, scrollPosition, scrollSizeRect);
                 if (_showPreviousLog)
                 {
@@ -514,7 +513,7 @@ namespace UnitySendLog
         {
             // \r and \n are counted separately, so a CRLF counts twice: "a\r\nb" gives 2 * 0.8 =
             // 1.6.
-            float lineCount = (float)((s.Split(new char[] { '\r' }).Length - 1) + (s.Split(new char[] { '\n' }).Length - 1));
+            float lineCount = (s.Split(new char[] { '\r' }).Length - 1) + (s.Split(new char[] { '\n' }).Length - 1);
             return lineCount * 0.8f;
         }
 
