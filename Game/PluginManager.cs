@@ -13,9 +13,9 @@ public static class PluginManager {
 #if !UNITY_FLASH
             if (checkIfAlreadyThere)
             {
-                MyType bmw = (MyType)GameObject.FindObjectOfType(typeof(MyType));
-                if (bmw != null)
-                    return bmw;
+                MyType existingManager = (MyType)GameObject.FindObjectOfType(typeof(MyType));
+                if (existingManager != null)
+                    return existingManager;
             }
 #endif
 

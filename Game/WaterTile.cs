@@ -22,7 +22,7 @@ public class WaterTile : MonoBehaviour {
 			}
 			else
 			{
-				reflection = transform.GetComponent<PlanarReflection>() as PlanarReflection;
+				reflection = transform.GetComponent<PlanarReflection>();
 			}
 		}
 		if (!waterBase) {
@@ -31,7 +31,7 @@ public class WaterTile : MonoBehaviour {
 			}
 			else
 			{
-				waterBase = transform.GetComponent<WaterBase>() as WaterBase;
+				waterBase = transform.GetComponent<WaterBase>();
 			} 
 		}
 	}
