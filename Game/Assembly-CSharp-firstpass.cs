@@ -99,10 +99,10 @@ public class MeshSwapExample : UnityEngine.MonoBehaviour {
         if (Platforms.platform == Platform.iPhone) {
             // The copy takes this object's position but identity rotation, and it is not parented
             // to this object.
-            UnityEngine.Object.Instantiate<UnityEngine.GameObject>(lowPolyObject, base.transform.position, UnityEngine.Quaternion.identity);
+            UnityEngine.Object.Instantiate<UnityEngine.GameObject>(lowPolyObject, transform.position, UnityEngine.Quaternion.identity);
             return;
         }
-        UnityEngine.Object.Instantiate<UnityEngine.GameObject>(highPolyObject, base.transform.position, UnityEngine.Quaternion.identity);
+        UnityEngine.Object.Instantiate<UnityEngine.GameObject>(highPolyObject, transform.position, UnityEngine.Quaternion.identity);
     }
     public MeshSwapExample() {
     }

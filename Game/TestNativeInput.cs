@@ -55,12 +55,12 @@ public class TestNativeInput : MonoBehaviour
 	/// <summary>
 	/// Example: with Screen.height 1080, y 0 becomes 1079. The 30x30 box is centred on the touch.
 	/// </summary>
-	private static Vector2 _DrawFinger(int i, Vector2 pos)
+	private static Vector2 _DrawFinger(int fingerId, Vector2 pos)
 	{
 		// GUI Origin is at the top left.
 		pos.y = Screen.height - pos.y - 1;
 
-		GUI.Box(new Rect(pos.x - 15, pos.y - 15, 30, 30), i + "");
+		GUI.Box(new Rect(pos.x - 15, pos.y - 15, 30, 30), fingerId + "");
 		return pos;
 	}
 	#endregion

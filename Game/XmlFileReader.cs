@@ -62,7 +62,6 @@ public static class XmlFileReader
     public static T DeserializeXmlStringStream<T>(string s)
     {
         T result = default(T);
-        StreamReader reader = null;
         try {
             var serializer = new XmlSerializer(typeof(T));
             result = (T)serializer.Deserialize(new XmlTextReader(new StringReader(s)) { XmlResolver = null });
@@ -72,8 +71,6 @@ public static class XmlFileReader
             Debug.LogError("ERROR LOADING LEVEL:");
             Debug.LogError(ex);
         }
-        if (reader != null)
-            reader.Close();
         return result;
     }
     
