@@ -44,7 +44,7 @@ namespace TordeRel.AdProvider
         /// fall back to an interstitial there. Null means no fallback is pending.
         /// </summary>
         private AdLocation? _LastRewardedVideoLocation = null;
-        private void _CacheFullScreenAd(AdProviderImplementationBase.LocationSettings l, bool cachePromosOnly)
+        private void _CacheFullScreenAd(AdProviderImplementationBase.LocationSettings locSet, bool cachePromosOnly)
         {
             if (onlyInitializeForMediation)
                 return;
@@ -52,25 +52,25 @@ namespace TordeRel.AdProvider
             // Runs before the promo-only and fullscreen-support checks below. Rewarded videos are
             // therefore cached even when this call caches only promos, or when the location has no
             // fullscreen support.
-            _CacheRewardedVideos(l);
-            if (!string.IsNullOrEmpty(l.internalLocationID) && l.cache)
+            _CacheRewardedVideos(locSet);
+            if (!string.IsNullOrEmpty(locSet.internalLocationID) && locSet.cache)
             {
                 //allow skipping if only promos are needed
-                if (cachePromosOnly && !l.supportPromotion) 
+                if (cachePromosOnly && !locSet.supportPromotion) 
                     return;
 
                     // does the ad provider support this type?
-                if (!l.supportFullscreen && !l.supportPromotion)
+                if (!locSet.supportFullscreen && !locSet.supportPromotion)
                     return;
 
                 // make sure a location ID is only cached once
                 // this is so that code can simply use "AdLocation.Default" everywhere and does not need to know which location it really is
                 // e.g. if Leveladvertisement is set to Default just like Startad, then cache should not occur twice
                 // this is also a performance improvement if ad location ids are occupied by two different ad locations
-                if (!locationsCached.Contains(l.internalLocationID))
+                if (!locationsCached.Contains(locSet.internalLocationID))
                 {
-                    locationsCached.Add(l.internalLocationID);
-                    _CacheFullscreenAd(l.internalLocationID);
+                    locationsCached.Add(locSet.internalLocationID);
+                    _CacheFullscreenAd(locSet.internalLocationID);
                 }
             }
         }
@@ -79,25 +79,25 @@ namespace TordeRel.AdProvider
         /// Bulk-path rewarded cache. It is skipped when the location has no ID, has cache off or
         /// lacks rewarded support.
         /// </summary>
-        private void _CacheRewardedVideos(AdProviderImplementationBase.LocationSettings l)
+        private void _CacheRewardedVideos(AdProviderImplementationBase.LocationSettings locSet)
         {
             if (onlyInitializeForMediation)
                 return;
 
-            if (!string.IsNullOrEmpty(l.internalLocationID) && l.cache)
+            if (!string.IsNullOrEmpty(locSet.internalLocationID) && locSet.cache)
             {
                 // does the ad provider support this type?
-                if (!l.supportRewardedVideos)
+                if (!locSet.supportRewardedVideos)
                     return;
 
                 // make sure a location ID is only cached once
                 // this is so that code can simply use "AdLocation.Default" everywhere and does not need to know which location it really is
                 // e.g. if Leveladvertisement is set to Default just like Startad, then cache should not occur twice
                 // this is also a performance improvement if ad location ids are occupied by two different ad locations
-                if (!rewardedVideoslocationsCached.Contains(l.internalLocationID))
+                if (!rewardedVideoslocationsCached.Contains(locSet.internalLocationID))
                 {
-                    rewardedVideoslocationsCached.Add(l.internalLocationID);
-                    _CacheRewardedVideo(l.internalLocationID);
+                    rewardedVideoslocationsCached.Add(locSet.internalLocationID);
+                    _CacheRewardedVideo(locSet.internalLocationID);
                 }
             }
         }
