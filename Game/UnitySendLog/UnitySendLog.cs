@@ -318,7 +318,7 @@ namespace UnitySendLog
                 guiStyleLable.name = "ShowLogStyle";
                 // Heights must be measured before the scroll view so that its content height is
                 // known.
-                CalcScrollLableSizes();
+                CalcScrollLabelSizes();
                 GUI.Box(new Rect(originalWidth * ShowLogToggleBoxLeft, originalHeight * ShowLogToggleBoxTop, originalWidth * ShowLogToggleBoxWidth, originalHeight * ShowLogToggleBoxHeight), "");
                 _showPreviousLog = GUI.Toggle(new Rect(originalWidth * ShowLogToggleBoxLeft, originalHeight * ShowLogToggleBoxTop, originalWidth * ShowLogToggleBoxWidth, originalHeight * ShowLogToggleBoxHeight), _showPreviousLog, (_showPreviousLog) ? "Previous Log" : "Current Log", guiStyleLogHeader);
                 Rect totalLogRect = new Rect(originalWidth * ShowLogBoxLeft, originalHeight * ShowLogBoxTop, originalWidth * ShowLogBoxWidth, originalHeight * ShowLogBoxHeight);
@@ -387,7 +387,7 @@ namespace UnitySendLog
         {
             for (int i = 0; i < logMessages.Count; i++)
             {
-                GUI.Label(new Rect(originalWidth * ShowLogBoxLeft, originalHeight * ShowLogBoxTop + logMessages[i].lablePos, originalWidth * ShowLogBoxWidth - 20, logMessages[i].lableheight), logMessages[i].ToString(), guiStyleLable);
+                GUI.Label(new Rect(originalWidth * ShowLogBoxLeft, originalHeight * ShowLogBoxTop + logMessages[i].labelPos, originalWidth * ShowLogBoxWidth - 20, logMessages[i].labelHeight), logMessages[i].ToString(), guiStyleLable);
             }
         }
 
@@ -396,7 +396,7 @@ namespace UnitySendLog
         /// below the running total. Heights 20 and 34 give positions 0 and 20 and a total of 54.
         /// The totals are stored as int, so fractions are dropped between calls.
         /// </summary>
-        public void CalcScrollLableSizes()
+        public void CalcScrollLabelSizes()
         {
             float y = 0, groupHeight = 0;
             int count = 0, finishedEntries = 0;
@@ -426,7 +426,7 @@ namespace UnitySendLog
                 groupHeight = guiStyleLable.CalcHeight(tempContent, originalWidth * ShowLogBoxWidth - 20);
 
                 logMessage.SetHeight(groupHeight);
-                logMessage.SetLablePos(y);
+                logMessage.SetLabelPos(y);
                 y += groupHeight;
                 if (!_showPreviousLog)
                 {

@@ -18,24 +18,24 @@ namespace UnitySendLog
         {
             private readonly string text;
 
-            public float lableheight;
-            public float lablePos;
+            public float labelHeight;
+            public float labelPos;
 
             public LogMessage(string text)
             {
                 this.text = text;
-                lableheight = 0f;
-                lablePos = 0f;
+                labelHeight = 0f;
+                labelPos = 0f;
             }
 
             public void SetHeight(float height)
             {
-                lableheight = height;
+                labelHeight = height;
             }
 
-            public void SetLablePos(float pos)
+            public void SetLabelPos(float pos)
             {
-                lablePos = pos;
+                labelPos = pos;
             }
 
             public override string ToString()
