@@ -68,7 +68,7 @@ namespace TordeRel.InAppStore
                             priceString = priceStringSplitted[n] + priceString;
                         }
                     }
-                    priceString = RemoveAllNoneDigitChars(priceString);
+                    priceString = RemoveAllButDigitsAndPoints(priceString);
                     if (!Double.TryParse(priceString, parseNumberStyle, numberFormat, out price))
                     {
                         Debug.LogWarning("Could not parse price number " + priceString + " from string '" + formattedPrice + "'");
@@ -85,7 +85,7 @@ namespace TordeRel.InAppStore
             }
             Debug.LogWarning("Could not parse price: " + formattedPrice);
         }
-        string RemoveAllNoneDigitChars(string s)
+        string RemoveAllButDigitsAndPoints(string s)
         {
             string digits = "";
             for (int i = 0; i < s.Length; i++)
