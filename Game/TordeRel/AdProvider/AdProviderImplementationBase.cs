@@ -38,13 +38,13 @@ namespace TordeRel.AdProvider
         /// apart so one ID can be cached as both.
         /// </summary>
         private HashSet<string> locationsCached = new HashSet<string>();
-        private HashSet<string> rewardedVideoslocationsCached = new HashSet<string>();
+        private HashSet<string> rewardedVideoLocationsCached = new HashSet<string>();
         /// <summary>
         /// Location of the rewarded video shown most recently. It lets a later not-available notice
         /// fall back to an interstitial there. Null means no fallback is pending.
         /// </summary>
         private AdLocation? _LastRewardedVideoLocation = null;
-        private void _CacheFullScreenAd(AdProviderImplementationBase.LocationSettings locSet, bool cachePromosOnly)
+        private void _CacheFullScreenAd(LocationSettings locSet, bool cachePromosOnly)
         {
             if (onlyInitializeForMediation)
                 return;
@@ -79,7 +79,7 @@ namespace TordeRel.AdProvider
         /// Bulk-path rewarded cache. It is skipped when the location has no ID, has cache off or
         /// lacks rewarded support.
         /// </summary>
-        private void _CacheRewardedVideos(AdProviderImplementationBase.LocationSettings locSet)
+        private void _CacheRewardedVideos(LocationSettings locSet)
         {
             if (onlyInitializeForMediation)
                 return;
@@ -94,9 +94,9 @@ namespace TordeRel.AdProvider
                 // this is so that code can simply use "AdLocation.Default" everywhere and does not need to know which location it really is
                 // e.g. if Leveladvertisement is set to Default just like Startad, then cache should not occur twice
                 // this is also a performance improvement if ad location ids are occupied by two different ad locations
-                if (!rewardedVideoslocationsCached.Contains(locSet.internalLocationID))
+                if (!rewardedVideoLocationsCached.Contains(locSet.internalLocationID))
                 {
-                    rewardedVideoslocationsCached.Add(locSet.internalLocationID);
+                    rewardedVideoLocationsCached.Add(locSet.internalLocationID);
                     _CacheRewardedVideo(locSet.internalLocationID);
                 }
             }
