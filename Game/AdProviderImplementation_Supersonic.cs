@@ -25,7 +25,7 @@ public class AdProviderImplementation_Supersonic : AdProviderImplementationBase
     private bool _isInitialized;
     private bool _isRewardedVideoAvailable;
     private string _userID;
-    private bool isPaused = false;
+    private bool _isPaused = false;
     private bool _initBaseCalled;
     private GameObject _eventsObject;
 
@@ -54,14 +54,14 @@ public class AdProviderImplementation_Supersonic : AdProviderImplementationBase
 
             // Credits are re-queried only on a resume that follows a recorded pause; repeated
             // signals with the same state do nothing.
-            if (this.isPaused && !isPaused)
+            if (_isPaused && !isPaused)
             {  
-                this.isPaused = false;
+                _isPaused = false;
                 FirePendingOfferwallEvents();
             }
-            else if (!this.isPaused && isPaused)
+            else if (!_isPaused && isPaused)
             {
-                this.isPaused = true;
+                _isPaused = true;
             }
         }
     }
