@@ -23,9 +23,9 @@ public class AdProviderImplementation_Supersonic : AdProviderImplementationBase
     public bool validateIntegration;
 
     private bool _isInitialized;
-    private bool _isRewaredVideoAvailable;
+    private bool _isRewardedVideoAvailable;
     private string _userID;
-    private bool isPaused = false;
+    private bool _isPaused = false;
     private bool _initBaseCalled;
     private GameObject _eventsObject;
 
@@ -54,14 +54,14 @@ public class AdProviderImplementation_Supersonic : AdProviderImplementationBase
 
             // Credits are re-queried only on a resume that follows a recorded pause; repeated
             // signals with the same state do nothing.
-            if (this.isPaused && !isPaused)
+            if (_isPaused && !isPaused)
             {  
-                this.isPaused = false;
+                _isPaused = false;
                 FirePendingOfferwallEvents();
             }
-            else if (!this.isPaused && isPaused)
+            else if (!_isPaused && isPaused)
             {
-                this.isPaused = true;
+                _isPaused = true;
             }
         }
     }
@@ -181,7 +181,7 @@ public class AdProviderImplementation_Supersonic : AdProviderImplementationBase
     void _RewardedVideoAdAvailableEvent(bool isAvailable)
     {
         Debug.Log("IronSource:_RewardedVideoAdAvailableEvent: " + isAvailable);
-        _isRewaredVideoAvailable = isAvailable;
+        _isRewardedVideoAvailable = isAvailable;
         if (isAvailable)
         {
             _TriggerRewardedVideoAvailableEvent(AdLocation.Unknown);
@@ -211,7 +211,7 @@ public class AdProviderImplementation_Supersonic : AdProviderImplementationBase
     protected override bool _HasCachedRewardedVideo(string internalLocationID)
     {
         // Ignores the location; the SDK reports one availability state for all placements.
-        return _isRewaredVideoAvailable;
+        return _isRewardedVideoAvailable;
     }
 
     /// <summary>

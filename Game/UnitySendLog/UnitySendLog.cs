@@ -208,9 +208,9 @@ namespace UnitySendLog
             // the Close button or Toggle.
             if (!showGui && AllowInThisScene())
             {
-                var aKeyPressed = Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl);
+                var isControlDown = Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl);
 
-                if (aKeyPressed)
+                if (isControlDown)
                 {
                     if (Input.GetKey(KeyCode.L))
                     {
@@ -318,7 +318,7 @@ namespace UnitySendLog
                 guiStyleLable.name = "ShowLogStyle";
                 // Heights must be measured before the scroll view so that its content height is
                 // known.
-                CalcScrollLableSizes();
+                CalcScrollLabelSizes();
                 GUI.Box(new Rect(originalWidth * ShowLogToggleBoxLeft, originalHeight * ShowLogToggleBoxTop, originalWidth * ShowLogToggleBoxWidth, originalHeight * ShowLogToggleBoxHeight), "");
                 _showPreviousLog = GUI.Toggle(new Rect(originalWidth * ShowLogToggleBoxLeft, originalHeight * ShowLogToggleBoxTop, originalWidth * ShowLogToggleBoxWidth, originalHeight * ShowLogToggleBoxHeight), _showPreviousLog, (_showPreviousLog) ? "Previous Log" : "Current Log", guiStyleLogHeader);
                 Rect totalLogRect = new Rect(originalWidth * ShowLogBoxLeft, originalHeight * ShowLogBoxTop, originalWidth * ShowLogBoxWidth, originalHeight * ShowLogBoxHeight);
@@ -329,7 +329,6 @@ namespace UnitySendLog
                     scrollSizeRect = new Rect(originalWidth * ShowLogBoxLeft, originalHeight * ShowLogBoxTop, originalWidth * ShowLogBoxWidth - 20, totalPreviousScrollHeight);
                 GUI.Box(totalLogRect, "");
                 GUI.Box(totalLogRect, "");
-                EventType eventType = Event.current.type;
                 scrollPosition = GUI.BeginScrollView(totalLogRect, scrollPosition, scrollSizeRect);
                 if (_showPreviousLog)
                 {
@@ -388,7 +387,7 @@ namespace UnitySendLog
         {
             for (int i = 0; i < logMessages.Count; i++)
             {
-                GUI.Label(new Rect(originalWidth * ShowLogBoxLeft, originalHeight * ShowLogBoxTop + logMessages[i].lablePos, originalWidth * ShowLogBoxWidth - 20, logMessages[i].lableheight), logMessages[i].ToString(), guiStyleLable);
+                GUI.Label(new Rect(originalWidth * ShowLogBoxLeft, originalHeight * ShowLogBoxTop + logMessages[i].labelPos, originalWidth * ShowLogBoxWidth - 20, logMessages[i].labelHeight), logMessages[i].ToString(), guiStyleLable);
             }
         }
 
@@ -397,7 +396,7 @@ namespace UnitySendLog
         /// below the running total. Heights 20 and 34 give positions 0 and 20 and a total of 54.
         /// The totals are stored as int, so fractions are dropped between calls.
         /// </summary>
-        public void CalcScrollLableSizes()
+        public void CalcScrollLabelSizes()
         {
             float y = 0, groupHeight = 0;
             int count = 0, finishedEntries = 0;
@@ -427,7 +426,7 @@ namespace UnitySendLog
                 groupHeight = guiStyleLable.CalcHeight(tempContent, originalWidth * ShowLogBoxWidth - 20);
 
                 logMessage.SetHeight(groupHeight);
-                logMessage.SetLablePos(y);
+                logMessage.SetLabelPos(y);
                 y += groupHeight;
                 if (!_showPreviousLog)
                 {
@@ -514,7 +513,7 @@ namespace UnitySendLog
         {
             // \r and \n are counted separately, so a CRLF counts twice: "a\r\nb" gives 2 * 0.8 =
             // 1.6.
-            float lineCount = (float)((s.Split(new char[] { '\r' }).Length - 1) + (s.Split(new char[] { '\n' }).Length - 1));
+            float lineCount = (s.Split(new char[] { '\r' }).Length - 1) + (s.Split(new char[] { '\n' }).Length - 1);
             return lineCount * 0.8f;
         }
 
