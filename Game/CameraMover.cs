@@ -87,15 +87,15 @@ public class CameraMover : InitializationBehaviour
     /// <param name="screenSpacePosition">world space position on construction plane will be centered</param>
     public void ZoomToSSPosition(float deltaZoomOut, Vector2 screenSpacePosition)
 	{
-		Vector3 a = Vector3Helper.XYZ(FocusPoint);
-		Vector3 vector = ScreenToWorldPointOnPlane(screenSpacePosition);
+		Vector3 oldFocusPoint = Vector3Helper.XYZ(FocusPoint);
+		Vector3 cursorPoint = ScreenToWorldPointOnPlane(screenSpacePosition);
 
 		// If the screen point falls exactly on the focus point, this direction is zero and the
 		// focus point lands on that point.
-		Vector3 dir = (vector - a).normalized;
+		Vector3 dir = (cursorPoint - oldFocusPoint).normalized;
 
-		float angle1 = Vector3.Angle(transform.forward, (vector - transform.position).normalized);
-		float angle2 = Vector3.Angle((transform.position - a).normalized, dir);
+		float angle1 = Vector3.Angle(transform.forward, (cursorPoint - transform.position).normalized);
+		float angle2 = Vector3.Angle((transform.position - oldFocusPoint).normalized, dir);
 		// The three angles belong to one triangle of camera, old focus point and the point under
 		// the cursor, so they sum to 180 degrees.
 		float angle3 = 180 - angle1 - angle2;
@@ -105,11 +105,11 @@ public class CameraMover : InitializationBehaviour
 		ZoomCamera(deltaZoomOut * constantZoomFactor);
 
 		//get length of normalized vectors (abstand neuster punkt z nach cameraposition) = (distance hypotenuse per angle2 and cameraPosition to worldPos)*sin(angle2)/sin(angle3)*sin(angle1)/sin(angle2)
-		float newZpos = Vector3.Distance(a, transform.position) * Mathf.Sin(angle2 * Mathf.Deg2Rad) / Mathf.Sin(angle3 * Mathf.Deg2Rad) * Mathf.Sin(angle1 * Mathf.Deg2Rad) / Mathf.Sin(angle2 * Mathf.Deg2Rad);
+		float newZpos = Vector3.Distance(oldFocusPoint, transform.position) * Mathf.Sin(angle2 * Mathf.Deg2Rad) / Mathf.Sin(angle3 * Mathf.Deg2Rad) * Mathf.Sin(angle1 * Mathf.Deg2Rad) / Mathf.Sin(angle2 * Mathf.Deg2Rad);
 
 		// Places the new focus point on the line through the old focus point and the point under
 		// the cursor, so that point stays under the cursor while zooming.
-		FocusPoint = vector - dir * newZpos;
+		FocusPoint = cursorPoint - dir * newZpos;
 		CursorPositionSnapper.instance.UpdateElementNow();
 	}
 
@@ -157,11 +157,11 @@ public class CameraMover : InitializationBehaviour
 			float screenToWorldFactor = GetScreenToWorldFactor(cameraZoom_WS);
 			// The step grows with distance: the further out the camera, the more world units one
 			// pixel covers, so zooming feels even at every level.
-			float num = cameraZoom_WS + zoomOut * (constantZoomFactor + screenToWorldFactor * exponentialZoomFactor);
+			float newCameraZoom_WS = cameraZoom_WS + zoomOut * (constantZoomFactor + screenToWorldFactor * exponentialZoomFactor);
 			// The limits are doubled because the zoom values are halved when measured in plane
 			// space; GetCameraZoom_PS divides by 2.
-			num = Mathf.Clamp(num, Zoom_Min * 2f, Zoom_Max * 2f);
-			viewCamera.transform.position = Vector3Helper.XYZ(FocusPoint) - base.transform.forward * num;
+			newCameraZoom_WS = Mathf.Clamp(newCameraZoom_WS, Zoom_Min * 2f, Zoom_Max * 2f);
+			viewCamera.transform.position = Vector3Helper.XYZ(FocusPoint) - transform.forward * newCameraZoom_WS;
 			UpdateCameraRegion();
 		}
 	}
@@ -175,18 +175,18 @@ public class CameraMover : InitializationBehaviour
 
 	public Vector2 ClampToCameraRegion(Vector2 worldPos)
 	{
-		Vector2 vector = BridgeController.CoordPlane(worldPos);
+		Vector2 planePos = BridgeController.CoordPlane(worldPos);
 		if (limitCameraMovement)
 		{
-			vector.x = Mathf.Clamp(vector.x, effectiveCameraRegion.xMin, effectiveCameraRegion.xMax);
-			vector.y = Mathf.Clamp(vector.y, effectiveCameraRegion.yMin, effectiveCameraRegion.yMax);
+			planePos.x = Mathf.Clamp(planePos.x, effectiveCameraRegion.xMin, effectiveCameraRegion.xMax);
+			planePos.y = Mathf.Clamp(planePos.y, effectiveCameraRegion.yMin, effectiveCameraRegion.yMax);
 		}
-		return Vector3Helper.XY(BridgeController.CoordWorld(vector));
+		return Vector3Helper.XY(BridgeController.CoordWorld(planePos));
 	}
 
 	public float GetCameraZoom_PS()
 	{
-		return Vector3.Distance(FocusPoint, base.transform.position) / 2f;
+		return Vector3.Distance(FocusPoint, transform.position) / 2f;
 	}
 
 	public float GetCameraZoom_WS()
@@ -209,15 +209,15 @@ public class CameraMover : InitializationBehaviour
         float xMax = effectiveCameraRegion.xMax;
         float yMin = effectiveCameraRegion.yMin;
         float yMax = effectiveCameraRegion.yMax;
-        float num = Mathf.Tan(Mathf.Deg2Rad * viewCamera.fieldOfView * 0.5f);
-        float num2 = num * viewCamera.pixelRect.width / viewCamera.pixelRect.height;
+        float halfHeightPerDistance = Mathf.Tan(Mathf.Deg2Rad * viewCamera.fieldOfView * 0.5f);
+        float halfWidthPerDistance = halfHeightPerDistance * viewCamera.pixelRect.width / viewCamera.pixelRect.height;
         // Zero at the default zoom; zooming out makes this positive and shrinks the region by the
         // extra visible half-width and half-height.
-        float num3 = GetCameraZoom_PS() - Zoom_Default;
-        xMin += num3 * num2;
-        xMax -= num3 * num2;
-        yMin += num3 * num;
-        yMax -= num3 * num;
+        float zoomBeyondDefault = GetCameraZoom_PS() - Zoom_Default;
+        xMin += zoomBeyondDefault * halfWidthPerDistance;
+        xMax -= zoomBeyondDefault * halfWidthPerDistance;
+        yMin += zoomBeyondDefault * halfHeightPerDistance;
+        yMax -= zoomBeyondDefault * halfHeightPerDistance;
         // Each bound is kept on its side of zero, so a region shrunk past its centre collapses to
         // the origin rather than flipping.
         effectiveCameraRegion.xMin = Mathf.Min(0f, xMin);
