@@ -18,28 +18,28 @@ public class CfgParser
 	{
 		// CRLF and lone CR are normalised to LF first, so files from any platform split the same
 		// way.
-		string[] array = cfgText.Replace("\r\n", "\n").Replace("\r", "\n").Split(new string[1]
+		string[] lines = cfgText.Replace("\r\n", "\n").Replace("\r", "\n").Split(new string[1]
 		{
 			"\n"
 		}, StringSplitOptions.None);
 		int i = 0;
-		for (int num = array.Length; i < num; i++)
+		for (int lineCount = lines.Length; i < lineCount; i++)
 		{
-			string[] array2 = array[i].Split('=');
+			string[] keyAndValue = lines[i].Split('=');
 			// Only lines with exactly one '=' are kept. Lines without '=' and values containing
 			// '=' are dropped.
-			if (array2.GetLength(0) == 2)
+			if (keyAndValue.GetLength(0) == 2)
 			{
-				string key = array2[0].TrimEnd().TrimStart();
-				string text = array2[1].TrimEnd().TrimStart();
-				if (text.StartsWith("\"") && text.Length > 1)
+				string key = keyAndValue[0].TrimEnd().TrimStart();
+				string value = keyAndValue[1].TrimEnd().TrimStart();
+				if (value.StartsWith("\"") && value.Length > 1)
 				{
 					// A leading quote strips the first and last characters. For example, "abc"
 					// becomes abc.
-					text = text.Substring(1, text.Length - 2);
+					value = value.Substring(1, value.Length - 2);
 				}
 				// A key given again takes the value of its later line.
-				_entries[key] = text;
+				_entries[key] = value;
 			}
 		}
 	}
@@ -62,13 +62,13 @@ public class CfgParser
 	{
 		try
 		{
-			int value2;
-			if (!int.TryParse(_entries[id], out value2))
+			int parsed;
+			if (!int.TryParse(_entries[id], out parsed))
 			{
 				return false;
 			}
 			// txt and value are changed only on success, so callers can pre-fill defaults.
-			value = value2;
+			value = parsed;
 			return true;
 		}
 		catch (Exception)
@@ -81,14 +81,14 @@ public class CfgParser
 	{
 		try
 		{
-			int value2;
-			if (!int.TryParse(_entries[id], out value2))
+			int parsed;
+			if (!int.TryParse(_entries[id], out parsed))
 			{
 				return false;
 			}
 			// Any non-zero integer is true. "true" or "false" text does not parse and returns
 			// false.
-			value = (value2 != 0);
+			value = (parsed != 0);
 			return true;
 		}
 		catch (Exception)
@@ -101,14 +101,14 @@ public class CfgParser
 	{
 		try
 		{
-			float value2;
+			float parsed;
 			// float.TryParse uses the current culture, so the decimal separator depends on the
 			// device locale.
-			if (!float.TryParse(_entries[id], out value2))
+			if (!float.TryParse(_entries[id], out parsed))
 			{
 				return false;
 			}
-			value = value2;
+			value = parsed;
 			return true;
 		}
 		catch (Exception)
