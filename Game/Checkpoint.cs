@@ -51,13 +51,13 @@ public class Checkpoint : MonoBehaviour
 	/// </summary>
 	private void SetCollider()
 	{
-		if ((UnityEngine.Object)base.gameObject.GetComponent<Collider>() != (UnityEngine.Object)null)
+		if (gameObject.GetComponent<Collider>() != null)
 		{
 			// DestroyImmediate is used so the old collider is gone before the new one is added in
 			// the same frame.
-			UnityEngine.Object.DestroyImmediate(base.gameObject.GetComponent<Collider>());
+			DestroyImmediate(gameObject.GetComponent<Collider>());
 		}
-		CapsuleCollider capsuleCollider = base.gameObject.AddComponent<CapsuleCollider>();
+		CapsuleCollider capsuleCollider = gameObject.AddComponent<CapsuleCollider>();
 		capsuleCollider.isTrigger = true;
 		capsuleCollider.radius = 0.75f;
 		capsuleCollider.height = 3.5f;
@@ -78,11 +78,11 @@ public class Checkpoint : MonoBehaviour
 
 	private void ResetVisualization()
 	{
-		if ((UnityEngine.Object)visualizationInstance == (UnityEngine.Object)null && (UnityEngine.Object)visualizationPrefab != (UnityEngine.Object)null)
+		if (visualizationInstance == null && visualizationPrefab != null)
 		{
 			// The offset comes from the normal checkpoint prefab's local position, even when a
 			// seasonal or final prefab is spawned.
-			visualizationInstance = (UnityEngine.Object.Instantiate(visualizationPrefab, base.transform.position + SingletonInitializationBehaviour<BridgeController>.instance.checkpointVisualizationPrefab.transform.localPosition, base.transform.rotation) as GameObject);
+			visualizationInstance = (UnityEngine.Object.Instantiate(visualizationPrefab, transform.position + SingletonInitializationBehaviour<BridgeController>.instance.checkpointVisualizationPrefab.transform.localPosition, transform.rotation) as GameObject);
 		}
 	}
 
@@ -95,12 +95,12 @@ public class Checkpoint : MonoBehaviour
 	{
 		Vehicle vehicle = collider.GetComponent<Vehicle>();
 		// Vehicle parts may carry the collider on a child, so the direct parent is checked too.
-		if ((UnityEngine.Object)vehicle == (UnityEngine.Object)null && (bool)collider.transform.parent)
+		if (vehicle == null && collider.transform.parent)
 		{
 			vehicle = collider.transform.parent.GetComponent<Vehicle>();
 		}
 		// Exploded vehicles count only if they are flagged to trigger checkpoints anyway.
-		if ((UnityEngine.Object)vehicle != (UnityEngine.Object)null && vehicle.triggerCheckpoints && (!vehicle.isExploded || vehicle.triggerCheckpointIfExploded))
+		if (vehicle != null && vehicle.triggerCheckpoints && (!vehicle.isExploded || vehicle.triggerCheckpointIfExploded))
 		{
 			OnVehicleTriggered(vehicle);
 		}
@@ -108,14 +108,14 @@ public class Checkpoint : MonoBehaviour
 
 	private void OnVehicleTriggered(Vehicle vehicle)
 	{
-		BridgeController instance = SingletonInitializationBehaviour<BridgeController>.instance;
+		BridgeController bridgeController = SingletonInitializationBehaviour<BridgeController>.instance;
 		// Each vehicle counts once, however many of its colliders enter the trigger.
 		if (!_triggeredVehicles.Contains(vehicle))
 		{
 			_triggeredVehicles.Add(vehicle);
 			// Example: with VehicleRunCount 2, the first vehicle gives reached feedback and the
 			// second marks the checkpoint passed.
-			isPassed = (GetVehicleTriggeredCount() >= instance.VehicleRunCount);
+			isPassed = (GetVehicleTriggeredCount() >= bridgeController.VehicleRunCount);
 			if (isFinalCheckpoint)
 			{
 				// The goal sound plays only for the first vehicle to arrive.
@@ -126,7 +126,7 @@ public class Checkpoint : MonoBehaviour
 				}
 				// All vehicles are through the goal but another checkpoint was skipped, so the
 				// missed message matching the current region is shown.
-				if (isPassed && !instance.AllCheckpointsPassed())
+				if (isPassed && !bridgeController.AllCheckpointsPassed())
 				{
 					if (SingletonMonoBehaviour<Winterworld>.Instance.IsCurrentRegionOfWorld())
 					{
@@ -149,7 +149,7 @@ public class Checkpoint : MonoBehaviour
 			}
 			// Runs on every new vehicle at the goal, so the achievement can be reported more than
 			// once.
-			CheckOneVehicleReachedTheGoalTheOtherFellApartAchievement(instance);
+			CheckOneVehicleReachedTheGoalTheOtherFellApartAchievement(bridgeController);
 			if (isPassed)
 			{
 				GivePassedFeedback();
@@ -171,11 +171,11 @@ public class Checkpoint : MonoBehaviour
 		}
 		// A vehicle more than 2 units below the lowest checkpoint, in the controller's plane
 		// coordinates, counts as having fallen.
-		float num = BridgeController.CoordPlane(GetLowestCheckpoint(bridgeController).transform.position).y - 2f;
-		foreach (Vehicle item in vehicles)
+		float fallenBelowY = BridgeController.CoordPlane(GetLowestCheckpoint(bridgeController).transform.position).y - 2f;
+		foreach (Vehicle vehicle in vehicles)
 		{
 			// The bool check skips vehicles that have already been destroyed.
-			if ((bool)item && BridgeController.CoordPlane(item.transform.position).y < num)
+			if (vehicle && BridgeController.CoordPlane(vehicle.transform.position).y < fallenBelowY)
 			{
 				SingletonMonoBehaviour<Achievements>.Instance.OneVehicleReachedTheGoalTheOtherFellApart.Report();
 			}
@@ -222,21 +222,21 @@ public class Checkpoint : MonoBehaviour
 	/// </summary>
 	private void GiveReachedFeedback()
 	{
-		if ((UnityEngine.Object)visualizationInstance != (UnityEngine.Object)null)
+		if (visualizationInstance != null)
 		{
-			UnityEngine.Object.Instantiate(SingletonInitializationBehaviour<BridgeController>.instance.checkpointReachedEffectPrefab, base.transform.position + SingletonInitializationBehaviour<BridgeController>.instance.checkpointReachedEffectPrefab.transform.localPosition, base.transform.rotation);
+			UnityEngine.Object.Instantiate(SingletonInitializationBehaviour<BridgeController>.instance.checkpointReachedEffectPrefab, transform.position + SingletonInitializationBehaviour<BridgeController>.instance.checkpointReachedEffectPrefab.transform.localPosition, transform.rotation);
 		}
 	}
 
 	private void GivePassedFeedback()
 	{
-		if ((UnityEngine.Object)visualizationInstance != (UnityEngine.Object)null)
+		if (visualizationInstance != null)
 		{
 			// Removing the visual also stops later reached or passed effects until Reset
 			// re-creates it.
 			UnityEngine.Object.Destroy(visualizationInstance);
 			visualizationInstance = null;
-			UnityEngine.Object.Instantiate(SingletonInitializationBehaviour<BridgeController>.instance.checkpointPassedEffectPrefab, base.transform.position + SingletonInitializationBehaviour<BridgeController>.instance.checkpointPassedEffectPrefab.transform.localPosition, base.transform.rotation);
+			UnityEngine.Object.Instantiate(SingletonInitializationBehaviour<BridgeController>.instance.checkpointPassedEffectPrefab, transform.position + SingletonInitializationBehaviour<BridgeController>.instance.checkpointPassedEffectPrefab.transform.localPosition, transform.rotation);
 		}
 	}
 
