@@ -80,17 +80,17 @@ public class BridgeSerializer
 				}
 				else
 				{
-					bool flag = false;
-					BridgeSaveData obj;
+					bool upgraded = false;
+					BridgeSaveData bridgeData;
 					// A save that was upgraded is written back straight away, so the upgrade runs
 					// only once per file.
-					if (BridgeSerializer.DeserializeBridge(bytes, out obj, out flag))
+					if (BridgeSerializer.DeserializeBridge(bytes, out bridgeData, out upgraded))
 					{
-						if (flag)
+						if (upgraded)
 						{
-							BridgeSerializer.SerializeBridge(fileName, obj, false);
+							BridgeSerializer.SerializeBridge(fileName, bridgeData, false);
 						}
-						onLoaded.InvokeNullChecked(obj);
+						onLoaded.InvokeNullChecked(bridgeData);
 					}
 					else
 					{
