@@ -114,11 +114,11 @@ public class BridgeConstructorAdProvider : global::TordeRel.AdProvider.AdProvide
 				PlayHaven.CacheMoreApps();
 
 			//Cache everything early
-			foreach(AdProviderImplementationBase unqiueImplementation in GetUniqueImplementations())
+			foreach(AdProviderImplementationBase uniqueImplementation in GetUniqueImplementations())
 			{
                 // Cast to object so identity is compared, not any overloaded equality.
-                if((object)unqiueImplementation == Chartboost || (object)unqiueImplementation == Ogury || (object)unqiueImplementation == Vungle || (object)unqiueImplementation == AdMob)
-					unqiueImplementation.CacheAllFullscreenAds(false);
+                if((object)uniqueImplementation == Chartboost || (object)uniqueImplementation == Ogury || (object)uniqueImplementation == Vungle || (object)uniqueImplementation == AdMob)
+					uniqueImplementation.CacheAllFullscreenAds(false);
 			}
 		}
 	}

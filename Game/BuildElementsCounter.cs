@@ -22,14 +22,14 @@ public class BuildElementsCounter : MonoBehaviour
 	void Update()
 	{
 		// The counter shows, and follows the link count, in levels that limit the links.
-		bool framentEnabled = SingletonInitializationBehaviour<BridgeController>.instance.MaximumAllowedLinks > 0;
+		bool isCounterShown = SingletonInitializationBehaviour<BridgeController>.instance.MaximumAllowedLinks > 0;
 		
-		if(_textMesh.GetComponent<Renderer>().enabled != framentEnabled)
+		if(_textMesh.GetComponent<Renderer>().enabled != isCounterShown)
 		{
-			_textMesh.GetComponent<Renderer> ().enabled = framentEnabled;
+			_textMesh.GetComponent<Renderer> ().enabled = isCounterShown;
 		}
 		
-		if(framentEnabled)
+		if(isCounterShown)
 		{
 			int linkCount = SingletonInitializationBehaviour<BridgeController>.instance.GetTotalLinkCount();
 			int maxLinkCount = SingletonInitializationBehaviour<BridgeController>.instance.MaximumAllowedLinks;

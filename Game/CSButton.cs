@@ -25,7 +25,7 @@ public abstract class CSButton : InitializationBehaviour
 	{
 		base.OnEnableEx();
 		// Without a Button on the object, no listener is registered.
-		if ((Object)button != (Object)null)
+		if (button != null)
 		{
 			// Registered on enable and removed on disable, so a disabled button never calls
 			// OnClicked and re-enabling does not add a second listener.
@@ -35,7 +35,7 @@ public abstract class CSButton : InitializationBehaviour
 
 	protected override void OnDisableEx()
 	{
-		if ((Object)button != (Object)null)
+		if (button != null)
 		{
 			button.onClick.RemoveListener(OnClicked);
 		}
@@ -44,7 +44,7 @@ public abstract class CSButton : InitializationBehaviour
 
 	private void _OnClicked()
 	{
-		if ((Object)button == (Object)null || button.interactable)
+		if (button == null || button.interactable)
 		{
 			OnClicked();
 		}
