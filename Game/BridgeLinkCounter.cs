@@ -13,11 +13,11 @@ public class BridgeLinkCounter : Dictionary<BridgeLinkType, int>
 
 	public void SetZero()
 	{
-		foreach (object obj in Enum.GetValues(typeof(BridgeLinkType)))
+		foreach (object value in Enum.GetValues(typeof(BridgeLinkType)))
 		{
-			BridgeLinkType index = (BridgeLinkType)obj;
+			BridgeLinkType linkType = (BridgeLinkType)value;
 			// The indexer adds missing keys, so SetZero also fills a new, empty counter.
-			this[index] = 0;
+			this[linkType] = 0;
 		}
 	}
 }

@@ -14,10 +14,10 @@ namespace BridgeConstructor {
         /// <summary>
         /// Hashes what IsEqual compares: type, track flag and the rounded endpoints in either order.
         /// </summary>
-        int IEqualityComparer<BridgeLinkSaveData>.GetHashCode(BridgeLinkSaveData b) {
-            return ((int)b.linkType * 31 + (int)b.isTrack) * 31 +
-                   Mathf.RoundToInt(b.posFrom.x) + Mathf.RoundToInt(b.posTo.x) +
-                   (Mathf.RoundToInt(b.posFrom.y) + Mathf.RoundToInt(b.posTo.y)) * 7;
+        int IEqualityComparer<BridgeLinkSaveData>.GetHashCode(BridgeLinkSaveData link) {
+            return ((int)link.linkType * 31 + (int)link.isTrack) * 31 +
+                   Mathf.RoundToInt(link.posFrom.x) + Mathf.RoundToInt(link.posTo.x) +
+                   (Mathf.RoundToInt(link.posFrom.y) + Mathf.RoundToInt(link.posTo.y)) * 7;
         }
 
         internal static bool IsEqual(BridgeLinkSaveData a, BridgeLinkSaveData b) {
