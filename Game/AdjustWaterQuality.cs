@@ -11,7 +11,7 @@ public class AdjustWaterQuality : MonoBehaviour
 {
     void Awake()
     {
-        WaterBase waterB = GetComponent<WaterBase>();
+        WaterBase water = GetComponent<WaterBase>();
 
         // High is the fallback for any quality value not listed.
         WaterQuality quality = WaterQuality.High;
@@ -36,18 +36,18 @@ public class AdjustWaterQuality : MonoBehaviour
         // less.
         if ((int)quality <= 0)
         {
-            waterB.edgeBlend = false;
+            water.edgeBlend = false;
         }
         else
         {
-            waterB.edgeBlend = true;
+            water.edgeBlend = true;
         }
-        waterB.waterQuality = (WaterBase.WaterQuality)quality;
+        water.waterQuality = (WaterBase.WaterQuality)quality;
 
-        GerstnerDisplace gd = GetComponent<GerstnerDisplace>();
+        GerstnerDisplace gerstnerDisplace = GetComponent<GerstnerDisplace>();
         // Destroying the Gerstner component keeps it from running, in line with the
         // displacement-off keyword below.
-        if (gd) Destroy(gd);
+        if (gerstnerDisplace) Destroy(gerstnerDisplace);
 
         Shader.EnableKeyword("WATER_VERTEX_DISPLACEMENT_OFF");
         Shader.DisableKeyword("WATER_VERTEX_DISPLACEMENT_ON");
