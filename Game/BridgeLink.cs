@@ -743,12 +743,12 @@ public class BridgeLink : BridgeConstructionElement
         // a loaded link stretches slightly. Short links keep their exact length.
         if (length > 2)
         {
-            length = (float)Mathf.Round(length);
+            length = Mathf.Round(length);
         }
 
         // Example: a length of 4 with tile world length 1 and a tile count of 2 gives a U scale of
         // 2.
-        float f = length / ((float)MaterialTileWorldLength * (float)MaterialTileCount);
+        float f = length / (MaterialTileWorldLength * (float)MaterialTileCount);
 
         _ScaleRenderObjUCoord(geometryObj.gameObject.GetComponent<Renderer>(), f);
 

@@ -68,7 +68,7 @@ public class BridgeTooltip : Tooltip<BridgeTooltip.Tip>
         base.Awake();
 
         ReferenceChecker.Check(this.gameObject, tooltipPrefab);
-        _tooltipLabel = (tk2dTextMesh)Instantiate(tooltipPrefab, Vector3.zero, Quaternion.identity);
+        _tooltipLabel = Instantiate(tooltipPrefab, Vector3.zero, Quaternion.identity);
         _tooltipLabel.GetComponent<Renderer>().enabled = false;
         _tooltipLabel.transform.parent = transform;
 
