@@ -610,7 +610,7 @@ public class BridgeLink : BridgeConstructionElement
             var W = _GetLocalWorldUnitMatrix();
             var Wi = W.inverse;
             var wheels = GameObject.FindGameObjectsWithTag("VehicleWheel");
-            float WheelSpacing = GetLength();
+            float linkLength = GetLength();
 
             var localUp = (Vector2)W.GetColumn(1);
 
@@ -627,11 +627,10 @@ public class BridgeLink : BridgeConstructionElement
                 Vector3 localPos = Wi.MultiplyPoint3x4(wheel.transform.position);
 
                 // Halving the local position seems to undo the doubled x scale used for link
-                // geometry, so x is compared in link length units. WheelSpacing holds the link
-                // length here, not a distance between wheels.
+                // geometry, so x is compared in link length units.
                 localPos /= 2;
 
-                if (localPos.x >= 0 && localPos.x <= WheelSpacing)
+                if (localPos.x >= 0 && localPos.x <= linkLength)
                 {
                     float force = vehicleWheel.GetForce(Mathf.Abs(localPos.y));
                     if (force > 0)
@@ -659,11 +658,11 @@ public class BridgeLink : BridgeConstructionElement
 
 
                         //Add force at vertices
-                        float d = localPos.x / WheelSpacing;
+                        float positionAlongLink = localPos.x / linkLength;
 
                         var wheelCarbodyMass = wheelForce * -vehicleWheel.GetVehicleGameMassPerWheel();
-                        var wheelMassLeft = wheelCarbodyMass * d;
-                        var wheelMassRight = wheelCarbodyMass * (1 - d);
+                        var wheelMassLeft = wheelCarbodyMass * positionAlongLink;
+                        var wheelMassRight = wheelCarbodyMass * (1 - positionAlongLink);
 
                         GetJoint(0).AddForce_world(wheelMassRight);
                         GetJoint(1).AddForce_world(wheelMassLeft);
