@@ -168,8 +168,7 @@ public class BridgeLink : BridgeConstructionElement
 
         if (isBuildingUI)
         {
-            bool canBuiding = LevelController.Instance.CanBuildCurrentBuildingUI();
-            isInvalid = !canBuiding;
+            isInvalid = !LevelController.Instance.CanBuildCurrentBuildingUI();
 
         }
         else
