@@ -168,8 +168,7 @@ public class BridgeLink : BridgeConstructionElement
 
         if (isBuildingUI)
         {
-            bool canBuiding = LevelController.Instance.CanBuildCurrentBuildingUI();
-            isInvalid = !canBuiding;
+            isInvalid = !LevelController.Instance.CanBuildCurrentBuildingUI();
 
         }
         else
@@ -610,7 +609,7 @@ public class BridgeLink : BridgeConstructionElement
             var W = _GetLocalWorldUnitMatrix();
             var Wi = W.inverse;
             var wheels = GameObject.FindGameObjectsWithTag("VehicleWheel");
-            float WheelSpacing = GetLength();
+            float linkLength = GetLength();
 
             var localUp = (Vector2)W.GetColumn(1);
 
@@ -627,11 +626,10 @@ public class BridgeLink : BridgeConstructionElement
                 Vector3 localPos = Wi.MultiplyPoint3x4(wheel.transform.position);
 
                 // Halving the local position seems to undo the doubled x scale used for link
-                // geometry, so x is compared in link length units. WheelSpacing holds the link
-                // length here, not a distance between wheels.
+                // geometry, so x is compared in link length units.
                 localPos /= 2;
 
-                if (localPos.x >= 0 && localPos.x <= WheelSpacing)
+                if (localPos.x >= 0 && localPos.x <= linkLength)
                 {
                     float force = vehicleWheel.GetForce(Mathf.Abs(localPos.y));
                     if (force > 0)
@@ -659,11 +657,11 @@ public class BridgeLink : BridgeConstructionElement
 
 
                         //Add force at vertices
-                        float d = localPos.x / WheelSpacing;
+                        float positionAlongLink = localPos.x / linkLength;
 
                         var wheelCarbodyMass = wheelForce * -vehicleWheel.GetVehicleGameMassPerWheel();
-                        var wheelMassLeft = wheelCarbodyMass * d;
-                        var wheelMassRight = wheelCarbodyMass * (1 - d);
+                        var wheelMassLeft = wheelCarbodyMass * positionAlongLink;
+                        var wheelMassRight = wheelCarbodyMass * (1 - positionAlongLink);
 
                         GetJoint(0).AddForce_world(wheelMassRight);
                         GetJoint(1).AddForce_world(wheelMassLeft);
@@ -743,12 +741,12 @@ public class BridgeLink : BridgeConstructionElement
         // a loaded link stretches slightly. Short links keep their exact length.
         if (length > 2)
         {
-            length = (float)Mathf.Round(length);
+            length = Mathf.Round(length);
         }
 
         // Example: a length of 4 with tile world length 1 and a tile count of 2 gives a U scale of
         // 2.
-        float f = length / ((float)MaterialTileWorldLength * (float)MaterialTileCount);
+        float f = length / (MaterialTileWorldLength * (float)MaterialTileCount);
 
         _ScaleRenderObjUCoord(geometryObj.gameObject.GetComponent<Renderer>(), f);
 
