@@ -48,60 +48,45 @@ public class DisplayFPS : SingletonMonoBehaviour<DisplayFPS>
 		case Position.eDisabled:
 			return;
 		case Position.eLeftTop:
-		{
-			float num2 = 2f;
-			float num3 = 2f;
-			float num4 = 70f;
-			float num5 = 20f;
-			position = new Rect(num2, num3, num4, num5);
+			position = new Rect(2f, 2f, 70f, 20f);
 			break;
-		}
 		case Position.eLeftBottom:
 		{
-			float num = 2f;
 			// Bottom placement: Screen.height minus the 2 px margin and 20 px height. For 1080 px
 			// this gives y = 1058.
-			float num3 = Screen.height - 2f - 20f;
-			float num4 = 70f;
-			float num5 = 20f;
-			position = new Rect(num, num3, num4, num5);
+			float y = Screen.height - 2f - 20f;
+			position = new Rect(2f, y, 70f, 20f);
 			break;
 		}
 		case Position.eCenterBottom:
 		{
 			float y = Screen.height - 2f - 20f;
-			float num4 = 70f;
+			float width = 70f;
 			// Integer halving of the width: 1081 px gives 540, then minus 35 gives x = 505.
-			float num2 = (float)(Screen.width / 2) - num4 / 2f;
-			float num5 = 20f;
-			position = new Rect(num2, y, num4, num5);
+			float x = (float)(Screen.width / 2) - width / 2f;
+			position = new Rect(x, y, width, 20f);
 			break;
 		}
 		case Position.eRightTop:
 		{
-			float num4 = 70f;
-			float num2 = (float)Screen.width - 2f - num4;
-			float num3 = 2f;
-			float num5 = 20f;
-			position = new Rect(num2, num3, num4, num5);
+			float width = 70f;
+			float x = Screen.width - 2f - width;
+			position = new Rect(x, 2f, width, 20f);
 			break;
 		}
 		case Position.eCenterTop:
 		{
-			float num4 = 70f;
-			float num2 = (float)(Screen.width / 2) - num4 / 2f;
-			float num3 = 2f;
-			float num5 = 20f;
-			position = new Rect(num2, num3, num4, num5);
+			float width = 70f;
+			float x = (float)(Screen.width / 2) - width / 2f;
+			position = new Rect(x, 2f, width, 20f);
 			break;
 		}
 		case Position.eRightBottom:
 		{
-			float num4 = 70f;
-			float num2 = (float)Screen.width - 2f - num4;
-			float num3 = Screen.height - 2f - 20f;
-			float num5 = 20f;
-			position = new Rect(num2, num3, num4, num5);
+			float width = 70f;
+			float x = Screen.width - 2f - width;
+			float y = Screen.height - 2f - 20f;
+			position = new Rect(x, y, width, 20f);
 			break;
 		}
 		default:
@@ -119,19 +104,19 @@ public class DisplayFPS : SingletonMonoBehaviour<DisplayFPS>
 
 	private void _UpdateFPS()
 	{
-		float num;
+		float deltaTime;
 		if (smoothed)
 		{
-			num = Time.smoothDeltaTime;
+			deltaTime = Time.smoothDeltaTime;
 		}
 		else
 		{
-			num = Time.deltaTime;
+			deltaTime = Time.deltaTime;
 		}
 		// A zero or negative delta keeps the previous value instead of dividing by zero.
-		if (!(num <= 0f))
+		if (!(deltaTime <= 0f))
 		{
-			lastFPS = 1f / num;
+			lastFPS = 1f / deltaTime;
 		}
 	}
 }
