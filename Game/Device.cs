@@ -15,7 +15,7 @@ public static class Device
 			if (supportsSizesInCentimeters)
 			{
 				// Example: 1080 px at 432 dpi is 2.5 in, or 6.35 cm.
-				return (float)Screen.width / Screen.dpi * 2.54f;
+				return (float)Screen.width / Screen.dpi * centimetersPerInch;
 			}
 			throw new InvalidOperationException("Can not compute screen width in centimeters because Screen.dpi is zero on this device!");
 		}
@@ -27,7 +27,7 @@ public static class Device
 		{
 			if (supportsSizesInCentimeters)
 			{
-				return (float)Screen.height / Screen.dpi * 2.54f;
+				return (float)Screen.height / Screen.dpi * centimetersPerInch;
 			}
 			throw new InvalidOperationException("Can not compute screen height in centimeters because Screen.dpi is zero on this device!");
 		}
@@ -45,10 +45,10 @@ public static class Device
 		{
 			return false;
 		}
-		float num = widthInCentimeters;
-		float num2 = heightInCentimeters;
+		float width = widthInCentimeters;
+		float height = heightInCentimeters;
 		// A diagonal over 14 cm counts as a tablet. Devices with unknown dpi are never treated as
 		// tablets.
-		return Mathf.Sqrt(num * num + num2 * num2) > 14f;
+		return Mathf.Sqrt(width * width + height * height) > 14f;
 	}
 }
