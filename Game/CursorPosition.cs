@@ -56,18 +56,18 @@ public class CursorPosition : SingletonInitializationBehaviour<CursorPosition>
 
 	public bool UpdatePosition(Vector2 pointerScreenPosition)
 	{
-		Vector2 vector = pointerScreenPosition;
-		Vector2 vector2 = new Vector2(Screen.width, Screen.height);
-		Vector2 vector3 = cursorValidViewportRect.min * vector2;
-		Vector2 vector4 = cursorValidViewportRect.max * vector2;
-		vector.x = Mathf.Clamp(vector.x, vector3.x, vector4.x);
-		vector.y = Mathf.Clamp(vector.y, vector3.y, vector4.y);
+		Vector2 clampedPosition = pointerScreenPosition;
+		Vector2 screenSize = new Vector2(Screen.width, Screen.height);
+		Vector2 validMin = cursorValidViewportRect.min * screenSize;
+		Vector2 validMax = cursorValidViewportRect.max * screenSize;
+		clampedPosition.x = Mathf.Clamp(clampedPosition.x, validMin.x, validMax.x);
+		clampedPosition.y = Mathf.Clamp(clampedPosition.y, validMin.y, validMax.y);
 		// An unchanged clamped position returns false and skips the snapper update.
-		if (cursorPosition_SS == vector)
+		if (cursorPosition_SS == clampedPosition)
 		{
 			return false;
 		}
-		cursorPosition_SS = vector;
+		cursorPosition_SS = clampedPosition;
 		CursorPositionSnapper.instance.UpdateElementNow();
 		return true;
 	}

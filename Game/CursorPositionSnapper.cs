@@ -48,7 +48,7 @@ public class CursorPositionSnapper : SingletonInitializationBehaviour<CursorPosi
         {
             // Touch uses a physical size so it matches fingers on any display density; both
             // branches keep at least 10 pixels.
-            return Mathf.Max((float)selectionRadiusTouch_cm * ScreenDimension.GetDotsPerCentimeter() * multiplier, 10f);
+            return Mathf.Max(selectionRadiusTouch_cm * ScreenDimension.GetDotsPerCentimeter() * multiplier, 10f);
         }
         return Mathf.Max(selectionRadiusPercentOfScreenWidth_Cursor * multiplier * Screen.width, 10f);
     }
@@ -105,10 +105,10 @@ public class CursorPositionSnapper : SingletonInitializationBehaviour<CursorPosi
 		private set
 		{
 			// The offset is added before comparing, so the stored value always includes zOffset.
-			Vector3 vector = value + new Vector3(0f, 0f, zOffset);
-			if (!(_snappedCursorPosition_WS == vector))
+			Vector3 offsetPosition = value + new Vector3(0f, 0f, zOffset);
+			if (!(_snappedCursorPosition_WS == offsetPosition))
 			{
-				_snappedCursorPosition_WS = vector;
+				_snappedCursorPosition_WS = offsetPosition;
 				SetChanged();
 			}
 		}
@@ -236,7 +236,7 @@ public class CursorPositionSnapper : SingletonInitializationBehaviour<CursorPosi
 
 	private BridgeConstructionElement GetNearestBridgeConstructionElementByPlanePosition(Vector2 cursorPlanePosition, out Vector2 nearestElementPosition, bool ignoreJoints, float selectionRadiusMultiplier)
 	{
-		Vector2 vector = ScreenSpacePosition(cursorPlanePosition);
+		Vector2 cursorScreenPosition = ScreenSpacePosition(cursorPlanePosition);
 		Vector2 nearestJointPositionPS = Vector2.zero;
 		BridgeConstructionElement bridgeConstructionElement = null;
 		if (!ignoreJoints)
@@ -247,10 +247,10 @@ public class CursorPositionSnapper : SingletonInitializationBehaviour<CursorPosi
 		}
 		if (bridgeConstructionElement != null)
 		{
-			Vector3 vector2 = BridgeController.PlaneToWorldCoord(nearestJointPositionPS);
-			if ((float)Vector2.Distance(ScreenSpacePosition(vector2), vector) <= GetSelectionRadius_SS(selectionRadiusMultiplier))
+			Vector3 nearestJointPosition = BridgeController.PlaneToWorldCoord(nearestJointPositionPS);
+			if (Vector2.Distance(ScreenSpacePosition(nearestJointPosition), cursorScreenPosition) <= GetSelectionRadius_SS(selectionRadiusMultiplier))
 			{
-				nearestElementPosition = vector2;
+				nearestElementPosition = nearestJointPosition;
 				return bridgeConstructionElement;
 			}
 		}
