@@ -48,7 +48,7 @@ public class ComponentEnabler
 	public static void SetEnabledCollider(GameObject o, bool isEnabled)
 	{
 		Collider component = o.GetComponent<Collider>();
-		if ((Object)component != (Object)null)
+		if (component != null)
 		{
 			component.enabled = isEnabled;
 		}
@@ -70,7 +70,7 @@ public class ComponentEnabler
 	public static void SetEnabledRenderer(GameObject o, bool isEnabled)
 	{
 		Renderer component = o.GetComponent<Renderer>();
-		if ((Object)component != (Object)null)
+		if (component != null)
 		{
 			component.enabled = isEnabled;
 		}
