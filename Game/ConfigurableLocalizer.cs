@@ -46,11 +46,10 @@ public class ConfigurableLocalizer : Localizer, IInitializable
 				Debug.LogError("No languages implemented");
 				return;
 			}
-			LanguageNameAndTextFile[] array = localisations;
-			foreach (LanguageNameAndTextFile languageNameAndTextFile in array)
+			foreach (LanguageNameAndTextFile localisation in localisations)
 			{
 				// Each entry needs a textFile; a null one would fail here.
-				LoadLocalisationTexts(languageNameAndTextFile.name, languageNameAndTextFile.textFile);
+				LoadLocalisationTexts(localisation.name, localisation.textFile);
 			}
 		}
 	}

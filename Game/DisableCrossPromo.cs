@@ -11,8 +11,8 @@ public class DisableCrossPromo : MonoBehaviour
 	private void Start()
 	{
 		// Requires a StartMenuButtonHandler above this object in the hierarchy.
-		StartMenuButtonHandler componentInParent = GetComponentInParent<StartMenuButtonHandler>();
-		if (string.IsNullOrEmpty(componentInParent.medievalCrossPromoUrl) && string.IsNullOrEmpty(componentInParent.playgroundCrossPromoUrl) && string.IsNullOrEmpty(componentInParent.stuntsCrossPromoUrl))
+		StartMenuButtonHandler startMenu = GetComponentInParent<StartMenuButtonHandler>();
+		if (string.IsNullOrEmpty(startMenu.medievalCrossPromoUrl) && string.IsNullOrEmpty(startMenu.playgroundCrossPromoUrl) && string.IsNullOrEmpty(startMenu.stuntsCrossPromoUrl))
 		{
 			Disable();
 		}

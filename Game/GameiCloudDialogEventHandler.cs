@@ -35,16 +35,15 @@ public class GameiCloudDialogEventHandler : iCloudDialogEventHandler
 		Debug.Log("Restarting game");
 		// Everything is destroyed except hierarchies rooted at an object named "prime[31]". That
 		// root survives the reload of scene 0.
-		GameObject[] array = UnityEngine.Object.FindObjectsOfType<GameObject>();
-		foreach (GameObject gameObject in array)
+		foreach (GameObject sceneObject in UnityEngine.Object.FindObjectsOfType<GameObject>())
 		{
-			if (gameObject.transform.root.name != "prime[31]")
+			if (sceneObject.transform.root.name != "prime[31]")
 			{
-				UnityEngine.Object.Destroy(gameObject);
+				UnityEngine.Object.Destroy(sceneObject);
 			}
 			else
 			{
-				Debug.Log("Leaving " + gameObject.name + " alive.");
+				Debug.Log("Leaving " + sceneObject.name + " alive.");
 			}
 		}
 		SceneManager.LoadScene(0);
