@@ -11,7 +11,7 @@ public class InputFocusStack_Base : InitializationBehaviour
     /// <summary>
     /// Shared across all instances; order is enable order, the last entry is the top.
     /// </summary>
-    public static List<InputFocusStack_Base> inputFocuser = new List<InputFocusStack_Base>();
+    public static List<InputFocusStack_Base> inputFocusers = new List<InputFocusStack_Base>();
 
     public string rewiredControllerMap = "Menu";
 
@@ -60,8 +60,8 @@ public class InputFocusStack_Base : InitializationBehaviour
     {
         base.OnEnableEx();
         // Pushing takes focus from the current top before this entry focuses itself.
-        if (inputFocuser.Count != 0) inputFocuser.Last().UnFocus();
-        inputFocuser.Add(this);
+        if (inputFocusers.Count != 0) inputFocusers.Last().UnFocus();
+        inputFocusers.Add(this);
         Focus();
     }
 
@@ -71,10 +71,10 @@ public class InputFocusStack_Base : InitializationBehaviour
         // Removing a non-top entry leaves the top focused; removing the top hands focus back to
         // the new top.
         if (HasFocus) UnFocus();
-        inputFocuser.Remove(this);
-        if (inputFocuser.Count != 0 && !inputFocuser.Last().HasFocus)
+        inputFocusers.Remove(this);
+        if (inputFocusers.Count != 0 && !inputFocusers.Last().HasFocus)
         {
-            inputFocuser.Last().Focus();
+            inputFocusers.Last().Focus();
         }
     }
 

@@ -21,27 +21,27 @@ public partial class InputFocusStack_Menu
 
 
         r = cursor.Allocate(CheatGui.lineHeight);
-        GUI.Label(r, string.Format("Registered Input Focuser ({0})", inputFocuser.Count));
+        GUI.Label(r, string.Format("Registered Input Focuser ({0})", inputFocusers.Count));
 
         // Iterates backwards so the top of the stack appears first.
-        for (int i = (inputFocuser.Count - 1); i >= 0; i--)
+        for (int i = (inputFocusers.Count - 1); i >= 0; i--)
         {
             r = cursor.Allocate(CheatGui.lineHeight);
-            InputFocusStack_Base ifm = inputFocuser[i];
-            GUI.Label(r, string.Format("{0}{1} ({2})", ifm.HasFocus ? "*" : " ", ifm.name, ifm.GetType()));
+            InputFocusStack_Base focuser = inputFocusers[i];
+            GUI.Label(r, string.Format("{0}{1} ({2})", focuser.HasFocus ? "*" : " ", focuser.name, focuser.GetType()));
             if (showButtons)
             {
                 // Only menu stacks own registered buttons; other entries are listed without them.
-                var temp = ifm as InputFocusStack_Menu;
-                if (temp != null)
+                var menu = focuser as InputFocusStack_Menu;
+                if (menu != null)
                 {
-                    for (int k = 0; k < temp.registeredButtons.Count; k++)
+                    for (int k = 0; k < menu.registeredButtons.Count; k++)
                     {
                         r = cursor.Allocate(CheatGui.lineHeight);
                         r.x += 20;
                         r.width -= 20;
-                        var p = temp.registeredButtons[k];
-                        GUI.Label(r, string.Format("{0}", p.button.gameObject.name));
+                        var registeredButton = menu.registeredButtons[k];
+                        GUI.Label(r, string.Format("{0}", registeredButton.button.gameObject.name));
                     }
                 }
             }
