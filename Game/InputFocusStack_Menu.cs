@@ -233,7 +233,7 @@ public partial class InputFocusStack_Menu : InputFocusStack_Base
         ScreenPosButton newButton = default(ScreenPosButton);
 
         float bestDist = float.PositiveInfinity;
-        var bestDirection = 0f;
+        var bestRequiredDot = 0f;
         var currPos = registeredButtons.First(x => x.button == currentButton).ScreenPos;
         // Digital presses retry up to four passes with a wider cone so a press lands somewhere;
         // analog input gets one strict pass.
@@ -246,18 +246,18 @@ public partial class InputFocusStack_Menu : InputFocusStack_Base
                 if (otherButton.button == currentButton || !otherButton.button.CanBePressed) continue;
                 // Distance is a fraction of screen width so thresholds do not depend on
                 // resolution.
-                var _dist = Vector2.Distance(otherButton.ScreenPos,currPos) / Screen.width;
+                var distance = Vector2.Distance(otherButton.ScreenPos,currPos) / Screen.width;
                 var dot = Vector2.Dot(navigationInput, (otherButton.ScreenPos-currPos).normalized);
                 // Nearby buttons (under 0.2 width) accept dot above 0.75, far ones (over 0.5) need
                 // 0.95; at 0.35 the threshold is 0.85.
-                var requiredAngle = Mathf.Lerp(.75f, .95f, Mathf.InverseLerp(0.2f, .5f, _dist));
+                var requiredDot = Mathf.Lerp(.75f, .95f, Mathf.InverseLerp(0.2f, .5f, distance));
                 // Each pass lowers the threshold by 0.05, e.g. 0.75 becomes 0.60 on the fourth
                 // pass. Distance is weighted by 1 - threshold/3 so stricter candidates compete
                 // slightly shorter.
-                if (dot > requiredAngle - pass * 0.05f && _dist * (1f - requiredAngle / 3f) < bestDist * (1f - bestDirection / 3f))
+                if (dot > requiredDot - pass * 0.05f && distance * (1f - requiredDot / 3f) < bestDist * (1f - bestRequiredDot / 3f))
                 {
-                    bestDist = _dist;
-                    bestDirection = requiredAngle;
+                    bestDist = distance;
+                    bestRequiredDot = requiredDot;
                     newButton = otherButton;
                 }
             }
