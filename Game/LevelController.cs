@@ -236,25 +236,25 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
     /// <summary>
     /// Matches links by rounded grid coordinates, ignoring direction.
     /// </summary>
-    bool _ContainsLink(List<BridgeLinkSaveData> ll, int x1, int y1, int x2, int y2)
+    bool _ContainsLink(List<BridgeLinkSaveData> links, int x1, int y1, int x2, int y2)
     {
-        foreach (BridgeLinkSaveData l in ll)
+        foreach (BridgeLinkSaveData link in links)
         {
-            if (_LinkMatchesEitherDirection(l, x1, y1, x2, y2))
+            if (_LinkMatchesEitherDirection(link, x1, y1, x2, y2))
                 return true;
         }
         return false;
     }
 
-    bool _LinkMatchesEitherDirection(BridgeLinkSaveData l, int x1, int y1, int x2, int y2)
+    bool _LinkMatchesEitherDirection(BridgeLinkSaveData link, int x1, int y1, int x2, int y2)
     {
-        return _LinkMatches(l, x1, y1, x2, y2) || _LinkMatches(l, x2, y2, x1, y1);
+        return _LinkMatches(link, x1, y1, x2, y2) || _LinkMatches(link, x2, y2, x1, y1);
     }
 
-    bool _LinkMatches(BridgeLinkSaveData l, int x1, int y1, int x2, int y2)
+    bool _LinkMatches(BridgeLinkSaveData link, int x1, int y1, int x2, int y2)
     {
-        bool matchesFrom = (Mathf.RoundToInt(l.posFrom.x) == x1 && Mathf.RoundToInt(l.posFrom.y) == y1);
-        bool matchesTo = (Mathf.RoundToInt(l.posTo.x) == x2 && Mathf.RoundToInt(l.posTo.y) == y2);
+        bool matchesFrom = (Mathf.RoundToInt(link.posFrom.x) == x1 && Mathf.RoundToInt(link.posFrom.y) == y1);
+        bool matchesTo = (Mathf.RoundToInt(link.posTo.x) == x2 && Mathf.RoundToInt(link.posTo.y) == y2);
         return matchesFrom && matchesTo;
     }
 
@@ -516,32 +516,32 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
         currentAchievementPopupGUI = Instantiate(BridgeController.instance.achievementPopupGUIPrefab);
         //Find Texts
 
-        tk2dTextMesh[] t = currentAchievementPopupGUI.GetComponentsInChildren<tk2dTextMesh>();
+        tk2dTextMesh[] textMeshes = currentAchievementPopupGUI.GetComponentsInChildren<tk2dTextMesh>();
 
-        tk2dTextMesh Title, Achieved;
+        tk2dTextMesh titleText, achievedText;
 
         // The order of the child texts is not fixed, so the title is picked by name; the prefab
         // must have at least two text meshes.
-        if (t[0].name == "Text_AchievementTitle") 
+        if (textMeshes[0].name == "Text_AchievementTitle") 
         {
-            Title = t[0];
-            Achieved = t[1];
+            titleText = textMeshes[0];
+            achievedText = textMeshes[1];
         } else
         {
-            Title = t[1];
-            Achieved = t[0];         
+            titleText = textMeshes[1];
+            achievedText = textMeshes[0];         
         }
 
         string title = GamersNetwork.GetAchievement(achievement.achievementID).title;
         // Falls back to the raw ID when the network has no title.
         if (title == null) title = achievement.achievementID;
-        Title.text = title;
-        Title.maxChars = 32;
-        Title.Commit();
+        titleText.text = title;
+        titleText.maxChars = 32;
+        titleText.Commit();
 
-        Achieved.text = Localizer.Text("LC_Achievement_Unlocked");
-        Achieved.maxChars = 32;
-        Achieved.Commit();
+        achievedText.text = Localizer.Text("LC_Achievement_Unlocked");
+        achievedText.maxChars = 32;
+        achievedText.Commit();
 
     }
 
