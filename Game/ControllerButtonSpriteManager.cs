@@ -104,9 +104,9 @@ public class ControllerButtonSpriteManager : SingletonInitializationBehaviour<Co
 			IList<ActionElementMap> actionElementMapsInCurrentMap = maps[ii].AllMaps;
 			for(int jj = 0; jj < actionElementMapsInCurrentMap.Count; ++jj) 
 			{
-				ActionElementMap aem = actionElementMapsInCurrentMap[jj];
-				if(ReInput.mapping.GetAction(aem.actionId).name != actionName) continue;
-				template.GetElementTargets(aem, _tempTargetList);
+				ActionElementMap actionElementMap = actionElementMapsInCurrentMap[jj];
+				if(ReInput.mapping.GetAction(actionElementMap.actionId).name != actionName) continue;
+				template.GetElementTargets(actionElementMap, _tempTargetList);
 				// Only the first mapping of the action in each map is used.
 				break;
 			}
@@ -115,14 +115,14 @@ public class ControllerButtonSpriteManager : SingletonInitializationBehaviour<Co
 			{
 				// Matches on the enum's integer value, so the order of ElementIdentifiers must
 				// follow the template element IDs.
-				PlatformElements elements = selectedContainer.elements.FirstOrDefault(x => (int)x.identifier == _tempTargetList[0].element.id);
-				if(elements == null) 
+				PlatformElements element = selectedContainer.elements.FirstOrDefault(x => (int)x.identifier == _tempTargetList[0].element.id);
+				if(element == null) 
 				{
 					Debug.LogErrorFormat("No sprite definition found for action {0}", actionName);
 					return null;
 				}
 
-				return elements.spriteAndMaterial;
+				return element.spriteAndMaterial;
 			}
 		}
 
