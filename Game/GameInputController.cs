@@ -632,7 +632,7 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
 
 					// Joint distances are reduced by their drawn radius, so a click on a joint's
 					// visible disc beats a link running just as near its centre.
-					float JOINT_DRAW_RADIUS = ScreenCentimeters2GridCoords(0.4f)+0.2f;//visual radius of a link joint
+					float jointDrawRadius = ScreenCentimeters2GridCoords(0.4f)+0.2f;//visual radius of a link joint
 
 					
 					foreach(RaycastHit rHit in allHits) 
@@ -666,7 +666,7 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
 									dist = Vector2.Distance(rayPos, joint.GetCurrentPos());
 									// This can go negative, which makes a joint win over any link
 									// within its drawn radius.
-									dist -= JOINT_DRAW_RADIUS;
+									dist -= jointDrawRadius;
 								}
 								else
 								{
@@ -860,8 +860,7 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
                     Vector2 unrounded = BuildingJointPos0 + deltaNormalized * newMaximumLength;
 
 
-                    Vector2 JointPosition = AlignToNearestGridPointOrJoint(BuildingJointPos0, unrounded);
-                    BuildingJointPos1 = JointPosition;
+                    BuildingJointPos1 = AlignToNearestGridPointOrJoint(BuildingJointPos0, unrounded);
                 }
 
                 if (bridgeController.CanAddLink(GetCurrentBuildType(), BuildingJointPos0, BuildingJointPos1, true, null))
