@@ -414,8 +414,8 @@ public class JointMover : InitializationBehaviour
         return CanAttachLinksTo(gridAlignedPlanePosition, isForBuildingUi);
     }
 
-    bool loggedError1;
-    bool loggedError2;
+    bool loggedNullLinkWarning;
+    bool loggedNullJointWarning;
 
     /// <summary>
     /// Stops at the first failing link. The null warnings are logged once per component, while the
@@ -435,10 +435,10 @@ public class JointMover : InitializationBehaviour
 
             if (link == null)
             {
-                if (!loggedError1)
+                if (!loggedNullLinkWarning)
                 {
                     Debug.LogWarning("CanAttachLinksTo: A link became null!");
-                    loggedError1 = true;
+                    loggedNullLinkWarning = true;
                 }
                 return false;
             }
@@ -447,10 +447,10 @@ public class JointMover : InitializationBehaviour
 
             if (link.GetJoint(0) == null || link.GetJoint(1) == null)
             {
-                if (!loggedError2)
+                if (!loggedNullJointWarning)
                 {
                     Debug.LogWarning("CanAttachLinksTo: A joint of a BridgeLink became null!");
-                    loggedError2 = true;
+                    loggedNullJointWarning = true;
                 }
                 return false;
             }
@@ -550,10 +550,10 @@ public class JointMover : InitializationBehaviour
 
             if (joint1 == null || joint2 == null)
             {
-                if (!loggedError3)
+                if (!loggedMergeNullJointWarning)
                 {
                     Debug.LogWarning("MergeJoints: A joint of a BridgeLink became null!");
-                    loggedError3 = true;
+                    loggedMergeNullJointWarning = true;
                 }
                 continue;
             }
@@ -586,7 +586,7 @@ public class JointMover : InitializationBehaviour
             jointMovement.links.Add(newLink);
         }
     }
-    bool loggedError3;
+    bool loggedMergeNullJointWarning;
 
     /// <summary>
     /// The undo group puts back the original links and removes the new ones, so one undo reverses
