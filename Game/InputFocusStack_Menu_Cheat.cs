@@ -11,7 +11,7 @@ public partial class InputFocusStack_Menu
     /// Debug panel listing the focus stack top first, with "*" marking the focused entry.
     /// </summary>
     [CheatGuiCustomContent]
-    Cursor SimulateModeChanges(Cursor cursor, bool isRenderingPass)
+    Cursor ShowFocusStack(Cursor cursor, bool isRenderingPass)
     {
         var r = cursor.Allocate(CheatGui.lineHeight);
         if (GUI.Button(r, "Show/Hide registered Buttons"))
