@@ -57,8 +57,8 @@ public class IngameMenuGuiFocusEnabler : InitializationBehaviour
         base.OnServiceChanged();
         if (HasChanged(_ingame))
         {
-            var s = _ingame.currentState;
-            if (s == Ingame.State.Idle || s == Ingame.State.Tutorial)
+            var state = _ingame.currentState;
+            if (state == Ingame.State.Idle || state == Ingame.State.Tutorial)
             {
                 SetFocuser(false);
             }

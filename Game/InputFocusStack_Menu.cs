@@ -116,8 +116,8 @@ public partial class InputFocusStack_Menu : InputFocusStack_Base
     {
         // Duplicate registrations are ignored.
         if (registeredButtons.IndexOf(x => x.button == button) != -1) return;
-        var sb = new ScreenPosButton(button);
-        registeredButtons.Add(sb);
+        var screenPosButton = new ScreenPosButton(button);
+        registeredButtons.Add(screenPosButton);
     }
 
     public void UnRegisterButton(RewiredButton button)
@@ -220,9 +220,9 @@ public partial class InputFocusStack_Menu : InputFocusStack_Base
         if (registeredButtons.Count == 0) return;
         // Buttons with negative priority are never auto-selected; the highest priority wins.
         // FirstOrDefault yields a default struct with null button when none qualify.
-        var b = registeredButtons.Where(x => x.button.CanBePressed && !(x.button.priority < 0)).OrderByDescending(x => x.button.priority).FirstOrDefault();
-        if (b.button == null) return;
-        currentButton = b.button;
+        var firstButton = registeredButtons.Where(x => x.button.CanBePressed && !(x.button.priority < 0)).OrderByDescending(x => x.button.priority).FirstOrDefault();
+        if (firstButton.button == null) return;
+        currentButton = firstButton.button;
     }
 
     /// <summary>
