@@ -25,7 +25,7 @@ public class CursorMover : InitializationBehaviour
 		base.OnServiceChanged();
 		// Follows the snapper whenever it reports a change, so the cursor object always sits on
 		// the snapped position.
-		base.transform.position = cursorPositionSnapper.snappedCursorPosition_WS;
+		transform.position = cursorPositionSnapper.snappedCursorPosition_WS;
 	}
 
 }

@@ -59,8 +59,8 @@ public class FreeBuildModeButtonHandler : ButtonHandler
 	void Start () 
     {
 		// The headline coin count is fixed at 5 and is not read from the store manager.
-		string titel = Localizer.Text ("LC_InAppStoreMenu").Replace ("{coins}", 5.ToString ());
-        headline.text = headline.GetComponent<LocalizedLabel>().GetFormattedText(titel);
+		string title = Localizer.Text ("LC_InAppStoreMenu").Replace ("{coins}", 5.ToString ());
+        headline.text = headline.GetComponent<LocalizedLabel>().GetFormattedText(title);
         headline.Commit();
 
 		UpdateCreditsButtonTexts();

@@ -40,10 +40,10 @@ public class GhostlineUV : MonoBehaviour
     public void Set(Vector3 start, Vector3 end)
     {
         // Both ends move by half the 0.25 line width on z.
-        float sx = 0.125f; // width / 2
+        float halfWidth = 0.125f; // width / 2
 
-        start.z += sx;
-        end.z += sx;
+        start.z += halfWidth;
+        end.z += halfWidth;
 
         _line.SetPosition(0, start);
         _line.SetPosition(1, end);
