@@ -315,8 +315,8 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
         }
 
         // A negative variable part never takes the score below the halved fixed part.
-        float ret = fixedScore + Mathf.Max(varScore, 0);
-		return Mathf.RoundToInt(ret / 50.0f) * 50;
+        float score = fixedScore + Mathf.Max(varScore, 0);
+		return Mathf.RoundToInt(score / 50.0f) * 50;
     }
 
     /// <summary>
@@ -373,8 +373,8 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
                 varScore += fixedScore;  //as cost are cutted in half the fixedScore are added to the score if the level is build with original materials
             }
 
-            float ret = fixedScore + Mathf.Max(varScore, 0);
-            bonusScore = Mathf.RoundToInt(ret / 50.0f) * 50;
+            float score = fixedScore + Mathf.Max(varScore, 0);
+            bonusScore = Mathf.RoundToInt(score / 50.0f) * 50;
         }
         return bonusScore;
     }
