@@ -20,7 +20,7 @@ public class DisableCrossPromo : MonoBehaviour
 
 	private void Disable()
 	{
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	private void OnEnable()

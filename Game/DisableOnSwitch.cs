@@ -6,7 +6,7 @@ public class DisableOnSwitch : MonoBehaviour
 	{
 		if (Application.platform == RuntimePlatform.Switch)
 		{
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 		}
 	}
 }

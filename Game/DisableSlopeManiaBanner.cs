@@ -11,7 +11,7 @@ public class DisableSlopeManiaBanner : MonoBehaviour
 			BridgeConstructorApplication bridgeConstructorApplication = SingletonInitializationBehaviour<TordeRelApplication>.instance as BridgeConstructorApplication;
 			if (!bridgeConstructorApplication.showSlopeManiaBannerInStartMenu || bridgeConstructorApplication.disableSlopeMania)
 			{
-				base.gameObject.SetActive(false);
+				gameObject.SetActive(false);
 			}
 		}
 	}

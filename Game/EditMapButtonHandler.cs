@@ -20,7 +20,7 @@ public class EditMapButtonHandler : ButtonHandler
     /// </summary>
     void Start () 
     {
-        ingame = base.transform.root.GetComponent<Ingame>();
+        ingame = transform.root.GetComponent<Ingame>();
         constructionPlane = FindObjectOfType(typeof(ConstructionPlane)) as ConstructionPlane;
     }
     
