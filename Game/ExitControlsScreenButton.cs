@@ -28,7 +28,7 @@ public class ExitControlsScreenButton : CSButton<Ingame>
         player.RemoveInputEventDelegate(Clicked, Rewired.UpdateLoopType.Update, Rewired.InputActionEventType.ButtonJustPressed, "Cancel");
     }
 
-    void Clicked(Rewired.InputActionEventData obj)
+    void Clicked(Rewired.InputActionEventData data)
     {
         OnClicked();
     }

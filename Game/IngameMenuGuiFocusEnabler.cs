@@ -42,12 +42,12 @@ public class IngameMenuGuiFocusEnabler : InitializationBehaviour
         base.OnDisableEx();
     }
 
-    private void ToggleMenuOff(Rewired.InputActionEventData obj)
+    private void ToggleMenuOff(Rewired.InputActionEventData data)
     {
         SetFocuser(false);
     }
 
-    private void ToggleMenuOn(Rewired.InputActionEventData obj)
+    private void ToggleMenuOn(Rewired.InputActionEventData data)
     {
         SetFocuser(true);
     }

@@ -132,7 +132,7 @@ public partial class InputFocusStack_Menu : InputFocusStack_Base
         }
     }
 
-    private void Submit(Rewired.InputActionEventData obj)
+    private void Submit(Rewired.InputActionEventData data)
     {
         if (currentButton != null && currentButton.CanBePressed)
         {
@@ -140,35 +140,35 @@ public partial class InputFocusStack_Menu : InputFocusStack_Base
         }
     }
 
-    private void Navigation_Analog_Y(Rewired.InputActionEventData obj)
+    private void Navigation_Analog_Y(Rewired.InputActionEventData data)
     {
-        NavigationInput(new Vector2(0, obj.GetAxis()));
+        NavigationInput(new Vector2(0, data.GetAxis()));
     }
 
-    private void Navigation_Analog_X(Rewired.InputActionEventData obj)
+    private void Navigation_Analog_X(Rewired.InputActionEventData data)
     {
-        NavigationInput(new Vector2(obj.GetAxis(), 0));
+        NavigationInput(new Vector2(data.GetAxis(), 0));
     }
 
-    private void Navigation_Up(Rewired.InputActionEventData obj)
+    private void Navigation_Up(Rewired.InputActionEventData data)
     {
         digitalNavigationInput = true;
         NavigationInput(new Vector2(0, 1));
     }
 
-    private void Navigation_Down(Rewired.InputActionEventData obj)
+    private void Navigation_Down(Rewired.InputActionEventData data)
     {
         digitalNavigationInput = true;
         NavigationInput(new Vector2(0, -1));
     }
 
-    private void Navigation_Left(Rewired.InputActionEventData obj)
+    private void Navigation_Left(Rewired.InputActionEventData data)
     {
         digitalNavigationInput = true;
         NavigationInput(new Vector2(-1, 0));
     }
 
-    private void Navigation_Right(Rewired.InputActionEventData obj)
+    private void Navigation_Right(Rewired.InputActionEventData data)
     {
         digitalNavigationInput = true;
         NavigationInput(new Vector2(1, 0));

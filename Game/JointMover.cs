@@ -142,7 +142,7 @@ public class JointMover : InitializationBehaviour
         OnLongPress(recognizer.StartPosition);
     }
 
-    void ControllerMovePress(InputActionEventData obj)
+    void ControllerMovePress(InputActionEventData data)
     {
         OnLongPress(cursorPosition.cursorPosition_SS);
     }
@@ -158,7 +158,7 @@ public class JointMover : InitializationBehaviour
         TryToSelectJoint(position, BridgeController.instance);
     }
 
-    void ControllerMove(InputActionEventData obj)
+    void ControllerMove(InputActionEventData data)
     {
         if(!isInControl)
         {
@@ -211,7 +211,7 @@ public class JointMover : InitializationBehaviour
     }
 
 
-    void ControllerMoveReleased(InputActionEventData obj)
+    void ControllerMoveReleased(InputActionEventData data)
     {
         Release(cursorPosition.cursorPosition_SS);
     }
