@@ -50,7 +50,7 @@ public class EditMapButtonHandler : ButtonHandler
                 {
                     // The dialog is parented here at z = 5 and given a back reference so it can
                     // call into this handler.
-                    Transform dialog = Instantiate(clearBridgeMenuPrefab) as Transform;
+                    Transform dialog = Instantiate(clearBridgeMenuPrefab);
                     dialog.SetParent(transform);
                     dialog.localPosition = new Vector3(0, 0, 5);
                     dialog.GetComponent<ClearBridgeMenuButtonHandler>().editMapButtonHandler = this;

@@ -16,7 +16,7 @@ public class GameiCloudDialogEventHandler : iCloudDialogEventHandler
 
 	public override void OnDialogShown()
 	{
-		dialogInstance = (UnityEngine.Object.Instantiate(dialogPrefab) as GameObject);
+		dialogInstance = UnityEngine.Object.Instantiate(dialogPrefab);
 	}
 
 	public override IEnumerable OnDecisionApplied(iCloudFileSystemHandler.DialogInfo.Decision decision, bool isAfterInitialization)

@@ -38,11 +38,11 @@ public class InstantiateEffect : MonoBehaviour
     /// </summary>
     public void InstatiateNow()
     {
-        emitter = Instantiate(ParticlePrefab, transform.position, transform.rotation) as GameObject;
+        emitter = Instantiate(ParticlePrefab, transform.position, transform.rotation);
         emitter.transform.parent = transform;
 
 
-        emitter2 = Instantiate(ParticlePrefab2, transform.position, transform.rotation) as GameObject;
+        emitter2 = Instantiate(ParticlePrefab2, transform.position, transform.rotation);
         emitter2.transform.parent = transform;
     }
 
