@@ -38,8 +38,8 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
 		
 		public bool debugElementRemoval = false;
 		const float debugDrawTime = 3f;
-		float ELEMENT_REMOVAL_RADIUS;
-		float JOINT_SELECTION_RADIUS;
+		float elementRemovalRadius;
+		float jointSelectionRadius;
 		/// <summary>
 		/// The long-press pick radius in grid units, before zoom scaling: pen 0.375, finger 0.75,
 		/// other pointers 0.2.
@@ -153,13 +153,13 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
 		{
             if (!DeviceInput.IsCurrentlyUsingTouchInput())
 			{
-				ELEMENT_REMOVAL_RADIUS = 0.1f;
-				JOINT_SELECTION_RADIUS = 0.1f;
+				elementRemovalRadius = 0.1f;
+				jointSelectionRadius = 0.1f;
 			}
 			else
 			{
-				ELEMENT_REMOVAL_RADIUS = 1.0f;
-				JOINT_SELECTION_RADIUS = 0.75f;
+				elementRemovalRadius = 1.0f;
+				jointSelectionRadius = 0.75f;
 			}
 		}
 
@@ -235,7 +235,7 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
 		
 		bool IsJointInsideScreenSelectionRadius(Vector2 joint, Vector2 sample)
 		{
-			float radius = GetZoomScaledAndMinimumBound(JOINT_SELECTION_RADIUS);
+			float radius = GetZoomScaledAndMinimumBound(jointSelectionRadius);
 			return Vector2.Distance(joint, sample) <= radius;
 		}
 		
@@ -619,7 +619,7 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
 					if(ray.direction.z == 0) //avoid special case of being parallel to plane
 						break;
 
-					float radius = GetZoomScaledAndMinimumBound(ELEMENT_REMOVAL_RADIUS);
+					float radius = GetZoomScaledAndMinimumBound(elementRemovalRadius);
 					
 					RaycastHit[] allHits = Physics.SphereCastAll(ray, radius);
 
