@@ -38,8 +38,8 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
 		
 		public bool debugElementRemoval = false;
 		const float debugDrawTime = 3f;
-		float ELEMENT_REMOVAL_RADIUS;
-		float JOINT_SELECTION_RADIUS;
+		float elementRemovalRadius;
+		float jointSelectionRadius;
 		/// <summary>
 		/// The long-press pick radius in grid units, before zoom scaling: pen 0.375, finger 0.75,
 		/// other pointers 0.2.
@@ -153,13 +153,13 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
 		{
             if (!DeviceInput.IsCurrentlyUsingTouchInput())
 			{
-				ELEMENT_REMOVAL_RADIUS = 0.1f;
-				JOINT_SELECTION_RADIUS = 0.1f;
+				elementRemovalRadius = 0.1f;
+				jointSelectionRadius = 0.1f;
 			}
 			else
 			{
-				ELEMENT_REMOVAL_RADIUS = 1.0f;
-				JOINT_SELECTION_RADIUS = 0.75f;
+				elementRemovalRadius = 1.0f;
+				jointSelectionRadius = 0.75f;
 			}
 		}
 
@@ -235,7 +235,7 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
 		
 		bool IsJointInsideScreenSelectionRadius(Vector2 joint, Vector2 sample)
 		{
-			float radius = GetZoomScaledAndMinimumBound(JOINT_SELECTION_RADIUS);
+			float radius = GetZoomScaledAndMinimumBound(jointSelectionRadius);
 			return Vector2.Distance(joint, sample) <= radius;
 		}
 		
@@ -619,7 +619,7 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
 					if(ray.direction.z == 0) //avoid special case of being parallel to plane
 						break;
 
-					float radius = GetZoomScaledAndMinimumBound(ELEMENT_REMOVAL_RADIUS);
+					float radius = GetZoomScaledAndMinimumBound(elementRemovalRadius);
 					
 					RaycastHit[] allHits = Physics.SphereCastAll(ray, radius);
 
@@ -632,7 +632,7 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
 
 					// Joint distances are reduced by their drawn radius, so a click on a joint's
 					// visible disc beats a link running just as near its centre.
-					float JOINT_DRAW_RADIUS = ScreenCentimeters2GridCoords(0.4f)+0.2f;//visual radius of a link joint
+					float jointDrawRadius = ScreenCentimeters2GridCoords(0.4f)+0.2f;//visual radius of a link joint
 
 					
 					foreach(RaycastHit rHit in allHits) 
@@ -666,7 +666,7 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
 									dist = Vector2.Distance(rayPos, joint.GetCurrentPos());
 									// This can go negative, which makes a joint win over any link
 									// within its drawn radius.
-									dist -= JOINT_DRAW_RADIUS;
+									dist -= jointDrawRadius;
 								}
 								else
 								{
@@ -860,8 +860,7 @@ public class GameInputController : SingletonInitializationBehaviour<GameInputCon
                     Vector2 unrounded = BuildingJointPos0 + deltaNormalized * newMaximumLength;
 
 
-                    Vector2 JointPosition = AlignToNearestGridPointOrJoint(BuildingJointPos0, unrounded);
-                    BuildingJointPos1 = JointPosition;
+                    BuildingJointPos1 = AlignToNearestGridPointOrJoint(BuildingJointPos0, unrounded);
                 }
 
                 if (bridgeController.CanAddLink(GetCurrentBuildType(), BuildingJointPos0, BuildingJointPos1, true, null))

@@ -42,12 +42,12 @@ public class IngameMenuGuiFocusEnabler : InitializationBehaviour
         base.OnDisableEx();
     }
 
-    private void ToggleMenuOff(Rewired.InputActionEventData obj)
+    private void ToggleMenuOff(Rewired.InputActionEventData data)
     {
         SetFocuser(false);
     }
 
-    private void ToggleMenuOn(Rewired.InputActionEventData obj)
+    private void ToggleMenuOn(Rewired.InputActionEventData data)
     {
         SetFocuser(true);
     }
@@ -57,8 +57,8 @@ public class IngameMenuGuiFocusEnabler : InitializationBehaviour
         base.OnServiceChanged();
         if (HasChanged(_ingame))
         {
-            var s = _ingame.currentState;
-            if (s == Ingame.State.Idle || s == Ingame.State.Tutorial)
+            var state = _ingame.currentState;
+            if (state == Ingame.State.Idle || state == Ingame.State.Tutorial)
             {
                 SetFocuser(false);
             }

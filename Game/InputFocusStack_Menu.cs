@@ -116,8 +116,8 @@ public partial class InputFocusStack_Menu : InputFocusStack_Base
     {
         // Duplicate registrations are ignored.
         if (registeredButtons.IndexOf(x => x.button == button) != -1) return;
-        var sb = new ScreenPosButton(button);
-        registeredButtons.Add(sb);
+        var screenPosButton = new ScreenPosButton(button);
+        registeredButtons.Add(screenPosButton);
     }
 
     public void UnRegisterButton(RewiredButton button)
@@ -132,7 +132,7 @@ public partial class InputFocusStack_Menu : InputFocusStack_Base
         }
     }
 
-    private void Submit(Rewired.InputActionEventData obj)
+    private void Submit(Rewired.InputActionEventData data)
     {
         if (currentButton != null && currentButton.CanBePressed)
         {
@@ -140,35 +140,35 @@ public partial class InputFocusStack_Menu : InputFocusStack_Base
         }
     }
 
-    private void Navigation_Analog_Y(Rewired.InputActionEventData obj)
+    private void Navigation_Analog_Y(Rewired.InputActionEventData data)
     {
-        NavigationInput(new Vector2(0, obj.GetAxis()));
+        NavigationInput(new Vector2(0, data.GetAxis()));
     }
 
-    private void Navigation_Analog_X(Rewired.InputActionEventData obj)
+    private void Navigation_Analog_X(Rewired.InputActionEventData data)
     {
-        NavigationInput(new Vector2(obj.GetAxis(), 0));
+        NavigationInput(new Vector2(data.GetAxis(), 0));
     }
 
-    private void Navigation_Up(Rewired.InputActionEventData obj)
+    private void Navigation_Up(Rewired.InputActionEventData data)
     {
         digitalNavigationInput = true;
         NavigationInput(new Vector2(0, 1));
     }
 
-    private void Navigation_Down(Rewired.InputActionEventData obj)
+    private void Navigation_Down(Rewired.InputActionEventData data)
     {
         digitalNavigationInput = true;
         NavigationInput(new Vector2(0, -1));
     }
 
-    private void Navigation_Left(Rewired.InputActionEventData obj)
+    private void Navigation_Left(Rewired.InputActionEventData data)
     {
         digitalNavigationInput = true;
         NavigationInput(new Vector2(-1, 0));
     }
 
-    private void Navigation_Right(Rewired.InputActionEventData obj)
+    private void Navigation_Right(Rewired.InputActionEventData data)
     {
         digitalNavigationInput = true;
         NavigationInput(new Vector2(1, 0));
@@ -220,9 +220,9 @@ public partial class InputFocusStack_Menu : InputFocusStack_Base
         if (registeredButtons.Count == 0) return;
         // Buttons with negative priority are never auto-selected; the highest priority wins.
         // FirstOrDefault yields a default struct with null button when none qualify.
-        var b = registeredButtons.Where(x => x.button.CanBePressed && !(x.button.priority < 0)).OrderByDescending(x => x.button.priority).FirstOrDefault();
-        if (b.button == null) return;
-        currentButton = b.button;
+        var firstButton = registeredButtons.Where(x => x.button.CanBePressed && !(x.button.priority < 0)).OrderByDescending(x => x.button.priority).FirstOrDefault();
+        if (firstButton.button == null) return;
+        currentButton = firstButton.button;
     }
 
     /// <summary>
@@ -233,7 +233,7 @@ public partial class InputFocusStack_Menu : InputFocusStack_Base
         ScreenPosButton newButton = default(ScreenPosButton);
 
         float bestDist = float.PositiveInfinity;
-        var bestDirection = 0f;
+        var bestRequiredDot = 0f;
         var currPos = registeredButtons.First(x => x.button == currentButton).ScreenPos;
         // Digital presses retry up to four passes with a wider cone so a press lands somewhere;
         // analog input gets one strict pass.
@@ -246,18 +246,18 @@ public partial class InputFocusStack_Menu : InputFocusStack_Base
                 if (otherButton.button == currentButton || !otherButton.button.CanBePressed) continue;
                 // Distance is a fraction of screen width so thresholds do not depend on
                 // resolution.
-                var _dist = Vector2.Distance(otherButton.ScreenPos,currPos) / Screen.width;
+                var distance = Vector2.Distance(otherButton.ScreenPos,currPos) / Screen.width;
                 var dot = Vector2.Dot(navigationInput, (otherButton.ScreenPos-currPos).normalized);
                 // Nearby buttons (under 0.2 width) accept dot above 0.75, far ones (over 0.5) need
                 // 0.95; at 0.35 the threshold is 0.85.
-                var requiredAngle = Mathf.Lerp(.75f, .95f, Mathf.InverseLerp(0.2f, .5f, _dist));
+                var requiredDot = Mathf.Lerp(.75f, .95f, Mathf.InverseLerp(0.2f, .5f, distance));
                 // Each pass lowers the threshold by 0.05, e.g. 0.75 becomes 0.60 on the fourth
                 // pass. Distance is weighted by 1 - threshold/3 so stricter candidates compete
                 // slightly shorter.
-                if (dot > requiredAngle - pass * 0.05f && _dist * (1f - requiredAngle / 3f) < bestDist * (1f - bestDirection / 3f))
+                if (dot > requiredDot - pass * 0.05f && distance * (1f - requiredDot / 3f) < bestDist * (1f - bestRequiredDot / 3f))
                 {
-                    bestDist = _dist;
-                    bestDirection = requiredAngle;
+                    bestDist = distance;
+                    bestRequiredDot = requiredDot;
                     newButton = otherButton;
                 }
             }
