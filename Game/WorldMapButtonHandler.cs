@@ -220,7 +220,7 @@ public class WorldMapButtonHandler : ButtonHandler {
                                                     SetRegionButtonEnabled(o, false);
                                                 }
             );
-        _messageBox = (GameObject) Instantiate(messageBoxPrefab, transform.position, Quaternion.identity);
+        _messageBox = Instantiate(messageBoxPrefab, transform.position, Quaternion.identity);
         _messageBox.transform.parent = transform;
         _messageBox.GetComponent<MessageBox>().text = Localizer.Text("LC_Info_Game_Start");
         _isShowingOverviewTutorial = true;
@@ -232,11 +232,11 @@ public class WorldMapButtonHandler : ButtonHandler {
     /// </summary>
     private void _ShowMessage(string localizationId) {
         HierarchyTraverser.Traverse(gameObject, delegate(GameObject o) {
-                                                    ComponentEnabler.SetEnabled<SpriteButton>(o.gameObject, false);
+                                                    ComponentEnabler.SetEnabled<SpriteButton>(o, false);
                                                     SetRegionButtonEnabled(o, false);
                                                 }
             );
-        _messageBox = (GameObject) Instantiate(messageBoxPrefab, transform.position, Quaternion.identity);
+        _messageBox = Instantiate(messageBoxPrefab, transform.position, Quaternion.identity);
         _messageBox.transform.parent = transform;
         _messageBox.GetComponent<MessageBox>().text = Localizer.Text(localizationId);
     }
@@ -247,11 +247,11 @@ public class WorldMapButtonHandler : ButtonHandler {
     /// </summary>
     private void _ShowCompletedMessage(string localizationId) {
         HierarchyTraverser.Traverse(gameObject, delegate(GameObject o) {
-                                                    ComponentEnabler.SetEnabled<SpriteButton>(o.gameObject, false);
+                                                    ComponentEnabler.SetEnabled<SpriteButton>(o, false);
                                                     SetRegionButtonEnabled(o, false);
                                                 }
             );
-        _messageBox = (GameObject) Instantiate(finishedMessageBoxPrefab, transform.position, Quaternion.identity);
+        _messageBox = Instantiate(finishedMessageBoxPrefab, transform.position, Quaternion.identity);
         _messageBox.transform.parent = transform;
         _messageBox.GetComponent<MessageBox>().text = Localizer.Text(localizationId);
         AudioController.Play("GameFinished");
@@ -280,7 +280,7 @@ public class WorldMapButtonHandler : ButtonHandler {
                 // Input is re-enabled before any follow-up message, and _ShowMessage disables it
                 // again when it opens the next box.
                 HierarchyTraverser.Traverse(gameObject, delegate(GameObject o) {
-                                                            ComponentEnabler.SetEnabled<SpriteButton>(o.gameObject, true);
+                                                            ComponentEnabler.SetEnabled<SpriteButton>(o, true);
                                                             SetRegionButtonEnabled(o, true);
                                                         }
                     );
@@ -464,8 +464,8 @@ public class WorldMapButtonHandler : ButtonHandler {
     }
 
     /// <summary>
-    /// Debug panel, drawn only while the cheat GUI is visible. Each button applies to every level
-    /// id in the current world's range and to level sets 0 to 7.
+    /// Debug panel, drawn only while the cheat GUI is visible. Each button applies to every region
+    /// in the current world's range and to levels 0 to 7.
     /// </summary>
     private void OnGUI() {
         		if (Cheat.Instance.isGuiVisible) {
@@ -475,35 +475,35 @@ public class WorldMapButtonHandler : ButtonHandler {
 				GUILayout.BeginVertical();
 
 			    var worldId = worldMapMover.GetWorld();
-			    int levelIdMin;
-			    int levelIdMax;
-			    // Inclusive level id range per world. For example, Default covers ids 0 to 4, so
+			    int regionMin;
+			    int regionMax;
+			    // Inclusive region range per world. For example, Default covers regions 0 to 4, so
 			    // one button press sends 5 × 8 = 40 notifications; each seasonal world has a
-			    // single id, which gives 8.
+			    // single region, which gives 8.
 			    switch (worldId) {
 			        case PersistentProfile.World.Default:
-			            levelIdMin = 0;
-			            levelIdMax = 4;
+			            regionMin = 0;
+			            regionMax = 4;
 			            break;
 			        case PersistentProfile.World.Dlc1:
-			            levelIdMin = 5;
-			            levelIdMax = 7;
+			            regionMin = 5;
+			            regionMax = 7;
 			            break;
 			        case PersistentProfile.World.Trains:
-			            levelIdMin = 10;
-			            levelIdMax = 12;
+			            regionMin = Dlc2Trains.firstRegion;
+			            regionMax = Dlc2Trains.lastRegion;
 			            break;
 			        case PersistentProfile.World.Winterworld:
-			            levelIdMin = 8;
-			            levelIdMax = 8;
+			            regionMin = Winterworld.firstRegion;
+			            regionMax = Winterworld.firstRegion;
 			            break;
 				    case PersistentProfile.World.Easterworld:
-				        levelIdMin = 9;
-				        levelIdMax = 9;
+				        regionMin = Easterworld.firstRegion;
+				        regionMax = Easterworld.firstRegion;
 				        break;
 				    case PersistentProfile.World.Halloweenworld:
-				        levelIdMin = 13;
-				        levelIdMax = 13;
+				        regionMin = Halloweenworld.firstRegion;
+				        regionMax = Halloweenworld.firstRegion;
 				        break;
 			        default:
 			            // An unknown world stops drawing the panel; the catch below swallows this
@@ -516,28 +516,28 @@ public class WorldMapButtonHandler : ButtonHandler {
 
 				// Car
 				if (GUILayout.Button("Car accomplish all", height)) {
-					for (var levelId = levelIdMin; levelId <= levelIdMax; levelId++) {
-						for (var levelSetId = 0; levelSetId < 8; levelSetId++) {
+					for (var region = regionMin; region <= regionMax; region++) {
+						for (var level = 0; level < 8; level++) {
 							// Every accomplished entry uses a fixed score of 1000.
-							PlayerProfile.instance.NotifyLevelAccomplished(levelId, levelSetId, VehicleId.Car, 1000);
+							PlayerProfile.instance.NotifyLevelAccomplished(region, level, VehicleId.Car, 1000);
 						}
 					}
 				}
 
 				// Truck
 				if (GUILayout.Button("Truck accomplish all", height)) {
-				    for (var levelId = levelIdMin; levelId <= levelIdMax; levelId++) {
-				        for (var levelSetId = 0; levelSetId < 8; levelSetId++) {
-				            PlayerProfile.instance.NotifyLevelAccomplished(levelId, levelSetId, VehicleId.Truck, 1000);
+				    for (var region = regionMin; region <= regionMax; region++) {
+				        for (var level = 0; level < 8; level++) {
+				            PlayerProfile.instance.NotifyLevelAccomplished(region, level, VehicleId.Truck, 1000);
 				        }
 				    }
 				}
 
 				// Juggernaut
 				if (GUILayout.Button("Juggernaut accomplish all", height)) {
-				    for (var levelId = levelIdMin; levelId <= levelIdMax; levelId++) {
-				        for (var levelSetId = 0; levelSetId < 8; levelSetId++) {
-				            PlayerProfile.instance.NotifyLevelAccomplished(levelId, levelSetId, VehicleId.Juggernaut, 1000);
+				    for (var region = regionMin; region <= regionMax; region++) {
+				        for (var level = 0; level < 8; level++) {
+				            PlayerProfile.instance.NotifyLevelAccomplished(region, level, VehicleId.Juggernaut, 1000);
 				        }
 				    }
 
@@ -545,9 +545,9 @@ public class WorldMapButtonHandler : ButtonHandler {
 
                 // Unaccomplish
                 if (GUILayout.Button("Unaccomplish all", height)) {
-				    for (var levelId = levelIdMin; levelId <= levelIdMax; levelId++) {
-				        for (var levelSetId = 0; levelSetId < 8; levelSetId++) {
-				            PlayerProfile.instance.NotifyLevelUnaccomplished(levelId, levelSetId);
+				    for (var region = regionMin; region <= regionMax; region++) {
+				        for (var level = 0; level < 8; level++) {
+				            PlayerProfile.instance.NotifyLevelUnaccomplished(region, level);
 				        }
 				    }
 
