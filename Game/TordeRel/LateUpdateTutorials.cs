@@ -86,13 +86,13 @@ namespace TordeRel
                 int currentLevel = LevelLoader.Instance.currentLevel;
                 int currentGlobalLevel = RegionLoader.GetGlobalLevelIndex(currentRegion, currentLevel);
                 // Excludes all three holiday worlds, not just winter.
-                bool notInWinterworldRegion = !SingletonMonoBehaviour<Winterworld>.Instance.IsCurrentRegionOfWorld() && !SingletonMonoBehaviour<Easterworld>.Instance.IsCurrentRegionOfWorld() && !SingletonMonoBehaviour<Halloweenworld>.Instance.IsCurrentRegionOfWorld();
+                bool notInHolidayWorldRegion = !SingletonMonoBehaviour<Winterworld>.Instance.IsCurrentRegionOfWorld() && !SingletonMonoBehaviour<Easterworld>.Instance.IsCurrentRegionOfWorld() && !SingletonMonoBehaviour<Halloweenworld>.Instance.IsCurrentRegionOfWorld();
                 // Train regions qualify only from the level with index 1 of the first train region
                 // onward.
                 bool dlc2RegionAndGlobalLevelIndex = Dlc2Trains.Instance.IsCurrentRegionOfDlc2Trains () && !(currentGlobalLevel < RegionLoader.GetGlobalLevelIndex(TordeRel.Dlc2Trains.firstRegion, 1));
                 // Main regions qualify from region 1, level 1 onward; holiday regions never
                 // trigger this hint.
-                if( ( currentGlobalLevel >= RegionLoader.GetGlobalLevelIndex(1, 1) && notInWinterworldRegion ) || dlc2RegionAndGlobalLevelIndex )
+                if( ( currentGlobalLevel >= RegionLoader.GetGlobalLevelIndex(1, 1) && notInHolidayWorldRegion ) || dlc2RegionAndGlobalLevelIndex )
                 {
                     ShowFineGridMessageBoxAndNotifyTutorialPassed();
                 }
@@ -114,7 +114,7 @@ namespace TordeRel
                 int currentLevel = LevelLoader.Instance.currentLevel;
                 // Regions 8, 9 and 13 are the first regions of the winter, easter and halloween
                 // worlds.
-                if (currentRegion == 8 || currentRegion == 9 || currentRegion == 13)
+                if (currentRegion == TordeRel.Winterworld.firstRegion || currentRegion == TordeRel.Easterworld.firstRegion || currentRegion == TordeRel.Halloweenworld.firstRegion)
                 {
                     if (currentLevel == 1)
                     {
@@ -242,7 +242,7 @@ namespace TordeRel
         public static bool IsEasterworldFlowerJointTutorialLevel()
         {
             // Region 9 is the first easter region; the hint belongs to its level 2.
-            return RegionLoader.Instance.currentRegion == 9 && LevelLoader.Instance.currentLevel == 2;
+            return RegionLoader.Instance.currentRegion == TordeRel.Easterworld.firstRegion && LevelLoader.Instance.currentLevel == 2;
         }
 
         private static void CheckHalloweenworldCheckpointMessageCondition()
