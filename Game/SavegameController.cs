@@ -193,9 +193,7 @@ public class SavegameController : TordeRel.SingletonMonoBehaviour<SavegameContro
     {
         Debug.Log("Deleting all savegames");
 
-        int num = RegionLoader.regionCount;
-
-        for (int regionIndex = 0; regionIndex < num; regionIndex++)
+        for (int regionIndex = 0; regionIndex < RegionLoader.regionCount; regionIndex++)
         {
             for (int levelIndex = 0; levelIndex < LevelLoader.levelCount; levelIndex++)
             {

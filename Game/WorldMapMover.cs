@@ -61,7 +61,7 @@ public class WorldMapMover : MonoBehaviour
 
         // The first enum value is only a seed. The jump below overwrites the source and target
         // before anything is drawn.
-        positionPair = positionPairs[0];
+        positionPair = positionPairs[PersistentProfile.World.Default];
         sourcePositionPair = positionPair;
         targetPositionPair = positionPair;
         JumpToCurrentWorldMap();
