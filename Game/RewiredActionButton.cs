@@ -43,20 +43,19 @@ public class RewiredActionButton : RewiredButton
     {
         get
         {
-            Button t = button;
-            if (t == null)
+            if (button == null)
             {
                 return false;
             }
-            if (!t.gameObject.activeInHierarchy)
+            if (!button.gameObject.activeInHierarchy)
             {
                 return false;
             }
-            if (!t.enabled)
+            if (!button.enabled)
             {
                 return false;
             }
-            if (!t.isEnabled)
+            if (!button.isEnabled)
             {
                 return false;
             }
@@ -79,8 +78,8 @@ public class RewiredActionButton : RewiredButton
         get
         {
             // Viewport coordinates run from 0 to 1 on screen; depth is not checked.
-            Vector3 vector = inputFocuser.cam.WorldToViewportPoint(button.transform.position);
-            return vector.x >= 0f && vector.x <= 1f && vector.y >= 0f && vector.y <= 1f;
+            Vector3 viewportPoint = inputFocuser.cam.WorldToViewportPoint(button.transform.position);
+            return viewportPoint.x >= 0f && viewportPoint.x <= 1f && viewportPoint.y >= 0f && viewportPoint.y <= 1f;
         }
     }
 

@@ -110,7 +110,7 @@ public abstract class RewiredButton : InitializationBehaviour
         return false;
     }
 
-    void OnAction(InputActionEventData obj)
+    void OnAction(InputActionEventData data)
     {
         // Checked again at press time, because the state can change between subscribing and the
         // event.

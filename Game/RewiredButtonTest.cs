@@ -19,8 +19,8 @@ public class RewiredButtonTest : MonoBehaviour
         player.RemoveInputEventDelegate(OnInput);
     }
 
-    void OnInput(InputActionEventData obj)
+    void OnInput(InputActionEventData data)
     {
-        Debug.Log("Pressed: " + obj.actionName);
+        Debug.Log("Pressed: " + data.actionName);
     }
 }

@@ -34,12 +34,12 @@ public class RewiredPointerTypeSetter : InitializationBehaviour {
             player.RemoveInputEventDelegate(InputGiven);
     }
 
-    void InputGiven(Rewired.InputActionEventData obj)
+    void InputGiven(Rewired.InputActionEventData data)
     {
-        var src = obj.GetCurrentInputSources();
-        if (src == null || src.Count == 0) return;
+        var sources = data.GetCurrentInputSources();
+        if (sources == null || sources.Count == 0) return;
 
-        switch (src[0].controllerType)
+        switch (sources[0].controllerType)
         {
             case ControllerType.Keyboard:
                 pointerTypeManager.lastPointerType = PointerTypeManager.PointerType.MOUSE;

@@ -56,25 +56,25 @@ public class SelectedRewiredActionButtonPosition : InitializationBehaviour
                                                 canvasRT);
 
         // Also resize to button size
-        var bsz = selectedRewiredActionButton.Data.GetButtonHighlightSize();
+        var buttonSize = selectedRewiredActionButton.Data.GetButtonHighlightSize();
         // The corners are projected separately so the size reflects perspective and camera zoom,
         // not the raw world size.
         Vector2 min = canvas.WorldToCanvas(
-                                            selectedRewiredActionButton.Data.position - bsz.XYZ()/2f,
+                                            selectedRewiredActionButton.Data.position - buttonSize.XYZ()/2f,
                                             selectedRewiredActionButton.Data.inputFocuser.cam,
                                             canvasRT
                       );
         Vector2 max = canvas.WorldToCanvas(
-                                            selectedRewiredActionButton.Data.position + bsz.XYZ() / 2f,
+                                            selectedRewiredActionButton.Data.position + buttonSize.XYZ() / 2f,
                                             selectedRewiredActionButton.Data.inputFocuser.cam,
                                             canvasRT
                       );
-        Vector2 sz = (max - min).Abs();
+        Vector2 size = (max - min).Abs();
         // Clamped as a fraction of the canvas, for example a 1000 wide canvas with a 0.02 ratio
         // gives 0.05 * 1000 = 50.
-        float x = Mathf.Clamp(sz.x / canvasRT.sizeDelta.x, minViewportSize.x, maxViewportSize.x) * canvasRT.sizeDelta.x;
-        float y = Mathf.Clamp(sz.y / canvasRT.sizeDelta.y, minViewportSize.y, maxViewportSize.y) * canvasRT.sizeDelta.y;
-        rt.sizeDelta = new Vector2(x, y);
+        float width = Mathf.Clamp(size.x / canvasRT.sizeDelta.x, minViewportSize.x, maxViewportSize.x) * canvasRT.sizeDelta.x;
+        float height = Mathf.Clamp(size.y / canvasRT.sizeDelta.y, minViewportSize.y, maxViewportSize.y) * canvasRT.sizeDelta.y;
+        rt.sizeDelta = new Vector2(width, height);
     }
 
 }
