@@ -33,12 +33,12 @@ public class ShaderReferences : TordeRel.SingletonMonoBehaviour<ShaderReferences
 
             if (logDebug) Debug.Log("[ShaderReference] Loading shader \"" + name + "\"");
 
-            Shader s = Shader.Find(name);
+            Shader shader = Shader.Find(name);
             // Unknown shader names leave a null entry and still advance progress.
-            if (s != null)
+            if (shader != null)
             {
                 // Materials are kept in a field so the created instances stay referenced.
-                materials[i] = new Material(s);
+                materials[i] = new Material(shader);
             }
 
             progress = (float)(i + 1) / shaderCount;

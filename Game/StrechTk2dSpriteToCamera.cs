@@ -11,10 +11,10 @@ public class StrechTk2dSpriteToCamera : MonoBehaviour {
 	void Start () {
 
 		if(	ImageAcpectRatio != 0f) {
-			var pos	= transform.localScale;
+			var scale	= transform.localScale;
 			// E.g. camera aspect 1.78 over 1.33 widens x by about 1.34; height is unchanged.
-			pos.x 	*= (TargetCam.aspect / ImageAcpectRatio);
-			transform.localScale	= pos;
+			scale.x 	*= (TargetCam.aspect / ImageAcpectRatio);
+			transform.localScale	= scale;
 		}
 	}
 	
