@@ -214,9 +214,9 @@ public class SavegameController : TordeRel.SingletonMonoBehaviour<SavegameContro
                         FileSystem.Delete(autosavePath);
                     }
 
-                    for (int s = 0; s < SAVEGAME_COUNT; s++)
+                    for (int slot = 0; slot < SAVEGAME_COUNT; slot++)
                     {
-                        string savegamePath = this.GetSavegamePath(regionIndex, levelIndex, s);
+                        string savegamePath = this.GetSavegamePath(regionIndex, levelIndex, slot);
                         if (FileSystem.ExistsSync(savegamePath) == CSFileSystemActionResult.Success)
                         {
                             FileSystem.Delete(savegamePath);
