@@ -133,16 +133,16 @@ public class PointableWidget : MonoBehaviour
 
 	public static Camera FindCamera(Transform source) {
 		Camera foundCamera = null;
-		Transform MenuParent = source.parent;
-		while (MenuParent != null) {
-			Transform currentCamera = MenuParent.Find("Camera");
+		Transform ancestor = source.parent;
+		while (ancestor != null) {
+			Transform currentCamera = ancestor.Find("Camera");
 			if (currentCamera != null) {
 				foundCamera = currentCamera.GetComponent<Camera>();
 			}
 			if (foundCamera != null) {
 				break;
 			}
-			MenuParent = MenuParent.parent;
+			ancestor = ancestor.parent;
 		}
 		return foundCamera;
 	}

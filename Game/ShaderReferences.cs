@@ -53,11 +53,11 @@ public class ShaderReferences : TordeRel.SingletonMonoBehaviour<ShaderReferences
         if (logDebug) Debug.Log("[ShaderReference] All shaders loaded.");
     }
 
-    private void UpdateProgressIndicator(float percent)
+    private void UpdateProgressIndicator(float progress)
     {
         if (ProgressChanged != null)
         {
-            ProgressChanged(percent);
+            ProgressChanged(progress);
         }
     }
 }
