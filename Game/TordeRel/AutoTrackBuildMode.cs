@@ -36,14 +36,14 @@ namespace TordeRel {
 
             // Grounded joints take virtual horizontal tracks standing in for ground track,
             // according to their build type.
-            var fromJointTracksAreRemoved = fromJoint != null && fromJoint.Grounded;
-            var toJointTracksAreRemoved = toJoint != null && toJoint.Grounded;
+            var isFromJointGrounded = fromJoint != null && fromJoint.Grounded;
+            var isToJointGrounded = toJoint != null && toJoint.Grounded;
 
-            if (fromJointTracksAreRemoved) {
+            if (isFromJointGrounded) {
                 AddVirtualTracks(mapToGridPlaneNoRotation, fromJoint, fromJointTracks);
             }
 
-            if (toJointTracksAreRemoved) {
+            if (isToJointGrounded) {
                 AddVirtualTracks(mapToGridPlaneNoRotation, toJoint, toJointTracks);
             }
 
