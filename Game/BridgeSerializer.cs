@@ -144,13 +144,7 @@ public class BridgeSerializer
 		// unchanged.
 		if (header.SaveDataVersion < BridgeSaveDataHeader.Version.MassiveModdingStrike)
 		{
-			Debug.Log(string.Concat(new object[]
-			{
-				"Promoting savegame from version ",
-				header.SaveDataVersion,
-				" to version ",
-				BridgeSaveDataHeader.Version.MassiveModdingStrike
-			}));
+			Debug.Log("Promoting savegame from version " + header.SaveDataVersion + " to version " + BridgeSaveDataHeader.Version.MassiveModdingStrike);
 			// Depends on the region currently loaded in RegionLoader, not on anything stored in
 			// the save.
 			if (RegionLoader.IsDefaultWorldRegion(SingletonMonoBehaviour<RegionLoader>.Instance.currentRegion))
